@@ -1,0 +1,7 @@
+namespace com.quaretra.project.client.model.type {
+	public enum PositionType : int {
+		VOCAL,
+		DANCE,
+		RHYTHM
+	}
+}

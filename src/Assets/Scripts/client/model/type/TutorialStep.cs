@@ -1,0 +1,10 @@
+namespace com.quaretra.project.client.model.type {
+	//
+	// Tutorial Step
+	//
+	public enum TutorialStep : int {
+		NONE = -1,
+		AUTOSYNC_PLAY,
+		PROFILE_SETTING,
+	}
+}

@@ -1,0 +1,9 @@
+namespace com.quaretra.project.client.model.type
+{
+	public enum GameStatus
+	{
+		START, 
+		FAILED, 
+		COMPLETE
+	}
+}

@@ -1,0 +1,8 @@
+namespace com.quaretra.project.client.model.type
+{
+	public enum Language
+	{
+		koKR, 
+		enUS
+	}
+}

@@ -1,0 +1,27 @@
+//////////////////////////////////////////////////////////////////////////////////////////////////////
+// 토글 스위치
+//////////////////////////////////////////////////////////////////////////////////////////////////////
+using UnityEngine;
+
+namespace Ext.Unity3D.UI
+{
+	/////////////////////////////////////////////////////////////////////////////
+	// ToggleSwitch
+	/////////////////////////////////////////////////////////////////////////////
+	public class ToggleSwitch : com.quaretra.project.app.view.View {
+		[SerializeField] private GameObject checkMarkSelf;
+		[SerializeField] private GameObject[] checkMark;
+
+		/// <summary>
+		/// @brief 토글 클릭 처리.
+		/// </summary>
+		public void OnClickToggle(GameObject go) {
+			if(go == this.gameObject) {
+				this.checkMarkSelf.SetActive(true);
+				for(int index = 0; index < this.checkMark.Length; index++) {
+					this.checkMark[index].SetActive(false);
+				}
+			}
+		}
+	}
+}

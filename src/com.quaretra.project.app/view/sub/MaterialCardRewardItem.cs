@@ -1,0 +1,17 @@
+using Ext.Unity3D;
+using Ext.Unity3D.Cdn;
+using Ext.Unity3D.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace com.quaretra.project.app.view.sub {
+    public class MaterialCardRewardItem : View {
+        [SerializeField] RawImage image = null;
+
+        public void Refresh( WWWFile.DownloadPath path ) {
+            if( path != null ) {
+                WWWManaged.SetCdnTexture( image, path );
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace com.quaretra.project.client.model.asset
+{
+    /// <summary>
+    /// Extra Resource
+    /// </summary>
+    public class ExtraResourceData : IAsset
+    {
+        public string url;
+    }
+}

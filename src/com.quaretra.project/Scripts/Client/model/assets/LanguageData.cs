@@ -1,0 +1,10 @@
+namespace com.quaretra.project.client.model.asset
+{
+    /// <summary>
+    /// Language 
+    /// </summary>
+    public class LanguageData : IAsset
+    {
+        public string value;
+    }
+}

@@ -1,0 +1,10 @@
+namespace com.quaretra.project.client.model.asset
+{
+    /// <summary>
+    /// Word Filter
+    /// </summary>
+    public class WordFilterData : IAsset
+    {
+        public string keyword;
+    }
+}
