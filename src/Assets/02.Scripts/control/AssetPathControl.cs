@@ -2,10 +2,7 @@ using System;
 using System.Text;
 using com.quaretra.project.app.control;
 
-using Ext.DelegateUtils;
-using Ext.File.Extra;
 using UnityEngine;
-using Timer = Ext.Time.Timer;
 using Ext.Unity3D.Cdn;
 
 

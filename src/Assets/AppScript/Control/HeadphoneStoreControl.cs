@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 using com.quaretra.project.app.util;
 using com.quaretra.project.client.model.asset;
 using com.quaretra.project.client.storage;

@@ -3,7 +3,6 @@ using UnityEngine;
 
 using Newtonsoft.Json;
 
-using Ext.Unity3D.Cdn;
 using DownloadPath = Ext.Unity3D.Cdn.WWWFile.DownloadPath;
 
 using com.quaretra.project.client.storage;

@@ -4,7 +4,6 @@ using Newtonsoft.Json.Linq;
 
 using UnityEngine;
 
-using Ext.Unity3D.Cdn;
 using DownloadPath = Ext.Unity3D.Cdn.WWWFile.DownloadPath;
 
 using com.quaretra.project.client.storage;

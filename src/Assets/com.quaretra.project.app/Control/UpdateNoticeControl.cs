@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Ext.Collection.AntiGC;
-using Ext.Unity3D.Cdn;
 using DownloadPath = Ext.Unity3D.Cdn.WWWFile.DownloadPath;
 using UnityEngine;
 

@@ -7,8 +7,6 @@ using com.quaretra.project.ngui;
 using com.quaretra.project.app.control;
 using com.quaretra.project.app.view.ingame;
 using com.quaretra.project.app.control.contents;
-using com.quaretra.project.ngui.popup;
-using com.quaretra.project.client.model.data;
 using com.quaretra.project.client.model.type;
 
 namespace com.quaretra.project.app.view.scene

@@ -15,7 +15,6 @@ using com.quaretra.project.client;
 using com.quaretra.project.client.command;
 using com.quaretra.project.client.model;
 using com.quaretra.project.client.model.type;
-using Ext.Unity3D.UI;
 
 namespace com.quaretra.project.app.scene
 {

@@ -6,7 +6,6 @@ namespace com.quaretra.project.app.view.sub
 	using UnityEngine.UI;
 
 	using Ext.Unity3D;
-	using Ext.Unity3D.UI;
 	using Ext.Unity3D.Cdn;
 	using WWWFile = Ext.Unity3D.Cdn.WWWFile;
 

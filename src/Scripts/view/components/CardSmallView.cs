@@ -3,9 +3,7 @@ namespace com.quaretra.project.app.view.sub
 	using UnityEngine;
 	using UnityEngine.UI;
     
-	using Ext.Unity3D;
 	using Ext.Unity3D.UI;
-	using Ext.Unity3D.Cdn;
 	using WWWFile = Ext.Unity3D.Cdn.WWWFile;
 
 	public class CardSmallView : CardView

@@ -1,4 +1,3 @@
-using Ext.Unity3D.UI;
 using UnityEngine;
 
 namespace com.quaretra.project.app.view.sub {

@@ -1,5 +1,3 @@
-using Ext.Unity3D;
-using Ext.Unity3D.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,4 @@
-using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
-using Ext.Unity3D.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using Ext.Unity3D.Cdn;
-using Ext.Unity3D.UI;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,5 @@
 using System;
-using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
-using Ext.Unity3D.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -6,7 +6,6 @@ namespace com.quaretra.project.app.view.popup
 	using UnityEngine.UI;
 
 	using Ext.Unity3D;
-	using Ext.Unity3D.UI;
 	using com.quaretra.project.app.view.sub;
 
 	public class ComebackAttendancePopup : Popup

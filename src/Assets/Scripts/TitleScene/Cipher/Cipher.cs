@@ -16,7 +16,7 @@ namespace com.quaretra.project.client {
 			
 			cryptoAlg.BlockSize = 128;
 			cryptoAlg.KeySize = 256;
-			cryptoAlg.Key = Encoding.UTF8.GetBytes("8c917553a7feadb8f9b9e82750c1f86f349d9b1f588b74e0d1efdf7ce814f725");
+			cryptoAlg.Key = Convert.FromHexString("8c917553a7feadb8f9b9e82750c1f86f349d9b1f588b74e0d1efdf7ce814f725");
 		}
 		public static void close() {
 			cryptoAlg = null;

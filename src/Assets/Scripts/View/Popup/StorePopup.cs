@@ -5,18 +5,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Roost;
-using Roost.World;
 
-using Ext;
 using Ext.Event;
 using Ext.String;
-using Ext.Json;
-using Ext.Util;
 using Ext.Unity3D;
 using Ext.Unity3D.UI;
-using Ext.Unity3D.ThirdParty.DOTween.Attach.UI;
-using Ext.Unity3D.Popup;
 using Ext.Unity3D.Cdn;
 using Ext.Collection.AntiGC;
 

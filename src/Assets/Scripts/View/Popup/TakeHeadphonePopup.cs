@@ -1,14 +1,10 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Ext.Unity3D.Extentions;
 using Ext.Unity3D.Cdn;
-using Ext.MD5;
 using Ext.String;
-using Ext.Unity3D.UI;
 
 using com.quaretra.project.app;
-using com.quaretra.project.app.data;
 using com.quaretra.project.app.view.sub;
 
 namespace com.quaretra.project.app.view.popup

@@ -1,15 +1,12 @@
 using System;
 using System.Collections;
 using Ext.Unity3D;
-using Ext.Unity3D.Cdn;
 using Ext.Unity3D.UI;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Ext.Unity3D.Extentions;
 
 using com.quaretra.project.app;
-using com.quaretra.project.app.data;
 using com.quaretra.project.app.view.sub;
 
 namespace com.quaretra.project.app.view.popup

@@ -5,9 +5,7 @@ using UnityEngine.UI;
 
 using EnhancedUI.EnhancedScroller;
 
-using Ext.Unity3D.Cdn;
 using Ext.Unity3D.UI;
-using Ext.Unity3D.Extentions;
 
 using com.quaretra.project.app.view.sub;
 

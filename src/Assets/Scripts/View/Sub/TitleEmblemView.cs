@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
 using RandomchaosLtd.SAUIM;
 using UnityEngine;

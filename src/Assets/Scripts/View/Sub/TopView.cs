@@ -1,10 +1,7 @@
 using System;
-using Ext;
-using Ext.Async;
 using Ext.String;
 using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
-using Ext.Unity3D.Cdn.Agent;
 using Ext.Unity3D.UI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using System;
-using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
 using UnityEngine;
 using UnityEngine.UI;

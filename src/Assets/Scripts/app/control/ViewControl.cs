@@ -11,7 +11,7 @@ namespace com.quaretra.project.app.control
 	using com.quaretra.project.client.model.account;
 	using com.quaretra.project.client.model.type;
 
-	using Ext.Unity3D.Cdn.WWWFile;
+	using static Ext.Unity3D.Cdn.WWWFile;
 
 	using UnityEngine;
 	using UnityEngine.UI;

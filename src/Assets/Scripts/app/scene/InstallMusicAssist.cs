@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Globalization;
 using UnityEngine;
-using Ext.Unity3D;
-using Ext.Unity3D.Cdn;
 using ClientModel = com.quaretra.project.client.model;
 using com.quaretra.project.app.control;
 using com.quaretra.project.app.control.contents;

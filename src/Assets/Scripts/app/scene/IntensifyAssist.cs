@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Ext;
-using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
 using com.quaretra.project.app.control;
 using com.quaretra.project.app.control.based;

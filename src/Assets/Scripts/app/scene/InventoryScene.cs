@@ -6,13 +6,8 @@ namespace com.quaretra.project.app.scene {
 	using System.Diagnostics;
 	using UnityEngine.UI;
 	using Ext.Unity3D.Cdn;
-	using Ext.Unity3D.Tool;
-	using Ext.System.Collections.Generic;
-	using Ext.Unity3D.Handler;
-	using client.control;
 	using client.model;
 	using client.model.type;
-	using client.data;
 	using app;
 	using control;
 	using control.contents;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 
 using Ext.String;
-using Ext.Collection;
 using Ext.Unity3D.Cdn;
 
 using com.quaretra.project.app.util;
@@ -11,13 +10,11 @@ using com.quaretra.project.app.control;
 using com.quaretra.project.app.control.based;
 using com.quaretra.project.app.control.contents;
 
-using com.quaretra.project.app.control.contents.based;
 using com.quaretra.project.app.view;
 using com.quaretra.project.app.view.popup;
 using com.quaretra.project.app.view.sub;
 using com.quaretra.project.client.model.account;
 using com.quaretra.project.client.model.asset.custom;
-using com.quaretra.project.client.model.dto;
 using com.quaretra.project.client.model.type;
 
 namespace com.quaretra.project.app.scene

@@ -1,4 +1,3 @@
-using Ext.CommonType;
 using System;
 using UnityEngine;
 using com.quaretra.project.client;

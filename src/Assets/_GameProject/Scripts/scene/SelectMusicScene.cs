@@ -9,10 +9,7 @@ using com.quaretra.project.app.view.sub;
 using com.quaretra.project.client.model.type;
 using com.quaretra.project.client.model.asset;
 using com.quaretra.project.client.model.account;
-using MiniAudioEngine.Core;
 using Ext.Unity3D;
-using Ext.Unity3D.UI;
-using Ext.Unity3D.Asset;
 using Ext.Unity3D.Cdn;
 using Ext.Collection.AntiGC;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Ext.Json;
-using Ext.String;
 using Ext.Collection.AntiGC;
 using Ext.Unity3D.Cdn;
 

@@ -8,7 +8,6 @@ using com.quaretra.project.app.control;
 using com.quaretra.project.app.control.based;
 using com.quaretra.project.app.control.contents;
 using com.quaretra.project.app.view;
-using com.quaretra.project.app.view.based;
 using com.quaretra.project.app.view.popup;
 namespace com.quaretra.project.app.scene
 {

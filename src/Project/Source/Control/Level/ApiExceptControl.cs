@@ -1,17 +1,10 @@
 namespace com.quaretra.project.app.control
 {
     using Ext.Collection.AntiGC;
-    using com.quaretra.base_project.client;
     using com.quaretra.project.app.view;
     using com.quaretra.project.app.view.popup;
-    using com.quaretra.project.code;
     using com.quaretra.project.client;
-    using com.quaretra.project.client.define;
     using com.quaretra.project.client.api;
-    using com.quaretra.project.define;
-    using com.quaretra.project.file;
-    using com.quaretra.project.file.data;
-    using com.quaretra.project.server;
 
     public static class ApiExceptControl
     {

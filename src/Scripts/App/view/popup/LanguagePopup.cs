@@ -1,6 +1,3 @@
-using Ext.Unity3D;
-using Ext.Unity3D.Cdn;
-using Ext.Unity3D.Util;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using Ext.Async;
 using Ext.Unity3D;
-using Ext.Unity3D.Cdn;
 using Ext.Unity3D.UI;
 using System.Collections;
 using com.quaretra.project.app.view.sub;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Ext.String;
 using Ext.Unity3D.Cdn;
 using Ext.Unity3D;
 using Ext.Unity3D.UI;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Ext.Unity3D;
 using Ext.Unity3D.UI;
 using com.quaretra.project.app.view.sub;
 

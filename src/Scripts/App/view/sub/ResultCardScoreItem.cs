@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
-using Ext.Unity3D;
 using Ext.String;
 
 namespace com.quaretra.project.app.view.sub

@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
-using Ext.Async;
-using Ext.Unity3D.UI;
 
 namespace com.quaretra.project.app.view.sub
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Ext.Async;
-using Ext.String;
 using Ext.Unity3D;
 using Ext.Unity3D.UI;
 

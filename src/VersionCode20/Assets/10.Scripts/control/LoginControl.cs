@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 
 using com.quaretra.project.client.command;
-using com.quaretra.project.client.Client;
+using static com.quaretra.project.client.Client;
 using com.quaretra.project.client.model.account;
 using com.quaretra.project.client.model.type;
 using com.quaretra.project.app.control;

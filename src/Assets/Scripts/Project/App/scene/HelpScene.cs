@@ -6,13 +6,8 @@ namespace com.quaretra.project.app.scene
     using com.quaretra.project.app.control;
     using com.quaretra.project.app.control.contents;
     using com.quaretra.project.app.control.based;
-    using com.quaretra.project.app.control.messaging;
     using com.quaretra.project.app.view;
-    using com.quaretra.project.app.view.based;
-    using com.quaretra.project.app.view.cmp;
     using com.quaretra.project.app.view.scene;
-    using com.quaretra.project.app.view.scene.inner;
-    using Ext.Collection;
     using Ext.Unity3D.Cdn;
     using UnityEngine;
 

@@ -5,10 +5,9 @@ using UnityEngine.UI;
 using com.quaretra.project.app.view.sub;
 
 using Ext.Unity3D;
-using Ext.Unity3D.UI;
 
 using Ext.Unity3D.Cdn;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 
 namespace com.quaretra.project.app.view.sub
 {

@@ -4,9 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Ext.Unity3D;
-using Ext.Unity3D.UI;
-using Ext.Unity3D.Cdn;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 
 using EnhancedUI.EnhancedScroller;
 

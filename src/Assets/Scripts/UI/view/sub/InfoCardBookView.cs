@@ -5,8 +5,6 @@ using UnityEngine.UI;
 
 using Ext.Unity3D;
 using Ext.Unity3D.UI;
-using Ext.Unity3D.Cdn;
-using Ext.Unity3D.Cdn.WWWFile;
 
 using EnhancedUI.EnhancedScroller;
 

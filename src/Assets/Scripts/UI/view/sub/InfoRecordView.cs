@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 using Ext.String;
 
 using EnhancedUI.EnhancedScroller;

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Ext.Unity3D;
-using Ext.Unity3D.UI;
 
 using EnhancedUI.EnhancedScroller;
 

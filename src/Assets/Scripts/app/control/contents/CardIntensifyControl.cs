@@ -1,12 +1,7 @@
-using Ext.Unity3D.Extensions.Json;
 using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ext.Unity3D.Cdn.WWWFile;
-using Ext.Unity3D.Cdn.WWWFile.Extensions;
-using Ext.Unity3D.Cdn.WWWFile.Extensions.Json;
-using Ext.Unity3D.Cdn.WWWFile.Internal;
 using com.quaretra.project.client;
 using com.quaretra.project.app.util;
 

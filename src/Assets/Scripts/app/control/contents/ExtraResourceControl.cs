@@ -5,7 +5,7 @@ using com.quaretra.project.client.model.asset;
 using com.quaretra.project.client.storage;
 
 using com.quaretra.project.client.model.type;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 using com.quaretra.project.app.view;
 
 namespace com.quaretra.project.app.control.contents

@@ -6,5 +6,7 @@ namespace com.quaretra.project.client.model.type {
 		NONE = -1,
 		AUTOSYNC_PLAY,
 		PROFILE_SETTING,
+		TutorialStep2,
+		TutorialStepEnd,
 	}
 }

@@ -1,4 +1,3 @@
-using Ext.String;
 using Ext.Unity3D.UI;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,4 +1,3 @@
-using Ext.Logger.Runtime;
 using Ext.Unity3D.UI;
 using UnityEngine;
 using UnityEngine.Events;

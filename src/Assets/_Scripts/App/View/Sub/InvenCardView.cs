@@ -1,4 +1,3 @@
-using Ext.Logger.Runtime;
 using EnhancedUI.EnhancedScroller;
 using System;
 using UnityEngine;

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
 
-using Ext.Collection.AntiGC;
-using Ext.Unity3D.Cdn;
 using com.quaretra.project.app.util;
 using com.quaretra.project.app.view;
 using com.quaretra.project.client.model.asset;

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Ext.Unity3D._2DSystem;
-using Ext.Unity3D._3DSystem;
-using Ext.Unity3D.Extend;
 
 using com.quaretra.project.app.control.based;
 using com.quaretra.project.app.control.contents;

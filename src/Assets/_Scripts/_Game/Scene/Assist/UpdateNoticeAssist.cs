@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Ext.Unity3D._2DSystem;
-using Ext.Unity3D._3DSystem;
-using Ext.Unity3D.Extend;
-using Ext.Unity3D.Network.Http;
 using Ext.Unity3D.Cdn;
 
 using com.quaretra.project.app.control.based;
@@ -18,7 +14,6 @@ using com.quaretra.project.app.view;
 
 using com.quaretra.project.client;
 using com.quaretra.project.client.model.type;
-using com.quaretra.project.client.dto;
 
 namespace com.quaretra.project.app.scene
 {

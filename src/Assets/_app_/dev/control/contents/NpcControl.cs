@@ -1,5 +1,4 @@
 using System;
-using Ext.Unity.Util;
 using System.Collections.Generic;
 using com.quaretra.project.app.control.contents.model;
 using com.quaretra.project.client.model.account;

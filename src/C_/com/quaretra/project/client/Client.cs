@@ -20,6 +20,7 @@ namespace com.quaretra.project.client
         public static bool isEncrypted = true;
         public static bool isDecrypted = false;
         public static int apiVersion = 8;
+        public static class ExternalOption { public const int None = 0; public const int Network = 1; } // Network: ApiExceptControl.FLAG_IGNORE
         #endregion
 
         #region ErrorAddition
@@ -300,6 +301,7 @@ namespace com.quaretra.project.client
             #region Constant
             public const float timeoutDefaultSec = 20f;
             public const float disposeDefaultSec = 120f;
+            public const short ERROR_HTTP = Client.ERROR_HTTP, ERROR_WWW_TIMEOUT = ERROR_TIMEOUT, ERROR_WWW_REQUEST_FAIL = ERROR_TIMEOUT_AND_DISPOSE, ERROR_NETWORK_NOTAVAILABLE = -32005;
             #endregion
 
             #region Static

@@ -1,5 +1,3 @@
-using Ext.Unity3D.Cdn;
-using Ext.Unity3D.UI;
 using com.quaretra.project.app.view.sub;
 using EnhancedUI.EnhancedScroller;
 using System;

@@ -1,4 +1,3 @@
-using Ext.Unity3D.Cdn;
 using com.quaretra.project.app.view.sub;
 using System;
 using System.Collections;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Ext.Async;
 using Ext.String;
 using UnityEngine;
 using UnityEngine.UI;

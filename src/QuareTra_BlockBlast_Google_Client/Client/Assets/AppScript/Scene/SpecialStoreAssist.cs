@@ -9,7 +9,6 @@ using com.quaretra.project.app.view.popup;
 using com.quaretra.project.app.control;
 using com.quaretra.project.app.control.based;
 using com.quaretra.project.app.control.contents;
-using com.quaretra.project.app.control.contents.memory;
 
 namespace com.quaretra.project.app.scene
 {

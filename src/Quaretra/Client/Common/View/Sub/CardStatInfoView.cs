@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Ext.Unity3D;
 
 namespace com.quaretra.project.app.view.sub
 {

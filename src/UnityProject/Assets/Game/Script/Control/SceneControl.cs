@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Ext.Debugging;
-using Ext.Collection;
 using Ext.Event;
 using Ext.Unity3D;
 using Ext.Unity3D.Cdn;

@@ -6,7 +6,6 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using Ext;
-using Ext.Collection;
 using Ext.Async;
 using Ext.String;
 using Ext.Unity3D.Cdn;

@@ -1,4 +1,3 @@
-using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
 using System;
 using System.Collections.Generic;
@@ -15,7 +14,6 @@ using com.quaretra.project.client;
 using com.quaretra.project.client.command;
 using com.quaretra.project.client.model.account;
 using com.quaretra.project.client.model.asset.custom;
-using com.quaretra.project.client.model.opponent;
 using com.quaretra.project.client.model.type;
 
 namespace com.quaretra.project.app.scene

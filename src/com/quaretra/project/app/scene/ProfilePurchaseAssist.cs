@@ -1,5 +1,3 @@
-using Ext.Unity3D;
-using Ext.Unity3D.Cdn;
 using UnityEngine;
 using com.quaretra.project.app.view;
 using com.quaretra.project.app.view.popup;

@@ -13,7 +13,6 @@ using com.quaretra.project.client;
 using com.quaretra.project.client.command;
 using com.quaretra.project.client.model.type;
 
-using MiniJSON;
 
 namespace com.quaretra.project.app.scene
 {

@@ -12,7 +12,6 @@ using com.quaretra.project.app.view.popup;
 using com.quaretra.project.app.control;
 using com.quaretra.project.app.control.based;
 using com.quaretra.project.app.control.contents;
-using com.quaretra.project.app.control.admin;
 
 namespace com.quaretra.project.app.scene
 {

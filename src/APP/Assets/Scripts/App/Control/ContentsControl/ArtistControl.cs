@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Ext.Debug.Trace;
 using Ext.Unity3D.Cdn;
 using com.quaretra.project.client.storage;
 using com.quaretra.project.client.model.asset;

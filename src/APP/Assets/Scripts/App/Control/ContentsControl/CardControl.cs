@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using Ext.Debug.Trace;
-using Ext.Collection.AntiGC;
 using Ext.Unity3D.Cdn;
 using com.quaretra.project.app.util;
 using com.quaretra.project.client.storage;

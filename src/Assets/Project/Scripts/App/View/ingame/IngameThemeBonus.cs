@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Ext.Expansion;
 using Ext.Unity3D;
 using Ext.Collection.AntiGC;
 

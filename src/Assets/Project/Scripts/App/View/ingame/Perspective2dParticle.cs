@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Ext.Unity3D;
 using Ext.Collection.AntiGC;
 
 namespace com.quaretra.project.app.view.ingame

@@ -9,7 +9,6 @@ using com.quaretra.project.client.model.account.based;
 using com.quaretra.project.client.model.asset.custom;
 using Ext;
 using Ext.Async;
-using Ext.Unity3D.Cdn;
 using com.quaretra.project.client.model.account;
 using com.quaretra.project.client.model.asset;
 using com.quaretra.project.app.control.contents.itf;

@@ -5,7 +5,6 @@ namespace com.quaretra.project.app.control.contents
 
     using Ext.Unity3D.Cdn;
 
-    using com.quaretra.project.app.auth;
     using com.quaretra.project.app.util;
     using com.quaretra.project.client.model.asset;
     using com.quaretra.project.client.model.type;

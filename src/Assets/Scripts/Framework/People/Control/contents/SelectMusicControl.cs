@@ -5,8 +5,6 @@ namespace com.quaretra.project.app.control.contents
     using System.Linq;
 
     using Ext.Collection.AntiGC;
-    using Ext.String;
-    using Ext.Type.Delegate;
     using Ext.Unity3D.Cdn;
 
     using com.quaretra.project.client.model.account;

@@ -2,7 +2,6 @@ using com.quaretra.project.ngui;
 using com.quaretra.project.app.view.scene;
 using Ext.Collection.AntiGC;
 using Ext.Unity3D;
-using Ext.Util;
 using UnityEngine;
 using UnityMath = UnityEngine.Mathf;
 using UnityTime = UnityEngine.Time;

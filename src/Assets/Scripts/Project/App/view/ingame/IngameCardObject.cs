@@ -1,6 +1,5 @@
 using com.quaretra.project.ngui;
 using com.quaretra.project.app.view.scene;
-using Ext.Collection;
 using UnityEngine;
 using UnityMath = UnityEngine.Mathf;
 

@@ -6,15 +6,8 @@ using System.Collections;
 using System.Collections.Generic;
 using Ext.Unity3D;
 using Ext.Unity3D.UI;
-using Ext;
-using com.quaretra.framework;
-using com.quaretra.framework.ui;
-using com.quaretra.framework.async;
-using com.quaretra.project.game;
 using com.quaretra.project.app.view.popup;
 using com.quaretra.project.app.view.sub;
-using com.quaretra.project.game.persist.entity;
-using com.quaretra.project.data;
 using com.quaretra;
 
 namespace com.quaretra.project.app.view.popup

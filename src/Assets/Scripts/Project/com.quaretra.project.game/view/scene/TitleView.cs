@@ -1,19 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Ext.Unity3D;
 using Ext.Unity3D.UI;
-using Ext.Unity3D.Data.Device;
 using Ext.Unity3D.Cdn;
-using com.quaretra.framework.view;
-using com.quaretra.framework.ui;
-using com.quaretra.framework.sceneflow;
 using com.quaretra.project.app.view.popup;
 using com.quaretra.project.app.view.sub;
-using com.quaretra.framework;
-using Tapjoy.Json;
-using Ext.Async;
-using Ext;
 
 namespace com.quaretra.project.app.view.scene
 {

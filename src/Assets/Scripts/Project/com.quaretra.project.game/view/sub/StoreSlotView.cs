@@ -5,9 +5,6 @@ using Ext.Unity3D;
 using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
 using com.quaretra;
-using com.quaretra.framework.async;
-using com.quaretra.framework.ui;
-using com.quaretra.framework.view;
 
 namespace com.quaretra.project.app.view.sub
 {

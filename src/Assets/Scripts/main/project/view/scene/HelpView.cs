@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 
 using EnhancedUI.EnhancedScroller;
-using Ext.Unity3D;
 
 namespace com.quaretra.project.app.view.scene {
     public class HelpView : SceneView, IEnhancedScrollerDelegate {

@@ -1,6 +1,5 @@
 using Ext.String;
 using Ext.Unity3D.Cdn;
-using Ext.Unity3D.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

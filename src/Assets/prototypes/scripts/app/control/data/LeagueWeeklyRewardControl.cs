@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Ext.Unity3D;
 using com.quaretra.project.client.model;
 using com.quaretra.project.client.model.type;
 using com.quaretra.project.client.model.asset;

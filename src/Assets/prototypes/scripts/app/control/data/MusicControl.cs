@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Ext;
 using Ext.String;
 using Ext.Unity3D;
 using Ext.Unity3D.Cdn;

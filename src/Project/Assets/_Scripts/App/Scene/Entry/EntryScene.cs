@@ -1,10 +1,7 @@
-using Ext.Async.Promise;
 using com.quaretra.project.app.control.based;
-using Ext.Utility;
 using UnityEngine;
 using com.quaretra.project.app.control;
 using com.quaretra.project.app.control.contents;
-using Ext.Network.Tracking;
 using com.quaretra.project.client.model.type;
 using com.quaretra.project.app.util;
 using com.quaretra.project.app.view.scene;

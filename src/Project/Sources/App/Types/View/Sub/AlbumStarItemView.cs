@@ -2,11 +2,9 @@ namespace com.quaretra.project.app.view.sub
 {
 	using UnityEngine;
 	using UnityEngine.UI;
-	using com.quaretra.project.app.types;
 	using Ext.Unity3D;
 	using Ext.Unity3D.Cdn;
 	using Ext.Unity3D.UI;
-	using Ext.Unity3D.Task;
 	using Ext.String;
 	
 	public class AlbumStarItemView : View

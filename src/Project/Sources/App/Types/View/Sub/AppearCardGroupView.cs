@@ -4,10 +4,7 @@ namespace com.quaretra.project.app.view.sub
 	using UnityEngine;
 	using UnityEngine.UI;
 	using Ext.Unity3D;
-	using Ext.Unity3D.Cdn;
 	using Ext.Unity3D.UI;
-	using Ext.Unity3D.Coroutine;
-	using Ext.Unity3D.Task;
 
     public class AppearCardGroupView : View
 	{

@@ -4,7 +4,6 @@
 using System;
 using EnhancedUI.EnhancedScroller;
 using UnityEngine;
-using Ext.Unity3D;
 using Ext.Unity3D.UI;
 
 namespace com.quaretra.project.app.view.sub

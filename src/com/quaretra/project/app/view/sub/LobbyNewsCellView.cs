@@ -5,7 +5,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using EnhancedUI.EnhancedScroller;
-using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
 using Ext.Unity3D.UI;
 

@@ -4,7 +4,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Ext.Unity3D.UI;
 
 namespace com.quaretra.project.app.view.sub
 {

@@ -1,12 +1,8 @@
 using UnityEngine;
 using System;
-using AlterEraPlugin;
-using Ext.Collection;
 using Ext.Collection.AntiGC;
 using Ext.Unity3D;
-using Ext.Threading.Tasks;
 using com.quaretra.project.ngui;
-using module.ui;
 using com.quaretra.project.app.view.scene;
 
 namespace com.quaretra.project.app.view.ingame

@@ -1,4 +1,3 @@
-using Ext.Unity3D.Cdn;
 
 namespace com.quaretra.project.app.scene
 {

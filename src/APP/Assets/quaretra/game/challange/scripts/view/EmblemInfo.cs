@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Ext;
 using Ext.Async;
 using Ext.String;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Ext.Unity3D;
-using Ext.Unity3D.Cdn;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 using UnityEngine.UI;
 using com.quaretra.project.app.control;
 using com.quaretra.project.app.control.contents;

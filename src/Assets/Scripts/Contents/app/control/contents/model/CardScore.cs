@@ -1,7 +1,5 @@
 using UnityEngine;
 using com.quaretra.project.client.model.asset;
-using Ext.Unity3D.Cdn;
-using Ext;
 
 namespace com.quaretra.project.app.control.contents.model {
 

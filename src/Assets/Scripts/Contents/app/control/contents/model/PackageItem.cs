@@ -1,7 +1,5 @@
 using UnityEngine;
 using Ext.Unity3D.Cdn;
-using Ext;
-using Ext.Unity3D;
 
 namespace com.quaretra.project.app.control.contents.model {
 

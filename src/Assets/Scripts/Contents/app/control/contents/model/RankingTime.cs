@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.quaretra.project.app.control.common;
 using com.quaretra.project.client.model.account.based;
 using System;
 

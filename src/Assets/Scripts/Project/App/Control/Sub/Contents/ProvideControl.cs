@@ -8,12 +8,10 @@ using com.quaretra.project.app.view.sub;
 using com.quaretra.project.app.view.popup;
 using com.quaretra.project.app.view.scene;
 using com.quaretra.project.app.control.based;
-using com.quaretra.project.app.control.module;
 using com.quaretra.project.app.control.contents;
 using com.quaretra.project.client;
 using com.quaretra.project.client.model.type;
 using com.quaretra.project.client.model.account;
-using Ext.Unity3D.Animation;
 using Ext.Unity3D.Cdn;
 
 namespace com.quaretra.project.app.control.contents

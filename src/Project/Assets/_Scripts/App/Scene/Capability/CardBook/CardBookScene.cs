@@ -1,16 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Ext.Async.Promise;
-using Ext.Network.Tracking;
 using Ext.Unity3D;
-using Ext.Unity3D.Cdn.URLLoader.Response;
-using Ext.Unity3D.Cdn.WWWFile;
-using Ext.Utility;
-using Invoker;
-using Invoker.Http;
+using static Ext.Unity3D.Cdn.WWWFile;
 using com.quaretra.project.client.model;
 using com.quaretra.project.client.model.type;
-using com.quaretra.project.client.model.response;
 using com.quaretra.project.app.control;
 using com.quaretra.project.app.control.based;
 using com.quaretra.project.app.control.contents;

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Ext.Log;
 using Ext.String;
 using UnityEngine;
 using UnityEngine.UI;

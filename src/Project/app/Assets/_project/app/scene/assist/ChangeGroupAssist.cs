@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Ext.Log;
-using Ext.String;
 using Ext.Unity3D;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,4 @@
 using System;
-using Ext.Unity3D;
-using Ext.Unity3D.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -9,15 +9,8 @@ using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
 
 using Ext.Async;
-using Ext.Collection;
-using Ext.Unity3D.Cdn.Data;
-using Ext.Syntax;
 using Ext.String;
 using SEQ;
-using Ext.Time;
-using Ext;
-using com.quaretra.project.app.app;
-using com.quaretra.project.app.control.mission;
 
 using com.quaretra.project.app.view;
 using com.quaretra.project.app.view.scene;
@@ -34,16 +27,8 @@ using com.quaretra.project.client.model.account;
 using com.quaretra.project.client.model.type;
 using com.quaretra.project.client.model.asset.custom;
 using com.quaretra.project.client.operation;
-using com.quaretra.project.client.old;
 using Ext.Collection.AntiGC;
-using Ext.DateTime;
-using Ext.Random;
-using Ext.System;
 
-using Ext.Unity3D.Cdn.Resource;
-using Ext.Unity3D.Platform;
-using com.quaretra.project.common.util;
-using Ext.Async.Timer;
 
 
 namespace com.quaretra.project.app.scene

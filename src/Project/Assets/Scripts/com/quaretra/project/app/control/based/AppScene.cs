@@ -11,15 +11,10 @@ using com.quaretra.project.app.control;
 using com.quaretra.project.app.control.based;
 using com.quaretra.project.app.control.contents;
 using com.quaretra.project.app.control.contents.model;
-using com.quaretra.project.app.control.resource;
 using com.quaretra.project.app.util;
-using QuareTra.RhythmGame;
-using Ext.Collection;
 using Ext.Collection.AntiGC;
 using Ext.String;
-using Ext.Unity3D.Cdn.WWWFile;
-using Ext.Unity3D.Extension;
-using Ext.Unity3D.Sound;
+using static Ext.Unity3D.Cdn.WWWFile;
 
 namespace com.quaretra.project.app.scene
 {

@@ -4,7 +4,6 @@ using System;
 using Ext.Unity3D;
 using Ext.Unity3D.UI;
 using com.quaretra.project.app.control.contents;
-using Ext.Unity3D.Cdn;
 
 namespace com.quaretra.project.app.view.sub
 {

@@ -4,10 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Ext.Unity3D;
-using Ext.Unity3D.UI;
-using Ext.Unity3D.UI.Pool;
 using com.quaretra.project.app.control.contents;
-using Ext.Unity3D.Cdn;
 
 namespace com.quaretra.project.app.view.sub
 {

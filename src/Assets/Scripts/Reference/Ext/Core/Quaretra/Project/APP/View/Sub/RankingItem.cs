@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using Ext.String;
-using Ext.Unity3D;
 using Ext.Unity3D.UI;
 using Ext.Unity3D.Cdn;
 using com.quaretra.project.app.control.contents;

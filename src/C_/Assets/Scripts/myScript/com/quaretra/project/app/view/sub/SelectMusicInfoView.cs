@@ -1,5 +1,4 @@
 using Ext.String;
-using Ext.Unity3D.UI;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

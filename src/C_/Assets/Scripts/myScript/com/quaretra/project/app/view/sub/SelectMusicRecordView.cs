@@ -1,6 +1,4 @@
-using Ext.Debug;
 using Ext.String;
-using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
 using UnityEngine;
 using UnityEngine.UI;

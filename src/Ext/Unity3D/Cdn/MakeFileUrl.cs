@@ -1,0 +1,16 @@
+namespace Ext.Unity3D.Cdn
+{
+	/////////////////////////////////////////////////////////////////////////////
+	// MakeFileUrl: a local path as a url the loaders open
+	/////////////////////////////////////////////////////////////////////////////
+	public static class MakeFileUrl
+	{
+		public static string Rebuild(string path)
+		{
+			if (null == path || path.Contains("://"))
+				return path;
+
+			return "file://" + path;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Webview
+{
+	/// <summary> The view a webview shows its page in. </summary>
+	public interface IWebviewView
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace com.quaretra.project.app.view
+{
+	public interface IWaitable
+	{
+		bool IsDone { get; }
+	}
+}

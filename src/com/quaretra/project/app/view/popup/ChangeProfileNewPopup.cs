@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace com.quaretra.project.app.view.popup
+{
+	// Profile pictures grouped by artist: an artist header before each new artist, then its items.
+	public class ChangeProfileNewPopup : Popup
+	{
+		public class Params : Popup.Params
+		{
+			public int selectedIndex = -1;
+			public int itemCount;
+			// returns true when the item needs no artist header before it
+			public Func<Popup, int, GameObject, bool> createItemCallback;
+			public Action<Popup, int, GameObject> createArtistCallback;
+			public Action<Popup, int, GameObject> selectItemCallback;
+			public Action<Popup, int, GameObject> deselectItemCallback;
+			public Action<Popup, int, GameObject> profileClickedCallback;
+		}
+
+		#region SerializeField
+		[SerializeField] private GameObject item = null;
+		[SerializeField] private GameObject artist = null;
+		#endregion
+
+		private readonly List<GameObject> items = new List<GameObject>();
+		private readonly List<GameObject> artists = new List<GameObject>();
+
+		public int selectedIndex = -1;
+
+		protected override void OnBuild()
+		{
+			base.OnBuild();
+
+			var param = (Params)paramBuffer;
+			item.SetActive(false);
+			artist.SetActive(false);
+			for (int i = 0; i < param.itemCount; ++i)
+			{
+				var go = (GameObject)Instantiate(item, item.transform.parent);
+				go.SetActive(true);
+				items.Add(go);
+				bool skipArtist = param.createItemCallback == null || param.createItemCallback(this, i, go);
+				if (!skipArtist)
+				{
+					var header = (GameObject)Instantiate(artist, artist.transform.parent);
+					header.SetActive(true);
+					artists.Add(header);
+					header.transform.SetSiblingIndex(go.transform.GetSiblingIndex());
+					if (param.createArtistCallback != null)
+						param.createArtistCallback(this, i, header);
+				}
+			}
+			SetSelectedIndex(param.selectedIndex, false);
+		}
+
+		protected override void OnClose()
+		{
+			base.OnClose();
+
+			foreach (var go in items)
+				Destroy(go);
+			foreach (var go in artists)
+				Destroy(go);
+			items.Clear();
+			artists.Clear();
+		}
+
+		public void SetSelectedIndex(int index, bool notify)
+		{
+			var param = (Params)paramBuffer;
+			if (0 <= selectedIndex && selectedIndex < items.Count && param.deselectItemCallback != null)
+				param.deselectItemCallback(this, selectedIndex, items[selectedIndex]);
+			selectedIndex = index;
+			if (0 <= selectedIndex && selectedIndex < items.Count && param.selectItemCallback != null)
+				param.selectItemCallback(this, selectedIndex, items[selectedIndex]);
+			if (notify && 0 <= selectedIndex && selectedIndex < items.Count && param.profileClickedCallback != null)
+				param.profileClickedCallback(this, selectedIndex, items[selectedIndex]);
+		}
+
+		// Called by an item's button with the item itself.
+		public void OnClickItem(GameObject go)
+		{
+			int index = items.IndexOf(go);
+			var param = (Params)paramBuffer;
+			if (index >= 0 && param.profileClickedCallback != null)
+				param.profileClickedCallback(this, index, go);
+		}
+	}
+}

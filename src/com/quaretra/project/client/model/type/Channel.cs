@@ -1,0 +1,8 @@
+namespace com.quaretra.project.client.model.type {
+	//
+	// Store Channel
+	//
+	public enum Channel : int {
+		ANDROID,
+	}
+}

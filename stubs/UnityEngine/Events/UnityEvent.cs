@@ -1,0 +1,62 @@
+// Stand-in for the Unity engine: UnityEngine.Events (UnityAction, UnityEvent with runtime listeners).
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+	public abstract class UnityEventBase
+	{
+		internal readonly List<object> listeners = new List<object>();
+
+		public void RemoveAllListeners()
+		{
+			listeners.Clear();
+		}
+
+		public int GetPersistentEventCount()
+		{
+			return 0;
+		}
+	}
+
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call)
+		{
+			listeners.Add(call);
+		}
+
+		public void RemoveListener(UnityAction call)
+		{
+			listeners.Remove(call);
+		}
+
+		public void Invoke()
+		{
+			foreach (object l in listeners.ToArray()) ((UnityAction)l)();
+		}
+	}
+
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call)
+		{
+			listeners.Add(call);
+		}
+
+		public void RemoveListener(UnityAction<T0> call)
+		{
+			listeners.Remove(call);
+		}
+
+		public void Invoke(T0 arg0)
+		{
+			foreach (object l in listeners.ToArray()) ((UnityAction<T0>)l)(arg0);
+		}
+	}
+}
