@@ -192,7 +192,7 @@ namespace com.quaretra.project.app.scene
 			}
 			else
 			{
-				language = (LocaleControl.LanguageBuiltInType == LocaleControl.LANGUAGE_BUILTIN.Korean) ? "kr" : "en";
+				language = (LocaleControl.LanguageBuiltInType == com.quaretra.project.client.model.type.Language.koKR) ? "kr" : "en";
 			}
 
 			var sb = new StringBuilder ();

@@ -7,6 +7,8 @@ namespace Ext.Async
 	/////////////////////////////////////////////////////////////////////////////
 	public class CancellableSignal
 	{
+		public delegate bool BooleanFunction();
+
 		Func<bool> isCanceled;
 		object tag;
 		int depth;

@@ -155,6 +155,11 @@ namespace Ext.Unity3D
 		#endregion
 
 		#region Graphic
+		public static void MakePixelPerfect(this Graphic g)
+		{
+			g.SetNativeSize();
+		}
+
 		public static void SetAlpha(this Graphic g, float alpha)
 		{
 			Color c = g.color;

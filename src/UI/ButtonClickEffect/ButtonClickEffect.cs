@@ -3,6 +3,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using com.quaretra.project;
 
 public class ButtonClickEffect: ManagedComponent, IPointerClickHandler {
 	[SerializeField] Image effectImage = null;

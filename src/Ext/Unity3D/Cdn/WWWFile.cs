@@ -2,8 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using UnityEngine;
+using com.quaretra.project.app.control;
 
 namespace Ext.Unity3D.Cdn
 {
@@ -91,8 +93,12 @@ namespace Ext.Unity3D.Cdn
 			internal Location location;
 			internal bool fromFile;
 			internal bool useRam;
-			internal int priority;
+			internal uint priority;
 			internal int refCount;
+			public int RefCount
+			{
+				get { return refCount; }
+			}
 			internal List<KeyValuePair<Result, OnResultCallback>> callbacks = new List<KeyValuePair<Result, OnResultCallback>>();
 			internal IEnumerator task;
 			Texture2D texture;
@@ -178,6 +184,27 @@ namespace Ext.Unity3D.Cdn
 
 			public int CommitCount { get; internal set; }
 			public long WeightCurrent { get; internal set; }
+
+			public int Capacity
+			{
+				get { return WWWFile.Capacity; }
+			}
+
+			public long WeightCapacity
+			{
+				get { return MemoryCapacity; }
+			}
+
+			// data in use, and data kept only as cache
+			public IEnumerable<KeyValuePair<string, Value>> Foreground
+			{
+				get { return map.Where(pair => 0 < pair.Value.refCount); }
+			}
+
+			public IEnumerable<Value> Background
+			{
+				get { return map.Values.Where(value => 0 >= value.refCount); }
+			}
 
 			internal Value Find(string key)
 			{
@@ -410,12 +437,12 @@ namespace Ext.Unity3D.Cdn
 		#endregion
 
 		#region Load
-		public static Result LoadFrom_File(TYPE type, string filePath, string version, int priority, ORDER order, OnResultCallback callback)
+		public static Result LoadFrom_File(TYPE type, string filePath, string version, uint priority, ORDER order, OnResultCallback callback)
 		{
 			return Load(type, null, filePath, version, null, priority, order, false, false, callback);
 		}
 
-		public static Result LoadFrom_Location(TYPE type, Location location, int priority, ORDER order, OnResultCallback callback)
+		public static Result LoadFrom_Location(TYPE type, Location location, uint priority, ORDER order, OnResultCallback callback)
 		{
 			return Load(type, location.Url, null, null, location, priority, order, false, false, callback);
 		}
@@ -425,7 +452,7 @@ namespace Ext.Unity3D.Cdn
 			return Load(type, location.Url, null, null, location, 0, ORDER.MERGE, UseRam(options), true, null);
 		}
 
-		public static Result LoadFrom_File_or_Location(TYPE type, string filePath, string version, Location location, int priority, ORDER order, OnResultCallback callback)
+		public static Result LoadFrom_File_or_Location(TYPE type, string filePath, string version, Location location, uint priority, ORDER order, OnResultCallback callback)
 		{
 			return Load(type, location.Url, filePath, version, location, priority, order, false, false, callback);
 		}
@@ -445,7 +472,7 @@ namespace Ext.Unity3D.Cdn
 			return 0 != (options & (uint)OPTION.USE_RAM_CACHE);
 		}
 
-		static Result Load(TYPE type, string url, string filePath, string version, Location location, int priority, ORDER order, bool useRam, bool solo, OnResultCallback callback)
+		static Result Load(TYPE type, string url, string filePath, string version, Location location, uint priority, ORDER order, bool useRam, bool solo, OnResultCallback callback)
 		{
 			var value = new Value { type = type, Url = url, FilePath = filePath, version = version, location = location, priority = priority, fromFile = !string.IsNullOrEmpty(filePath), useRam = useRam || ORDER.CHECK_FIRST_RAM_DATA == order };
 			string key = value.Key;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using com.quaretra.project;
 using UnityEngine.UI;
 using Ext.Async;
 

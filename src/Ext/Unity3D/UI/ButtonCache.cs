@@ -30,6 +30,11 @@ namespace Ext.Unity3D.UI
 			get { return label; }
 		}
 
+		public RectTransform rectTransform
+		{
+			get { return (RectTransform)transform; }
+		}
+
 		public Image PriceBox
 		{
 			get { return priceBox; }
@@ -37,6 +42,7 @@ namespace Ext.Unity3D.UI
 
 		public string Text
 		{
+			get { return label.text; }
 			set { label.text = value; }
 		}
 

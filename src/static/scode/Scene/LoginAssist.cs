@@ -177,7 +177,7 @@ namespace com.quaretra.project.app.scene {
 
 				return true;
 			};
-			p.isKorean = (LocaleControl.LanguageBuiltInType == Language.Built_In.Korean);
+			p.isKorean = (LocaleControl.LanguageBuiltInType == Language.koKR);
 			p.onClickedForgotPwHandler = OnClickedForgotPassword;
 
 			ViewControl.OpenPopup ("Custom/Popup_Login", p, (Popup pop, Popup.Result btn) => {

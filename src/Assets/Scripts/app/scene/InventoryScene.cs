@@ -177,7 +177,7 @@ namespace com.quaretra.project.app.scene {
 		//------------------------------------------------------
 		protected override void OnOpen () {
 			// 뒤로가기 가능한 상태 설정
-			Capabilities.Add("topView");
+			Capabilities.Add("topView", null);
 			
 			// BGM 재생
 			BgmPlayer.PlaySingle(AssetControl.BGM_INVENTORY , true , 0.7f , true);

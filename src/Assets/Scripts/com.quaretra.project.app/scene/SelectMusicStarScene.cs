@@ -193,7 +193,7 @@ namespace com.quaretra.project.app.scene
                 }
                 else
                 {
-                    switch(GameControl.PlayMode)
+                    switch((PlayMode)GameControl.PlayMode)
                     {
                         case PlayMode.OneSong:      break;
                         case PlayMode.Tutorial:     headphoneUse = TutorialControl.IsCompleted ? 1 : 0;     break;

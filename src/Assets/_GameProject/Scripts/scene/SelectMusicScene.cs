@@ -60,9 +60,9 @@ namespace com.quaretra.project.app.scene
         {
             Capabilities.Add("topView", null);
             preview = new MusicPreviewAssist();
-            SFXSelectFastest = Ext.Unity3D.SoundFx.Optimize(AssetControl.SOUND_SELECT, false);
-            SFXOpenFastest = Ext.Unity3D.SoundFx.Optimize(AssetControl.SOUND_SELECT, false);
-            SFXCloseFastest = Ext.Unity3D.SoundFx.Optimize(AssetControl.SOUND_UNEQUIP, false);
+            SFXSelectFastest = SoundFx.Optimize(AssetControl.SOUND_SELECT, false);
+            SFXOpenFastest = SoundFx.Optimize(AssetControl.SOUND_SELECT, false);
+            SFXCloseFastest = SoundFx.Optimize(AssetControl.SOUND_UNEQUIP, false);
 
             Ext.Event.BroadcastTunnel<string, object[]>.Add("com.quaretra.account.user.profile", OnUpdateUserInfo);
             Ext.Event.BroadcastTunnel<string, object[]>.Add("com.quaretra.account.user.nickname", OnUpdateUserInfo);

@@ -600,6 +600,7 @@ namespace com.quaretra.project.app.control.contents {
 			Superstar,	// スーパースターリーグ
 		}
 		public static LEAGUE_TYPE LeagueMode { get; set; }
+		public enum LEAGUE_CLASS_TYPE { SuperMaster = 1 }	// LeagueWeeklyClass: 0 is the top class; 1 picked for SuperMaster
 
 		public static bool IsSuperstarLeague {
 			get {

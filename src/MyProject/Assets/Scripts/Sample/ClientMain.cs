@@ -7,6 +7,7 @@ using com.quaretra.project.client;
 using com.quaretra.project.client.command;
 using com.quaretra.project.client.model;
 using com.quaretra.project.client.model.type;
+using com.quaretra.project;
 
 public class ClientMain : MonoBehaviour
 {
@@ -128,9 +129,9 @@ public class ClientMain : MonoBehaviour
 	private string newAccountCode { get { return PlayerPrefs.GetString("ClientMain.newAccountCode", "0"); } set { PlayerPrefs.SetString("ClientMain.newAccountCode", value); } }
 	private string newLoginAccessToken { get { return PlayerPrefs.GetString("ClientMain.newLoginAccessToken", "0"); } set { PlayerPrefs.SetString("ClientMain.newLoginAccessToken", value); } }
 	private string nickname { get { return PlayerPrefs.GetString("ClientMain.nickname", "TestUser001"); } set { PlayerPrefs.SetString("ClientMain.nickname", value); } }
-	private Language language { get { return (Language)PlayerPrefs.GetInt("ClientMain.language", (int)Language.KOREAN); } set { PlayerPrefs.SetInt("ClientMain.language", (int)value); } }
+	private Language language { get { return (Language)PlayerPrefs.GetInt("ClientMain.language", (int)Language.koKR); } set { PlayerPrefs.SetInt("ClientMain.language", (int)value); } }
 	private long authObjectId { get { return Int64.Parse(PlayerPrefs.GetString("ClientMain.authObjectId", "0")); } set { PlayerPrefs.SetString("ClientMain.authObjectId", value.ToString()); } }
-	private Language changeLanguage { get { return (Language)PlayerPrefs.GetInt("ClientMain.changeLanguage", (int)Language.KOREAN); } set { PlayerPrefs.SetInt("ClientMain.changeLanguage", (int)value); } }
+	private Language changeLanguage { get { return (Language)PlayerPrefs.GetInt("ClientMain.changeLanguage", (int)Language.koKR); } set { PlayerPrefs.SetInt("ClientMain.changeLanguage", (int)value); } }
 	private short artistCode { get { return (short)PlayerPrefs.GetInt("ClientMain.artistCode", (int)0); } set { PlayerPrefs.SetInt("ClientMain.artistCode", (int)value); } }
 	private string newNickname { get { return PlayerPrefs.GetString("ClientMain.newName", string.Empty); } set { PlayerPrefs.SetString("ClientMain.newName", value); } }
 	private long searchUserObjectID { get { return Int64.Parse(PlayerPrefs.GetString("ClientMain.searchUserObjectID", "0")); } set { PlayerPrefs.SetString("ClientMain.searchUserObjectID", value.ToString()); } }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Ext.Unity3D.UI;
 
 namespace com.quaretra.project.app.view.popup {
     public class LanguagePopup : Popup {

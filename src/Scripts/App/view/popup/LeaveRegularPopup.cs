@@ -64,6 +64,8 @@ namespace com.quaretra.project.app.view.popup
                 return base.OnClickOverride(go);
         }
 
+        public enum Step { Warning = 1, UserAuth = 2 }
+
         public void ShowStep(int step) {
             this.step = step;
             BtnOkEnable = 1 == this.step;

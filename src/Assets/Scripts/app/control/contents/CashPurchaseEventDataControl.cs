@@ -136,7 +136,7 @@ namespace com.quaretra.project.app.control.contents
                 get
                 {
                     string downloadUri = AssetPathControl.ConvertImageURL(model.productImage, LocaleControl.LanguageBuiltInType.ToString());
-                    if (LocaleControl.LanguageBuiltInType == Language.KO)
+                    if (LocaleControl.LanguageBuiltInType == Language.koKR)
                     {
                         if (this.productImagePathKo == null)
                         {

@@ -1,5 +1,4 @@
 using System;
-using Ext.Unity.Util;
 using System.Collections.Generic;
 using com.quaretra.project.client.model.asset;
 using com.quaretra.project.client.storage;
@@ -7,6 +6,8 @@ using com.quaretra.project.client.storage;
 namespace com.quaretra.project.app.control.contents {
     public class ProfileControl {
         private const string CLASSNAME = "ProfileControl";
+		public static class TYPE { public const short NORMAL = 0, EVENT = 1; }
+		public static class ProfileEVENT_TYPE { public const short TYPE_NORMAL = 0, TYPE_PERIOD = 1; }
 		
         #region state
 		public static Boolean IsOpened { get; private set; }

@@ -1,5 +1,4 @@
 using System;
-using Ext.Unity.Util;
 using System.Collections.Generic;
 using com.quaretra.project.client.model.asset;
 using com.quaretra.project.client.storage;

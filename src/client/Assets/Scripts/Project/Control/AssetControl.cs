@@ -1797,7 +1797,7 @@ namespace com.quaretra.project.app.control {
             waiter.Start ();
         }
 
-        public static void AddPathSafe (List<DownloadPath> list, DownloadPath path) {
+        public static void AddPathSafe (this List<DownloadPath> list, DownloadPath path) {
             if (null != list && null != path) {
                 list.Add (path);
             }

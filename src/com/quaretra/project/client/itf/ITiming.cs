@@ -5,5 +5,8 @@ namespace com.quaretra.project.client.itf
     /// </summary>
     public interface ITiming
     {
+        long? timeStartAt { get; set; }
+
+        long? timeEndAt { get; set; }
     }
 }

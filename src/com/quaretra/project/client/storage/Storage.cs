@@ -114,6 +114,11 @@ namespace com.quaretra.project.client.storage
             }
         }
 
+        public static bool Contains(K key)
+        {
+            return map.ContainsKey(key);
+        }
+
         public static V Find(K key)
         {
             System.Collections.Generic.LinkedListNode<KeyValuePair<K, V>> node;

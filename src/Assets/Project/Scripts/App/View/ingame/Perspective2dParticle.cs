@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Ext.Collection.AntiGC;
+using com.quaretra.project.ngui;
 
 namespace com.quaretra.project.app.view.ingame
 {

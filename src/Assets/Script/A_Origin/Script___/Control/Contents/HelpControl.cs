@@ -103,7 +103,10 @@ namespace com.quaretra.project.app.control.contents
             Etc,
 
             StarLeague,
-            StarMusic
+            StarMusic,
+
+            Lobby,
+            LobbySuperstar
         }
 
         public class Data

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using com.quaretra.project;
 
 namespace Ext.Unity3D.UI {
   public class ButtonToggle : com.quaretra.project.app.view.View {

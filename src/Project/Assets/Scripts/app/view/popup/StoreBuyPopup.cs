@@ -5,6 +5,7 @@ namespace com.quaretra.project.app.view.popup
 	using UnityEngine;
 	using UnityEngine.UI;
 	using com.quaretra.project.app.view.sub;
+	using Ext.Unity3D.UI;
 
 	public class StoreBuyPopup : Popup
 	{

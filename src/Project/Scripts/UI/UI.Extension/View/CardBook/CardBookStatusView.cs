@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Ext.Unity3D.UI;
+using Ext.Unity3D;
 
 namespace com.quaretra.project.app.view.sub
 {

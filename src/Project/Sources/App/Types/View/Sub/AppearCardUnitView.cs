@@ -2,6 +2,7 @@ namespace com.quaretra.project.app.view.sub
 {
 	using UnityEngine;
 	using Ext.Unity3D.UI;
+	using Ext.Unity3D;
 
     public class AppearCardUnitView : View
 	{

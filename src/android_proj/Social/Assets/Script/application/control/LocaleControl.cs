@@ -110,6 +110,8 @@ namespace com.quaretra.project.app.control
             }
         }
 
+        public static class LanguageBuiltInTypes { public const Language KO = Language.koKR; }
+
         public static Language LanguageBuiltInType
         {
             get

@@ -1,7 +1,7 @@
 namespace com.quaretra.project.app.control.contents
 {
 	/// <summary> Codes of the CommonData table (CommonControl.GetValue). </summary>
-	public enum CommonCodes : short
+	public enum CommonCodes
 	{
 		STARLEAGUE_PLAY_FREE_COUNT = 1,
 		STARLEAGUE_PLAY_FEE_COST_NUMBER = 2,

@@ -95,7 +95,7 @@ namespace com.quaretra.project.app.view.sub
 			this.scroller.ReloadData();
 
 			// league mode.
-			if(GameControl.LeagueMode == GameControl.LeagueModeUsing.Class) {
+			if(GameControl.LeagueMode == GameControl.LEAGUE_TYPE.Weekly) {
 				this.leagueClass.gameObject.SetActive(true);
 				this.LeagueStarClass.gameObject.SetActive(false);
 			}

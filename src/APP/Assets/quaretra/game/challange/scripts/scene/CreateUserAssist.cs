@@ -45,7 +45,7 @@ namespace com.quaretra.project.app.scene
             popupParams.message = LocaleControl.GetString(GameString.ID.UI_20103001);
             popupParams.btnOkText = LocaleControl.GetString(GameString.ID.UI_20104001);
 
-            ViewControl.OpenPopup<Popup>("System/Popup_Notice_1Btn", popupParams,
+            ViewControl.OpenPopup("System/Popup_Notice_1Btn", popupParams,
             (Popup pop, Popup.Result btn) =>
             {
                 if (btn.isOk == false)
@@ -144,7 +144,7 @@ namespace com.quaretra.project.app.scene
                 return false;
             };
 
-            ViewControl.OpenPopup<InputPopup>("System/Popup_Input_1Btn", popupParams,
+            ViewControl.OpenPopup("System/Popup_Input_1Btn", popupParams,
             (Popup pop, Popup.Result btn) =>
             {
                 Complete(btn.isOk);
@@ -172,7 +172,7 @@ namespace com.quaretra.project.app.scene
 
             inputPopup.Hide();
 
-            ViewControl.OpenPopup<Popup>("System/Popup_Confirm_2Btn", popupParams,
+            ViewControl.OpenPopup("System/Popup_Confirm_2Btn", popupParams,
             (Popup pop, Popup.Result btn) =>
             {
                 if (btn.isOk == false)
@@ -299,7 +299,7 @@ namespace com.quaretra.project.app.scene
             popupParams.message = string.Format("{0} {1}", nickname, LocaleControl.GetString(GameString.ID.UI_12420302));
             popupParams.btnOkText = LocaleControl.GetString(GameString.ID.UI_12420401);
 
-            ViewControl.OpenPopup<Popup>("System/Popup_Notice_1Btn", popupParams,
+            ViewControl.OpenPopup("System/Popup_Notice_1Btn", popupParams,
             (Popup pop, Popup.Result btn) =>
             {
                 if (callback != null) callback(false);
@@ -315,7 +315,7 @@ namespace com.quaretra.project.app.scene
             popupParams.message = LocaleControl.GetString(GameString.ID.UI_12420301);
             popupParams.btnOkText = LocaleControl.GetString(GameString.ID.UI_12420401);
 
-            ViewControl.OpenPopup<Popup>("System/Popup_Notice_1Btn", popupParams,
+            ViewControl.OpenPopup("System/Popup_Notice_1Btn", popupParams,
             (Popup pop, Popup.Result btn) =>
             {
                 if (callback != null) callback(false);
@@ -331,7 +331,7 @@ namespace com.quaretra.project.app.scene
             popupParams.message = LocaleControl.GetString(GameString.ID.UI_11031301);
             popupParams.btnOkText = LocaleControl.GetString(GameString.ID.UI_12420401);
 
-            ViewControl.OpenPopup<Popup>("System/Popup_Notice_1Btn", popupParams,
+            ViewControl.OpenPopup("System/Popup_Notice_1Btn", popupParams,
             (Popup pop, Popup.Result btn) =>
             {
                 if (callback != null) callback(false);
@@ -348,7 +348,7 @@ namespace com.quaretra.project.app.scene
             popupParams.btnOkText = LocaleControl.GetString(GameString.ID.UI_11080403);
             popupParams.btnCancelText = LocaleControl.GetString(GameString.ID.UI_11080402);
 
-            ViewControl.OpenPopup<Popup>("System/Popup_Notice_2Btn", popupParams,
+            ViewControl.OpenPopup("System/Popup_Notice_2Btn", popupParams,
             (Popup pop, Popup.Result btn) =>
             {
                 if (callback != null) callback(btn.isOk);
@@ -364,7 +364,7 @@ namespace com.quaretra.project.app.scene
             popupParams.message = LocaleControl.GetString(GameString.ID.UI_11080301);
             popupParams.btnOkText = LocaleControl.GetString(GameString.ID.UI_12420401);
 
-            ViewControl.OpenPopup<Popup>("System/Popup_Notice_1Btn", popupParams,
+            ViewControl.OpenPopup("System/Popup_Notice_1Btn", popupParams,
             (Popup pop, Popup.Result btn) =>
             {
                 if (callback != null) callback(false);

@@ -216,7 +216,7 @@ namespace com.quaretra.project.app.control.contents
                 ProvideControl.Data provide = provideList[ i ];
                 if( provide == null ) continue;
                 if( !string.IsNullOrEmpty( tag ) && tag != provide.Tag ) continue;
-                List<InventoryControl.CardItem> cardItemList = ProvideControl.CollectCards( provide );
+                InventoryControl.CardItem[] cardItemList = ProvideControl.CollectCards( provide );
                 foreach( InventoryControl.CardItem cardItem in cardItemList )
                 {
                     if( cardItem == null ) continue;
@@ -234,7 +234,7 @@ namespace com.quaretra.project.app.control.contents
                 return;
             }
             Dictionary<Int16, InventoryControl.CardItem> cardItemMap = new Dictionary<Int16, InventoryControl.CardItem>();
-            List<InventoryControl.CardItem> cardItemList = ProvideControl.CollectCards( provide );
+            InventoryControl.CardItem[] cardItemList = ProvideControl.CollectCards( provide );
             foreach( InventoryControl.CardItem cardItem in cardItemList )
             {
                 if( cardItem == null ) continue;

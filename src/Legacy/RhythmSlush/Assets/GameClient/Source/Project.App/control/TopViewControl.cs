@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using Ext.Unity3D;
 using com.quaretra.project.app.view;
 using com.quaretra.project.app.view.sub;
 using com.quaretra.project.app.view.popup;

@@ -1,7 +1,7 @@
 namespace com.quaretra.project.app.view.scene.based
 {
-	public enum THEME_TYPE
+	public static class THEME_TYPE
 	{
-		DEFAULT = 0,
+		public const short DEFAULT = 0;
 	}
 }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using com.quaretra.project.app.view.sub;
+using Ext.Unity3D;
 
 namespace com.quaretra.project.app.view.popup
 {

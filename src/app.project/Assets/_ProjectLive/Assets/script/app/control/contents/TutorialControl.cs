@@ -13,7 +13,6 @@ using view = global::com.quaretra.project.app.view;
 using based = global::com.quaretra.project.app.control.based;
 using control = global::com.quaretra.project.app.control;
 using contents = global::com.quaretra.project.app.control.contents;
-using yrd = global::com.quaretra.project.app.model;
 
 namespace com.quaretra.project.app.control.contents
 {

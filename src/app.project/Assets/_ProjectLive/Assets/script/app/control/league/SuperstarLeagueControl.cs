@@ -4,8 +4,6 @@ using network = global::com.quaretra.project.client.Client;
 using client = global::com.quaretra.project.client;
 using model = global::com.quaretra.project.client.model;
 using account = global::com.quaretra.project.client.model.account;
-using battle = global::com.quaretra.project.client.model.battle;
-using League = global::com.quaretra.project.client.model.League;
 using type = global::com.quaretra.project.client.model.type;
 using command = global::com.quaretra.project.client.command;
 using app = global::com.quaretra.project.app;
@@ -13,7 +11,6 @@ using view = global::com.quaretra.project.app.view;
 using based = global::com.quaretra.project.app.control.based;
 using control = global::com.quaretra.project.app.control;
 using contents = global::com.quaretra.project.app.control.contents;
-using yrd = global::com.quaretra.project.app.model;
 
 namespace com.quaretra.project.app.control.contents
 {
@@ -428,7 +425,7 @@ namespace com.quaretra.project.app.control.contents
 			{
 				this.model = model ;
 
-				RewardList = new collection.List<control.ProvideControl.Data>() ;
+				RewardList = new collection.List<contents.ProvideControl.Data>() ;
 
 				if( model.reward != null )
 					for( int i = 0; i < model.reward.Length; ++i )
@@ -454,7 +451,7 @@ namespace com.quaretra.project.app.control.contents
 
 			public account.LeaderCard LeaderCard { get { return model.leaderCard ; } }
 
-			public collection.List<control.ProvideControl.Data> RewardList { get; private set; }
+			public collection.List<contents.ProvideControl.Data> RewardList { get; private set; }
 
 			#endregion
 

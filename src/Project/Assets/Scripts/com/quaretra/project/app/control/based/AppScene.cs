@@ -180,10 +180,10 @@ namespace com.quaretra.project.app.scene
 			ResultControl.ClearNoteList();
 			
 			FastArray<ResultControl.Note> list = ResultControl.NoteList;
-			list[(int)ResultControl.TYPE.SPerfect].Count = rs.SPerfectCount;
-			list[(int)ResultControl.TYPE.Perfect].Count = rs.PerfectCount;
-			list[(int)ResultControl.TYPE.Good].Count = rs.GoodCount;
-			list[(int)ResultControl.TYPE.Miss].Count = rs.MissCount;
+			list[(int)ResultControl.NOTE_TYPE.SuperPerfect].Count = rs.SPerfectCount;
+			list[(int)ResultControl.NOTE_TYPE.Perfect].Count = rs.PerfectCount;
+			list[(int)ResultControl.NOTE_TYPE.Good].Count = rs.GoodCount;
+			list[(int)ResultControl.NOTE_TYPE.Miss].Count = rs.MissCount;
 			
 			//내림차순 정렬
 			list.Sort(delegate(ResultControl.Note l, ResultControl.Note r) {

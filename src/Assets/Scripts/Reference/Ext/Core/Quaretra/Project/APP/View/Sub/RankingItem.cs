@@ -193,7 +193,11 @@ namespace com.quaretra.project.app.view.sub
       My,
       Promote,
       Degrade,
-      None
+      None,
+      Player,
+      Ranker,
+      Normal,
+      Me
     }
   }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-namespace Ext.Unity3D.Cdn
+using Ext.Unity3D.Cdn;
+
+namespace com.quaretra.project.app.view.modal
 {
 	/////////////////////////////////////////////////////////////////////////////
 	// WWWFileWaiting: waits for a group of WWWFile loads

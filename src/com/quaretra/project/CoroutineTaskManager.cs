@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 
-namespace Ext.Unity3D
+namespace com.quaretra.project
 {
 	/////////////////////////////////////////////////////////////////////////////
 	// CoroutineTaskManager: runs coroutines on a hidden object that lives across scenes

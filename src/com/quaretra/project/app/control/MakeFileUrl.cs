@@ -1,4 +1,4 @@
-namespace Ext.Unity3D.Cdn
+namespace com.quaretra.project.app.control
 {
 	/////////////////////////////////////////////////////////////////////////////
 	// MakeFileUrl: a local path as a url the loaders open

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Ext.Unity3D.Cdn
+namespace com.quaretra.project.app.control
 {
 	/////////////////////////////////////////////////////////////////////////////
 	// UnityPath: the writable folders of the application
