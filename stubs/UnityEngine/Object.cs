@@ -76,6 +76,17 @@ namespace UnityEngine
 			go.dontDestroyOnLoad = true;
 		}
 
+		// The components of type T on active objects, as Unity's FindObjectsOfType (for the host).
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			List<T> found = new List<T>();
+			foreach (GameObject go in PlayerLoop.objects)
+				if (IsAlive(go) && go.activeInHierarchy)
+					foreach (Component c in go.components)
+						if (c is T && IsAlive(c)) found.Add((T)(Object)c);
+			return found.ToArray();
+		}
+
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return (T)Instantiate((Object)original);

@@ -12,6 +12,8 @@ namespace UnityEngine.EventSystems
 	public class EventSystem : UIBehaviour
 	{
 		public static EventSystem current { get; set; }
+
+		public int pixelDragThreshold { get; set; } = 5;
 	}
 
 	public class BaseEventData

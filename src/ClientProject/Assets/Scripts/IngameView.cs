@@ -49,7 +49,14 @@ namespace com.quaretra.project.app.view.scene
 			Lobby,
 			Retry,
 			DeprecatedInterface_SendLeague,
-			DeprecatedInterface_ClearTutorial
+			DeprecatedInterface_ClearTutorial,
+			DEPRECATED_INTERFACE_TUTORIAL_NEXT = DeprecatedInterface_SendLeague,
+			DEPRECATED_INTERFACE_TUTORIAL_NEXT2 = DeprecatedInterface_ClearTutorial,
+			USER_WIN = Clear,
+			USER_LOSE1 = Leave,
+			USER_LOSE2 = Gameover,
+			USER_LOSE3 = Lobby,
+			USER_LOSE4 = Retry
 		}
 
 		public enum FEVER
@@ -279,9 +286,9 @@ namespace com.quaretra.project.app.view.scene
 		[HideInInspector]
 		public float AudioStartSec = 0;
 		[HideInInspector]
-		public SEQ.SEQInfo SequenceInfo = null;
+		public SEQ.SEQInfo SequenceInfo;
 		[HideInInspector]
-		public SEQ.SEQTempo Tempo = null;
+		public SEQ.SEQTempo Tempo;
 		[HideInInspector]
 		public int ViewDuration = 0;
 		[HideInInspector]
@@ -2310,7 +2317,8 @@ namespace com.quaretra.project.app.view.scene
 				Use,
 				Lost,
 				End,
-				UseOnetime
+				UseOnetime,
+				Pressing = Idle	// IngameRenderer fades out the lanes in Pressing/End/Lost: the lanes not pressed
 			}
 
 			public TRACK_STATE State;

@@ -10,9 +10,9 @@ namespace Ext.Collection.AntiGC
 	{
 		LinkedList<T> list = new LinkedList<T>();
 		LinkedList<T> cache = new LinkedList<T>();
-		Func<T> allocate;
+		Func<CachedPool<T>, T> allocate;
 
-		public CachedPool(int capacity, Func<T> allocate)
+		public CachedPool(int capacity, Func<CachedPool<T>, T> allocate)
 		{
 			this.allocate = allocate;
 			Reserve(capacity);
@@ -42,13 +42,13 @@ namespace Ext.Collection.AntiGC
 		public void Reserve(int capacity)
 		{
 			while (Capacity < capacity)
-				cache.AddLast(allocate());
+				cache.AddLast(allocate(this));
 		}
 
 		public LinkedListNode<T> AllocLast()
 		{
 			if (0 == cache.Count)
-				cache.AddLast(allocate());
+				cache.AddLast(allocate(this));
 
 			var node = cache.First;
 			cache.RemoveFirst();

@@ -57,6 +57,12 @@ namespace com.quaretra.project.app.view
 			}
 		}
 
+		/// <summary> Ends the wait as if its time were over (the callback after the time still runs). </summary>
+		public static void Complete(Data data)
+		{
+			data.Elapsed = data.Length;
+		}
+
 		static Data Begin(float time, bool isLock)
 		{
 			Data data = new Data();

@@ -672,7 +672,7 @@ namespace com.quaretra.project.app.view.ingame
 			}
 			if(note.IsLongNote)
 			{
-				if(note.LongInfo.IsMiss && (note.Judge == Note.JUDGEMENT.MISS || note.Judge == Note.JUDGEMENT.None)){ noteCache.color = DarkGray; }
+				if(note.LongInfo.IsMiss && (note.Judge == Note.JUDGEMENT.Miss || note.Judge == Note.JUDGEMENT.None)){ noteCache.color = DarkGray; }
 				else{ noteCache.color = Color.white; }
 			}else{
 				noteCache.color = Color.white;

@@ -284,7 +284,7 @@ namespace com.quaretra.project.app.scene
 
                     case API_RESULT.NotLogin:
                     default:
-                        ApiExceptControl.Except(result);
+                        ApiExceptControl.Except((int)result);
                         break;
                 }
             });

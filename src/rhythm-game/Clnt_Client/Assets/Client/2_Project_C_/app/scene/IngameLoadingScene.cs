@@ -443,8 +443,8 @@ namespace com.quaretra.project.app.scene
 		                                            {
 		                                                icon        = localeData.Icon,
 		                                                title       = localeData.Title,
-		                                                message     = localeData.GetMessage(),
-		                                                btnOkText   = localeData.GetButton()
+		                                                message     = localeData.GetMessage(0),
+		                                                btnOkText   = localeData.GetButton(0)
 		                                            };
 		                                            ViewControl.OpenNoticePopup(p, pop => {
 		                                                SystemControl.Reset();

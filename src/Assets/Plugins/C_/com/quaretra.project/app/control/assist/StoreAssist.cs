@@ -924,7 +924,7 @@ namespace com.quaretra.project.app.scene {
                                                                                                    popup.Show();
                                                                                                }
                                                                                            });
-                                              }, isCard: isCard, isIAP: true);
+                                              }, isCard: isCard, isStore: true);
             return;
         }
 
@@ -944,7 +944,7 @@ namespace com.quaretra.project.app.scene {
                                                                          }
                                                                          storePopup.Show();
                                                                      });
-                                              }, isCard: isCard, isIAP: true);
+                                              }, isCard: isCard, isStore: true);
             return;
         }
 
@@ -968,7 +968,7 @@ namespace com.quaretra.project.app.scene {
                                                                              }
                                                                          });
                                                   }
-                                              }, isCard: false, isIAP: true);
+                                              }, isCard: false, isStore: true);
             return;
         }
 

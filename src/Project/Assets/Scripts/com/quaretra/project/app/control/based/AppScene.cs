@@ -11,6 +11,7 @@ using com.quaretra.project.app.control;
 using com.quaretra.project.app.control.based;
 using com.quaretra.project.app.control.contents;
 using com.quaretra.project.app.control.contents.model;
+using com.quaretra.project.app.control.resource;
 using com.quaretra.project.app.util;
 using Ext.Collection.AntiGC;
 using Ext.String;
@@ -563,7 +564,7 @@ namespace com.quaretra.project.app.scene
 				SoundFx.Play(AssetControl.SOUND_EXCELLENT);
 			}
 			
-			ResultScoreView.StageType type = isMissionFailed ? ResultScoreView.StageType.Fail : ResultScoreView.StageType.Success;
+			ResultScoreView.StageType type = isMissionFailed ? ResultScoreView.StageType.FAILED : ResultScoreView.StageType.CLEARED;
 			sceneView.ScoreView.SetSuccess(type);
 			
 			//스테이트 진행용 딜레이를 체크
