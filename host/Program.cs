@@ -29,6 +29,7 @@ static class Program
 			lines.Add("quit");
 		}) { IsBackground = true }.Start();
 
+		Assembly.Load("Game");	// Unity loads the game's scripts before the first scene
 		SceneLoader.LoadScene("Game", false);
 		Console.WriteLine("commands: screen | call <ComponentType> <Method> [args] | type <ComponentType> <field> <text> | quit");
 		bool quit = false;
@@ -92,7 +93,7 @@ static class Program
 	}
 
 	// Invokes a public method as a prefab's button would; an argument that names a field of the component
-	// (a button, a child object) is passed as that object.
+	// (a button, a child object; a dotted path for nested fields) is passed as that object.
 	static void Call(MonoBehaviour target, string methodName, string[] args)
 	{
 		MethodInfo method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
@@ -110,11 +111,23 @@ static class Program
 		if (type.IsEnum) return Enum.Parse(type, arg);
 		if (typeof(UnityEngine.Object).IsAssignableFrom(type))
 		{
-			object value = Field(target, arg).GetValue(target);
+			object value = Resolve(target, arg);
 			if (type == typeof(GameObject) && value is Component) return ((Component)value).gameObject;
 			return value;
 		}
 		return System.Convert.ChangeType(arg, type);
+	}
+
+	// A field of the component by path: "btnOk", "english.button", "input[0]".
+	static object Resolve(object target, string path)
+	{
+		foreach (string part in path.Split('.'))
+		{
+			int bracket = part.IndexOf('[');
+			target = Field(target, bracket < 0 ? part : part.Substring(0, bracket)).GetValue(target);
+			if (bracket >= 0) target = ((Array)target).GetValue(int.Parse(part.Substring(bracket + 1).TrimEnd(']')));
+		}
+		return target;
 	}
 
 	static FieldInfo Field(object target, string name)
@@ -129,7 +142,7 @@ static class Program
 
 	static void Type(MonoBehaviour target, string fieldName, string text)
 	{
-		((InputField)Field(target, fieldName).GetValue(target)).text = text;
+		((InputField)Resolve(target, fieldName)).text = text;
 	}
 
 	// The current scene and the open popups, with the texts on them.
@@ -140,6 +153,9 @@ static class Program
 		foreach (Popup popup in UnityEngine.Object.FindObjectsOfType<Popup>())
 		{
 			Console.WriteLine("popup: " + popup.GetType().Name + " (" + popup.name + ")");
+			object args = Field(popup, "paramBuffer").GetValue(popup);	// the texts it was opened with
+			foreach (FieldInfo f in args.GetType().GetFields())
+				if (f.FieldType == typeof(string) && !string.IsNullOrEmpty((string)f.GetValue(args))) Console.WriteLine("  " + f.Name + ": " + f.GetValue(args));
 			PrintTexts(popup.gameObject);
 		}
 	}

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
@@ -137,10 +138,34 @@ namespace UnityEngine
 			foreach (var child in ChildLines(name))
 			{
 				GameObject go = EnsurePath(root.transform, child.Key);
-				if (child.Value != null) Fill(AddByName(go, child.Value), 1);
+				if (child.Value == null) continue;
+				Component cc = AddByName(go, child.Value);
+				Fill(cc, 1);
+				SetElement(c, child.Key, cc);
 			}
 			Fill(c, 1);
 			return root;
+		}
+
+		// A child line "<field>[<i>]" is element i of the root component's serialized array of that name.
+		static void SetElement(Component root, string path, Component element)
+		{
+			Match m = Regex.Match(path, @"^(\w+)\[(\d+)\]$");
+			if (root == null || !m.Success) return;
+			foreach (FieldInfo f in Cloner.SerializedFields(root.GetType()))
+			{
+				if (f.Name != m.Groups[1].Value || !f.FieldType.IsArray) continue;
+				int index = int.Parse(m.Groups[2].Value);
+				Array array = (Array)f.GetValue(root) ?? Array.CreateInstance(f.FieldType.GetElementType(), 0);
+				if (array.Length <= index)
+				{
+					Array grown = Array.CreateInstance(f.FieldType.GetElementType(), index + 1);
+					Array.Copy(array, grown, array.Length);
+					array = grown;
+				}
+				array.SetValue(element, index);
+				f.SetValue(root, array);
+			}
 		}
 
 		static GameObject EnsurePath(Transform root, string path)

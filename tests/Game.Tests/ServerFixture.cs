@@ -1,20 +1,17 @@
 using System;
-using System.IO;
 using UnityEngine;
 using com.quaretra.project.client;
 
 namespace Game.Tests
 {
-	/// <summary>The server stand-in on a free loopback port, the engine's paths in a fresh folder, and the client pointed at it.</summary>
+	/// <summary>The server stand-in on a free loopback port, the engine's paths set, and the client pointed at it.</summary>
 	public sealed class ServerFixture : IDisposable
 	{
 		public readonly GameServer.Server Server;
 
 		public ServerFixture()
 		{
-			string root = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(root);
-			Application.SetPaths(root, Path.Combine(root, "StreamingAssets"), Path.Combine(root, "persistent"));
+			StartTests.SetPaths();
 			var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 			listener.Start();
 			int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;

@@ -71,8 +71,12 @@ namespace Ext.String
 			}
 		}
 
+		// a path under the document folder, as the url of the same file built into the app
 		public static string ToBuiltInUrl(this string path)
 		{
+			string document = Application.persistentDataPath;
+			if (path.StartsWith(document))
+				path = path.Substring(document.Length).TrimStart('/');
 			return "file://" + Application.streamingAssetsPath + "/" + path;
 		}
 
