@@ -13,6 +13,9 @@ namespace UnityEngine
 	{
 		static readonly HttpClient client = new HttpClient();
 
+		// The machine's host names for the stand-in, as an /etc/hosts line with a port: "storage.example" -> "127.0.0.1:8080".
+		public static readonly Dictionary<string, string> HostMap = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		volatile bool finished;
 		string errorText;
@@ -93,7 +96,14 @@ namespace UnityEngine
 					data = File.ReadAllBytes(new Uri(url).LocalPath);
 					return;
 				}
-				HttpRequestMessage request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, url);
+				UriBuilder target = new UriBuilder(url);
+				string mapped;
+				if (HostMap.TryGetValue(target.Host, out mapped))
+				{
+					target.Host = mapped.Split(':')[0];
+					target.Port = int.Parse(mapped.Split(':')[1]);
+				}
+				HttpRequestMessage request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, target.Uri);
 				if (postData != null) request.Content = new ByteArrayContent(postData);
 				if (requestHeaders != null)
 				{

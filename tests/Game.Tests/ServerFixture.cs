@@ -12,12 +12,24 @@ namespace Game.Tests
 		public ServerFixture()
 		{
 			StartTests.SetPaths();
+			Server = StartServer();
+			Client.endpoint = Server.BaseUrl + "api";
+		}
+
+		// The server stand-in on a free loopback port, with the host names the client fetches from mapped to it.
+		public static GameServer.Server StartServer()
+		{
+			return GameServer.Server.Start(MapHostsToFreePort());
+		}
+
+		public static int MapHostsToFreePort()
+		{
 			var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 			listener.Start();
 			int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
 			listener.Stop();
-			Server = GameServer.Server.Start(port);
-			Client.endpoint = Server.BaseUrl + "api";
+			WWW.HostMap["storage.example"] = WWW.HostMap["notice.example"] = "127.0.0.1:" + port;
+			return port;
 		}
 
 		public void Dispose()

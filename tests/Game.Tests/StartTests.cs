@@ -35,7 +35,7 @@ namespace Game.Tests
 		[Fact]
 		public void EntryHandsOverToTitleWithTheServerOnline()
 		{
-			GameServer.Server server = GameServer.Server.Start(80);
+			GameServer.Server server = ServerFixture.StartServer();
 			try
 			{
 				Boot();
@@ -55,6 +55,7 @@ namespace Game.Tests
 		{
 			try
 			{
+				ServerFixture.MapHostsToFreePort();
 				Boot();
 				Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Title && Popup.OpenCount > 0, 60));
 				Assert.Equal(NetworkControl.SERVER_STATE.Failed, NetworkControl.ServerState);
