@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using com.quaretra.project.app.control;
 using com.quaretra.project.app.view;
 
-static class Program
+public static class Program
 {
 	static int Main(string[] args)
 	{
@@ -55,7 +55,7 @@ static class Program
 		throw new DirectoryNotFoundException("src/Resources not found above " + AppContext.BaseDirectory);
 	}
 
-	static bool Handle(string line)
+	public static bool Handle(string line)
 	{
 		string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) return false;

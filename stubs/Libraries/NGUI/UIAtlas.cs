@@ -16,8 +16,13 @@ public class UIAtlas : MonoBehaviour
 	public List<Sprite> spriteList = new List<Sprite>();
 
 	// The sprite of that name, or null (with a warning, as NGUI does) when the atlas has none.
+	// A blank atlas (its art missing: no sprites listed) holds every sprite asked for, with an empty rect.
 	public Sprite GetSprite(string name)
 	{
+		if (0 == spriteList.Count)
+		{
+			return new Sprite { name = name };
+		}
 		foreach (Sprite s in spriteList)
 		{
 			if (s.name == name)

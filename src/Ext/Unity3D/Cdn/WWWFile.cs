@@ -444,22 +444,22 @@ namespace Ext.Unity3D.Cdn
 
 		public static Result LoadFrom_Location(TYPE type, Location location, uint priority, ORDER order, OnResultCallback callback)
 		{
-			return Load(type, location.Url, null, null, location, priority, order, false, false, callback);
+			return Load(type, null == location ? null : location.Url, null, null, location, priority, order, false, false, callback);
 		}
 
 		public static Result LoadFrom_Location(TYPE type, Location location, uint options)
 		{
-			return Load(type, location.Url, null, null, location, 0, ORDER.MERGE, UseRam(options), true, null);
+			return Load(type, null == location ? null : location.Url, null, null, location, 0, ORDER.MERGE, UseRam(options), true, null);
 		}
 
 		public static Result LoadFrom_File_or_Location(TYPE type, string filePath, string version, Location location, uint priority, ORDER order, OnResultCallback callback)
 		{
-			return Load(type, location.Url, filePath, version, location, priority, order, false, false, callback);
+			return Load(type, null == location ? null : location.Url, filePath, version, location, priority, order, false, false, callback);
 		}
 
 		public static Result LoadFrom_File_or_Location(TYPE type, string filePath, string version, Location location, uint options)
 		{
-			return Load(type, location.Url, filePath, version, location, 0, ORDER.MERGE, UseRam(options), true, null);
+			return Load(type, null == location ? null : location.Url, filePath, version, location, 0, ORDER.MERGE, UseRam(options), true, null);
 		}
 
 		public static Result LoadFrom_Ram_or_File_or_Location(TYPE type, string url, string filePath, string version, Location location)
@@ -474,6 +474,10 @@ namespace Ext.Unity3D.Cdn
 
 		static Result Load(TYPE type, string url, string filePath, string version, Location location, uint priority, ORDER order, bool useRam, bool solo, OnResultCallback callback)
 		{
+			// nothing to load and no one waiting: no file and no location
+			if (string.IsNullOrEmpty(filePath) && null == location && string.IsNullOrEmpty(url) && null == callback)
+				return null;
+
 			var value = new Value { type = type, Url = url, FilePath = filePath, version = version, location = location, priority = priority, fromFile = !string.IsNullOrEmpty(filePath), useRam = useRam || ORDER.CHECK_FIRST_RAM_DATA == order };
 			string key = value.Key;
 

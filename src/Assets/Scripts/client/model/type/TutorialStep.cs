@@ -6,7 +6,7 @@ namespace com.quaretra.project.client.model.type {
 		NONE = -1,
 		AUTOSYNC_PLAY,
 		PROFILE_SETTING,
-		TutorialStep2,
-		TutorialStepEnd,
+		TutorialStep2 = PROFILE_SETTING,	// the tutorial is complete once the profile is set
+		TutorialStepEnd = PROFILE_SETTING,
 	}
 }

@@ -1,0 +1,95 @@
+using System;
+using System.Linq;
+using Xunit;
+using UnityEngine;
+using com.quaretra.project.app.control;
+using com.quaretra.project.client;
+using com.quaretra.project.client.command;
+using com.quaretra.project.client.model.account;
+using com.quaretra.project.client.model.type;
+
+namespace Game.Tests
+{
+	/// <summary>Players of the tests, brought where a job starts as a person would: typed lines to the host.</summary>
+	public static class Players
+	{
+		// One of the host's typed lines (README "Start the game"), then frames until `done`.
+		public static void Type(string line, Func<bool> done = null)
+		{
+			Program.Handle(line);
+			Assert.True(PlayerLoop.RunUntil(done ?? (() => true), 30), "after: " + line);
+		}
+
+		public static bool Shows<T>() where T : UnityEngine.Object
+		{
+			return UnityEngine.Object.FindObjectsOfType<T>().Length > 0;
+		}
+
+		// A new player: the program from Startup through the title screen, as the README's lines, to the tutorial.
+		public static void NewPlayer(string nickname)
+		{
+			StartTests.Boot();
+			ChooseEnglishAndAgree();
+			Type("call TitleView OnNewGame", () => Shows<com.quaretra.project.app.view.Popup>());
+			Type("call Popup OnClick btnOk", Shows<com.quaretra.project.app.view.popup.InputPopup>);
+			Type("type InputPopup input[0] " + nickname);
+			Type("call InputPopup OnClick btnOk");
+			Type("call Popup OnClick btnOk", () => LoginControl.IsLogined);
+		}
+
+		// A player who has been through the tutorial, saved where the title screen logs in from: the program from
+		// Startup, through the title screen's automatic login, to the Lobby.
+		public static Player ToLobby(GameServer.Server server, string nickname)
+		{
+			StartTests.SetPaths();
+			PlayerLoop.Reset();
+			Client.instance.stopAll();
+			Client.endpoint = server.BaseUrl + "api";
+			Authentication auth = null;
+			Account.createAuthentication((handle, a) => auth = a);
+			Assert.True(PlayerLoop.RunUntil(() => auth != null));
+			bool done = false;
+			Account.createAccount(handle => done = true, auth.provider, auth.userID, auth.localPassword, nickname, (short)Language.enUS, Channel.ANDROID);
+			Assert.True(PlayerLoop.RunUntil(() => done));
+			long? authObjectID = null;
+			Account.login((handle, p, id) => authObjectID = id, auth.provider, auth.userID, auth.localPassword, Channel.ANDROID, true);
+			Assert.True(PlayerLoop.RunUntil(() => authObjectID != null));
+			foreach (TutorialStep step in new[] { TutorialStep.AUTOSYNC_PLAY, TutorialStep.PROFILE_SETTING })
+			{
+				done = false;
+				com.quaretra.project.client.command.Game.tutorialStepComplete((handle, list) => done = true, (short)step);
+				Assert.True(PlayerLoop.RunUntil(() => done));
+			}
+			LoginControl.SetupAccount(auth.provider, auth.userID, auth.localPassword);
+			LoginControl.AuthObjectId = authObjectID.Value;
+			PlayerPrefs.Save();
+
+			StartTests.Boot();
+			ChooseEnglishAndAgree();
+			Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Lobby, 60));
+			return com.quaretra.project.app.control.contents.UserControl.Me;
+		}
+
+		static bool TermsShown()
+		{
+			var title = UnityEngine.Object.FindObjectsOfType<com.quaretra.project.app.view.scene.TitleView>().FirstOrDefault();
+			return title != null && title.FindEvent(com.quaretra.project.app.view.scene.TitleView.EVENT.AgreeTerms) != null;
+		}
+
+		// The language (asked when the player has none yet), then the two terms.
+		static void ChooseEnglishAndAgree()
+		{
+			Assert.True(PlayerLoop.RunUntil(() => Shows<com.quaretra.project.app.view.popup.LanguagePopup>() || TermsShown(), 60));
+			if (Shows<com.quaretra.project.app.view.popup.LanguagePopup>())
+			{
+				Type("call LanguagePopup OnSelect english.button");
+				Type("call LanguagePopup OnClick btnOk", TermsShown);
+			}
+			for (int i = 0; i < 2; ++i)
+			{
+				Type("call TitleView OnCheck");
+				Type("call TitleView OnAgree");
+			}
+		}
+	}
+}
