@@ -68,6 +68,7 @@ namespace GameServer
 			p.lastHeadphoneCharge = now;
 			p.freeRhythmPoint = 1000;
 			p.freeDiamond = 100;
+			p.freeFenmevanCoin = 100;
 			p.maxCardInvenCount = state.Tables.Config(Tables.INIT_MAX_CARD_INVENTORY, 100);
 			state.Members[p.objectID] = member;
 			PostBox.Send(state, member, "Welcome!", "A card pack to start with.", Provide.CARD_PACK_NORMAL, 5);

@@ -34,7 +34,7 @@ namespace GameServer
 				case CARD_PACK_EVENT:
 					context = Cards(state, member, quantity, GRADE_HIGHEST - 1, GRADE_HIGHEST);
 					break;
-				case CARD_INVENTORY_EXPAND: p.cardInvenExpandCount += 1; p.maxCardInvenCount += quantity; break;
+				case CARD_INVENTORY_EXPAND: p.cardInvenExpandCount += quantity; p.maxCardInvenCount += quantity; break;
 				case DIAMOND: p.diamond += quantity; break;
 				case RHYTHM_POINT: p.rhythmPoint += quantity; break;
 				case HEADPHONE: p.headphone += quantity; break;

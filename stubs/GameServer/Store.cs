@@ -13,7 +13,7 @@ namespace GameServer
 			{ "buyRecommendItem", BuyRecommendItem },
 			{ "getBuyCount", c => c.Me().BuyCount.Select(p => new JObject { ["code"] = p.Key, ["buyCount"] = p.Value }).ToArray() },
 			{ "getSelectCardCount", c => c.Me().SelectCardCount.Select(p => new JObject { ["code"] = p.Key, ["count"] = p.Value }).ToArray() },
-			{ "buyCardPack", c => Buy(c, "CardStoreData", "buyCardPack", row => (int)row["paymentCategory"] == Provide.RHYTHM_POINT ? Provide.CARD_PACK_NORMAL : Provide.CARD_PACK_PREMIUM) },
+			{ "buyCardPack", c => Buy(c, "CardStoreData", "buyCardPack", row => (int)row["paymentCategory"]) },
 			{ "buyHeadphone", c => Buy(c, "HeadphoneStoreData", "buyHeadphone", row => Provide.HEADPHONE) },
 			{ "buyRhythmPoint", c => Buy(c, "RhythmPointStoreData", "buyRhythmPoint", row => Provide.RHYTHM_POINT) },
 			{ "buyDiamondBegin", c => { c.Me(); return -1L; } },
@@ -87,7 +87,9 @@ namespace GameServer
 			{
 				throw new ApiError(ErrorCodes.INVENTORY_FULL);
 			}
-			Pay(me.Player, Currency(row), (int)row["price"]);
+			// as StoreControl.Buy / Send: normal and material packs cost rhythm points, the rest and every gift diamonds
+			bool rhythmPoint = receiver == null && (category == Provide.CARD_PACK_NORMAL || category == Provide.CARD_PACK_MATERIAL);
+			Pay(me.Player, rhythmPoint ? Provide.RHYTHM_POINT : Provide.DIAMOND, (int)row["price"]);
 			if (receiver != null)
 			{
 				Message gift = PostBox.Send(state, receiver, me.Player.nickname, call.Param<string>(4), category, quantity);
@@ -115,7 +117,8 @@ namespace GameServer
 			{
 				throw new ApiError(ErrorCodes.BUY_COUNT_LIMIT);
 			}
-			Pay(me.Player, (int)row["paymentType"], (int)row["price"]);
+			int paymentType = (int)row["paymentType"];	// as StoreControl.BuyRecommend: 1 and 2 are diamonds, the rest rhythm points
+			Pay(me.Player, paymentType == 1 || paymentType == 2 ? Provide.DIAMOND : Provide.RHYTHM_POINT, (int)row["price"]);
 			me.BuyCount[code] = count + 1;
 			return new JArray(Provide.Give(state, me, "buyRecommendItem", Provide.CARD_PACK_PREMIUM, (int)row["quantity"] + (int)row["bonusQuantity"]));
 		}

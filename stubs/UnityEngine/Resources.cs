@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -14,6 +15,7 @@ namespace UnityEngine
 		static readonly string[] textExtensions = { ".txt", ".json", ".csv", ".bytes", ".xml", ".html", ".htm", ".yaml", ".fnt" };
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 		static Dictionary<string, string> rootTypes;
+		static Dictionary<string, string[]> values;
 		static string rootPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		// The folder Resources.Load reads (src/Resources in the repo).
@@ -95,6 +97,7 @@ namespace UnityEngine
 		{
 			if (rootTypes != null) return;
 			rootTypes = new Dictionary<string, string>();
+			values = new Dictionary<string, string[]>();
 			string file = Path.Combine(rootPath, "placeholders.txt");
 			if (!File.Exists(file)) return;
 			foreach (string raw in File.ReadAllLines(file))
@@ -102,7 +105,8 @@ namespace UnityEngine
 				string line = raw.Trim();
 				if (line.Length == 0 || line.StartsWith("#")) continue;
 				string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-				rootTypes[parts[0]] = parts.Length > 1 ? parts[1] : null;
+				if (parts.Length > 2 && parts[1] == "=") values[parts[0]] = parts;
+				else rootTypes[parts[0]] = parts.Length > 1 ? parts[1] : null;
 			}
 		}
 
@@ -135,21 +139,172 @@ namespace UnityEngine
 			GameObject root = new GameObject(rootName, null, false);
 			string typeName;
 			Component c = rootTypes.TryGetValue(name, out typeName) && typeName != null ? AddByName(root, typeName) : null;
+			var nested = new List<KeyValuePair<string, string>>();
+			var templates = new List<KeyValuePair<string, Component>>();
 			foreach (var child in ChildLines(name))
 			{
+				if (Regex.IsMatch(child.Key, @"/\w+\[\d+\]$") || IsListElement(c, child.Key)) { nested.Add(child); continue; }
 				GameObject go = EnsurePath(root.transform, child.Key);
 				if (child.Value == null) continue;
 				Component cc = AddByName(go, child.Value);
 				Fill(cc, 1);
 				SetElement(c, child.Key, cc);
+				if (child.Key.Contains("/")) templates.Add(new KeyValuePair<string, Component>(child.Key, cc));
 			}
 			Fill(c, 1);
+			// "<field>/<field>" names a serialized field of the component the root's field holds (a child view's cell template)
+			foreach (var t in templates)
+			{
+				object owner = c;
+				string[] parts = t.Key.Split('/');
+				for (int i = 0; i < parts.Length - 1 && owner != null; ++i)
+					owner = owner.GetType().GetField(parts[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(owner);
+				SetElement(owner as Component, parts[parts.Length - 1], t.Value);
+			}
+			foreach (var child in nested) FillElements(root.transform, child.Key, child.Value);
+			foreach (var line in values)
+				if (line.Key.StartsWith(name + "/")) SetValue(root.transform, line.Key.Substring(name.Length + 1), line.Value);
 			return root;
 		}
 
-		// A child line "<field>[<i>]" is element i of the root component's serialized array of that name.
+		// A line "<name>/<field>[<i>] <type>" naming a list field of the root component is filled as below, on the root.
+		static bool IsListElement(Component root, string path)
+		{
+			Match m = Regex.Match(path, @"^(\w+)\[\d+\]$");
+			if (root == null || !m.Success) return false;
+			foreach (FieldInfo f in Cloner.SerializedFields(root.GetType()))
+				if (f.Name == m.Groups[1].Value) return f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>);
+			return false;
+		}
+
+		// A line "<object path>/<field>[<i>] <type>" under a built object: the array (or list) field of a component on that
+		// object holds at least i + 1 elements, the missing ones blank (a child "<field>[<k>]", or a plain object of that
+		// type); a list's children are named by their index "<k>", as the prefabs' list items the code finds by index.
+		static void FillElements(Transform root, string path, string typeName)
+		{
+			Match m = Regex.Match(path, @"^(?:(.*)/)?(\w+)\[(\d+)\]$");
+			Transform t = m.Groups[1].Success ? root.Find(m.Groups[1].Value) : root;
+			if (t == null) { Debug.LogError("placeholders.txt: no object " + path); return; }
+			int count = int.Parse(m.Groups[3].Value) + 1;
+			foreach (Component owner in t.gameObject.GetComponents<Component>())
+			{
+				foreach (FieldInfo f in Cloner.SerializedFields(owner.GetType()))
+				{
+					if (f.Name != m.Groups[2].Value) continue;
+					if (!f.FieldType.IsArray && IsListElement(owner, f.Name + "[0]"))
+					{
+						FillList(owner, f, t, count, typeName);
+						return;
+					}
+					if (!f.FieldType.IsArray) continue;
+					Type et = f.FieldType.GetElementType();
+					Array array = (Array)f.GetValue(owner) ?? Array.CreateInstance(et, 0);
+					if (array.Length < count)
+					{
+						Array grown = Array.CreateInstance(et, count);
+						Array.Copy(array, grown, array.Length);
+						array = grown;
+					}
+					for (int k = 0; k < array.Length; ++k)
+					{
+						if (array.GetValue(k) != null) continue;
+						if (typeof(Component).IsAssignableFrom(et))
+						{
+							GameObject go = new GameObject(f.Name + "[" + k + "]", t, true);
+							Component e = AddByName(go, typeName);
+							Fill(e, 2);
+							array.SetValue(e, k);
+						}
+						else
+						{
+							object e = Activator.CreateInstance(et);
+							if (e is Object) ((Object)e).name = f.Name + "[" + k + "]";
+							FillPlain(e, owner, 2);
+							array.SetValue(e, k);
+						}
+					}
+					f.SetValue(owner, array);
+					return;
+				}
+			}
+			Debug.LogError("placeholders.txt: no array " + path);
+		}
+
+		static void FillList(Component owner, FieldInfo f, Transform t, int count, string typeName)
+		{
+			IList list = (IList)f.GetValue(owner) ?? (IList)Activator.CreateInstance(f.FieldType);
+			for (int k = list.Count; k < count; ++k)
+			{
+				Component e = AddByName(new GameObject(k.ToString(), t, true), typeName);
+				Fill(e, 2);
+				list.Add(e);
+			}
+			f.SetValue(owner, list);
+		}
+
+		// A line "<object path>/<member> = <numbers>": a field or property of a component (or the transform) on that object,
+		// or "<field>.<member>" of a plain object it holds, of type float, int, bool, Vector2, Vector3, Rect or float[].
+		static void SetValue(Transform root, string path, string[] parts)
+		{
+			int slash = path.LastIndexOf('/');
+			Transform t = slash < 0 ? root : root.Find(path.Substring(0, slash));
+			string member = path.Substring(slash + 1);
+			if (t == null) { Debug.LogError("placeholders.txt: no object " + path); return; }
+			if (member.EndsWith("()"))
+			{
+				// "<object path>/<Method>() = 0": a component's own set-up method, as the editor runs it on the serialized values
+				foreach (Component owner in t.gameObject.GetComponents<Component>())
+				{
+					MethodInfo m = owner.GetType().GetMethod(member.Substring(0, member.Length - 2), Type.EmptyTypes);
+					if (m != null) { m.Invoke(owner, null); return; }
+				}
+			}
+			var n = new List<float>();
+			float number;
+			for (int i = 2; i < parts.Length; ++i)
+				if (float.TryParse(parts[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number)) n.Add(number);
+			foreach (Component owner in t.gameObject.GetComponents<Component>())
+			{
+				Type type = owner.GetType();
+				object target = owner;
+				string name = member;
+				int dot = member.LastIndexOf('.');
+				if (dot >= 0)
+				{
+					// "<field>.<member>": a member of a plain serialized object the component holds
+					FieldInfo holder = type.GetField(member.Substring(0, dot), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					target = holder == null ? null : holder.GetValue(owner);
+					if (target == null) continue;
+					type = target.GetType();
+					name = member.Substring(dot + 1);
+				}
+				FieldInfo f = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				PropertyInfo p = f == null ? type.GetProperty(name, BindingFlags.Instance | BindingFlags.Public) : null;
+				Type mt = f != null ? f.FieldType : p != null && p.CanWrite ? p.PropertyType : null;
+				if (mt == null) continue;
+				object v;
+				if (mt == typeof(float)) v = n[0];
+				else if (mt == typeof(int)) v = (int)n[0];
+				else if (mt == typeof(bool)) v = n[0] != 0;
+				else if (mt == typeof(Vector2)) v = new Vector2(n[0], n[1]);
+				else if (mt == typeof(Vector3)) v = new Vector3(n[0], n[1], n.Count > 2 ? n[2] : 0);
+				else if (mt == typeof(Rect)) v = new Rect(n[0], n[1], n[2], n[3]);
+				else if (mt == typeof(float[])) v = n.ToArray();
+				else if (mt == typeof(string[])) v = parts.Skip(2).ToArray();
+				else continue;
+				if (f != null) f.SetValue(target, v); else p.SetValue(target, v);
+				return;
+			}
+			Debug.LogError("placeholders.txt: no member " + path);
+		}
+
+		// A child line "<field>[<i>]" is element i of the root component's serialized array of that name; a child line
+		// "<field>" is that serialized field (a template of another type than the field's, e.g. a list's cell prefab).
 		static void SetElement(Component root, string path, Component element)
 		{
+			FieldInfo field = root == null ? null : root.GetType().GetField(path, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (field != null && element != null && field.FieldType.IsInstanceOfType(element)) field.SetValue(root, element);
+			else if (field != null && element != null && field.FieldType == typeof(GameObject)) field.SetValue(root, element.gameObject);
 			Match m = Regex.Match(path, @"^(\w+)\[(\d+)\]$");
 			if (root == null || !m.Success) return;
 			foreach (FieldInfo f in Cloner.SerializedFields(root.GetType()))
@@ -211,8 +366,11 @@ namespace UnityEngine
 			Component owner = target as Component;
 			foreach (FieldInfo f in Cloner.SerializedFields(target.GetType()))
 			{
-				if (f.GetValue(target) != null) continue;
 				Type ft = f.FieldType;
+				object held = f.GetValue(target);
+				// a plain serialized object built too deep (a line naming its holder fills it again, shallower)
+				if (held != null && owner != null && !(held is Object) && !(held is string) && !(held is IEnumerable) && ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false)) FillPlain(held, owner, depth + 1);
+				if (held != null) continue;
 				if (ft == typeof(string)) f.SetValue(target, "");
 				else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
 				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
@@ -242,10 +400,10 @@ namespace UnityEngine
 		static Object Blank(Type type, string fieldName, Component owner, int depth)
 		{
 			if (type == typeof(Texture)) type = typeof(Texture2D);
-			if (type.IsAbstract || depth > MaxDepth) return null;
+			if (type.IsAbstract) return null;
 			if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
 			{
-				if (owner == null) return null;
+				if (owner == null || depth > MaxDepth) return null;
 				GameObject child = new GameObject(fieldName, owner.transform, true);
 				if (type == typeof(GameObject)) return child;
 				Component c = child.AddComponentInternal(type, false);

@@ -42,8 +42,7 @@ namespace Game.Tests
 		public static Player ToLobby(GameServer.Server server, string nickname)
 		{
 			StartTests.SetPaths();
-			PlayerLoop.Reset();
-			Client.instance.stopAll();
+			StartTests.Reset();
 			Client.endpoint = server.BaseUrl + "api";
 			Authentication auth = null;
 			Account.createAuthentication((handle, a) => auth = a);

@@ -24,11 +24,19 @@ namespace Game.Tests
 			Resources.RootPath = Path.Combine(src, "Resources");
 		}
 
+		// No object, popup or request left from an earlier test.
+		public static void Reset()
+		{
+			Popup.CloseAll(false);
+			PlayerLoop.Reset();
+			Client.instance.stopAll();
+			Client.instance.pause(false);
+		}
+
 		public static void Boot()
 		{
 			SetPaths();
-			PlayerLoop.Reset();
-			Client.instance.stopAll();
+			Reset();
 			SceneLoader.LoadScene("Game", false);
 		}
 

@@ -32,7 +32,7 @@ namespace com.quaretra.project.ngui
 		
 		public uint SelectedSign
 		{
-			set{ this.Sign.sprite = this.Sign.atlas.GetSprite(this.SignSpriteNames[value]); }
+			set{ if(this.Sign && this.Sign.atlas){ this.Sign.sprite = this.Sign.atlas.GetSprite(this.SignSpriteNames[value]); } }
 		}
 		
 		public void Init()

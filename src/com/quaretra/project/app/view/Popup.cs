@@ -311,14 +311,14 @@ namespace com.quaretra.project.app.view
 
 			OnClose();
 			opened.Remove(this);
+			// before the callback, which may open the next popup (and show it again)
+			if (opened.Count == 0 && OnPopupShowEvents != null)
+				OnPopupShowEvents(false);
 
 			var callback = resultCallback;
 			resultCallback = null;
 			if (callback != null)
 				callback(this, retBuffer);
-
-			if (opened.Count == 0 && OnPopupShowEvents != null)
-				OnPopupShowEvents(false);
 
 			Destroy(gameObject);
 		}
