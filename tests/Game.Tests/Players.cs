@@ -29,7 +29,7 @@ namespace Game.Tests
 		public static void NewPlayer(string nickname)
 		{
 			StartTests.Boot();
-			ChooseEnglishAndAgree();
+			ChooseEnglishAndAgree(() => TitleEvent(com.quaretra.project.app.view.scene.TitleView.EVENT.NewGame));
 			Type("call TitleView OnNewGame", () => Shows<com.quaretra.project.app.view.Popup>());
 			Type("call Popup OnClick btnOk", Shows<com.quaretra.project.app.view.popup.InputPopup>);
 			Type("type InputPopup input[0] " + nickname);
@@ -64,27 +64,28 @@ namespace Game.Tests
 			PlayerPrefs.Save();
 
 			StartTests.Boot();
-			ChooseEnglishAndAgree();
+			ChooseEnglishAndAgree(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Lobby);
 			Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Lobby, 60));
 			return com.quaretra.project.app.control.contents.UserControl.Me;
 		}
 
-		static bool TermsShown()
+		static bool TitleEvent(com.quaretra.project.app.view.scene.TitleView.EVENT evt)
 		{
 			var title = UnityEngine.Object.FindObjectsOfType<com.quaretra.project.app.view.scene.TitleView>().FirstOrDefault();
-			return title != null && title.FindEvent(com.quaretra.project.app.view.scene.TitleView.EVENT.AgreeTerms) != null;
+			return title != null && title.FindEvent(evt) != null;
 		}
 
-		// The language (asked when the player has none yet), then the two terms.
-		static void ChooseEnglishAndAgree()
+		// The language (asked when the player has none yet), then the two terms (asked once a run), until `past`.
+		static void ChooseEnglishAndAgree(Func<bool> past)
 		{
-			Assert.True(PlayerLoop.RunUntil(() => Shows<com.quaretra.project.app.view.popup.LanguagePopup>() || TermsShown(), 60));
+			Func<bool> terms = () => TitleEvent(com.quaretra.project.app.view.scene.TitleView.EVENT.AgreeTerms);
+			Assert.True(PlayerLoop.RunUntil(() => Shows<com.quaretra.project.app.view.popup.LanguagePopup>() || terms() || past(), 60));
 			if (Shows<com.quaretra.project.app.view.popup.LanguagePopup>())
 			{
 				Type("call LanguagePopup OnSelect english.button");
-				Type("call LanguagePopup OnClick btnOk", TermsShown);
+				Type("call LanguagePopup OnClick btnOk", () => terms() || past());
 			}
-			for (int i = 0; i < 2; ++i)
+			for (int i = 0; i < 2 && terms() && !past(); ++i)
 			{
 				Type("call TitleView OnCheck");
 				Type("call TitleView OnAgree");
