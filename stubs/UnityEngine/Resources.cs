@@ -393,20 +393,23 @@ namespace UnityEngine
 				if (ft == typeof(string)) f.SetValue(value, "");
 				else if (ft.IsArray) f.SetValue(value, Array.CreateInstance(ft.GetElementType(), 0));
 				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(value, Activator.CreateInstance(ft));
-				else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(value, Blank(ft, f.Name, owner, depth));
+				else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(value, Blank(ft, f.Name, owner, depth, false));
 			}
 		}
 
-		static Object Blank(Type type, string fieldName, Component owner, int depth)
+		static Object Blank(Type type, string fieldName, Component owner, int depth, bool reuse = true)
 		{
 			if (type == typeof(Texture)) type = typeof(Texture2D);
 			if (type.IsAbstract) return null;
 			if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
 			{
 				if (owner == null || depth > MaxDepth) return null;
-				GameObject child = new GameObject(fieldName, owner.transform, true);
+				// a child the placeholder lines already built under that name is the one the field holds (not for the fields
+				// of plain objects: several of them share the owner)
+				Transform built = reuse ? owner.transform.Find(fieldName) : null;
+				GameObject child = built != null ? built.gameObject : new GameObject(fieldName, owner.transform, true);
 				if (type == typeof(GameObject)) return child;
-				Component c = child.AddComponentInternal(type, false);
+				Component c = child.GetComponent(type) ?? child.AddComponentInternal(type, false);
 				Fill(c, depth + 1);
 				return c;
 			}

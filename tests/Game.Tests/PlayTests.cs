@@ -52,21 +52,7 @@ namespace Game.Tests
 			try
 			{
 				// the title screen as the README's lines: English, the two terms, a new player named Tester
-				StartTests.Boot();
-				Assert.True(PlayerLoop.RunUntil(() => Players.Shows<LanguagePopup>(), 60));
-				Players.Type("call LanguagePopup OnSelect english.button");
-				Players.Type("call LanguagePopup OnClick btnOk", () => Title() != null && Title().FindEvent(TitleView.EVENT.AgreeTerms) != null);
-				for (int i = 0; i < 2; ++i)
-				{
-					Players.Type("call TitleView OnCheck");
-					Players.Type("call TitleView OnAgree");
-				}
-				Assert.True(PlayerLoop.RunUntil(() => Title().FindEvent(TitleView.EVENT.NewGame) != null, 60));
-				Players.Type("call TitleView OnNewGame", () => Players.Shows<Popup>());
-				Players.Type("call Popup OnClick btnOk", () => Players.Shows<InputPopup>());
-				Players.Type("type InputPopup input[0] Tester");
-				Players.Type("call InputPopup OnClick btnOk");
-				Players.Type("call Popup OnClick btnOk", () => LoginControl.IsLogined);
+				Players.NewPlayer("Tester");
 				// the tutorial's sync play: touch to start, a tap on each note
 				Assert.True(PlayerLoop.RunUntil(() => SyncScreen() != null && SyncScreen().State == IngameAutoSync.STATE.Step1_CheckYourRhythmReady, 60));
 				IngameAutoSync sync = SyncScreen();
@@ -100,12 +86,6 @@ namespace Game.Tests
 			Assert.Equal(Note.JUDGEMENT.Perfect, view.CheckJudgementByTiming(view.GetRate(note + IngameView.SEC_JUDGEMENT_REAR * 0.4f, note)));
 			Assert.Equal(Note.JUDGEMENT.Good, view.CheckJudgementByTiming(view.GetRate(note - IngameView.SEC_JUDGEMENT_FRONT * 0.75f, note)));
 			Assert.Equal(Note.JUDGEMENT.None, view.CheckJudgementByTiming(view.GetRate(note + IngameView.SEC_JUDGEMENT_REAR * 1.1f, note)));
-		}
-
-		static TitleView Title()
-		{
-			TitleView[] found = UnityEngine.Object.FindObjectsOfType<TitleView>();
-			return found.Length > 0 ? found[0] : null;
 		}
 
 		static IngameAutoSync SyncScreen()

@@ -28,6 +28,7 @@ namespace Game.Tests
 		// A new player: the program from Startup through the title screen, as the README's lines, to the tutorial.
 		public static void NewPlayer(string nickname)
 		{
+			PlayerPrefs.DeleteAll();	// a fresh device: no saved account
 			StartTests.Boot();
 			ChooseEnglishAndAgree(() => TitleEvent(com.quaretra.project.app.view.scene.TitleView.EVENT.NewGame));
 			Type("call TitleView OnNewGame", () => Shows<com.quaretra.project.app.view.Popup>());
@@ -90,6 +91,7 @@ namespace Game.Tests
 				Type("call TitleView OnCheck");
 				Type("call TitleView OnAgree");
 			}
+			Assert.True(PlayerLoop.RunUntil(past, 60));
 		}
 	}
 }

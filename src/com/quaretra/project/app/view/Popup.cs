@@ -256,6 +256,12 @@ namespace com.quaretra.project.app.view
 			Init();
 		}
 
+		// a popup destroyed without closing (the scene or the app goes) is no longer open
+		private void OnDestroy()
+		{
+			opened.Remove(this);
+		}
+
 		private void Init()
 		{
 			if (isAwaked)
@@ -309,17 +315,18 @@ namespace com.quaretra.project.app.view
 				return;
 			IsOpened = false;
 
-			OnClose();
 			opened.Remove(this);
 			// before the callback, which may open the next popup (and show it again)
 			if (opened.Count == 0 && OnPopupShowEvents != null)
 				OnPopupShowEvents(false);
 
+			// the callback reads the popup's choice (SelectedIndex, inputs) before OnClose clears it
 			var callback = resultCallback;
 			resultCallback = null;
 			if (callback != null)
 				callback(this, retBuffer);
 
+			OnClose();
 			Destroy(gameObject);
 		}
 		#endregion

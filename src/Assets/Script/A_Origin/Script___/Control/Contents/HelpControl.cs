@@ -44,6 +44,8 @@ namespace com.quaretra.project.app.control.contents
             FullImageMap.Add(STATE.Message, new Data(26406001, AssetPathControl.PATH_FOLDER_IMAGE_HELP_FULL));
             FullImageMap.Add(STATE.StarLeague, new Data(25600001, AssetPathControl.PATH_FOLDER_IMAGE_HELP));
             FullImageMap.Add(STATE.StarMusic, new Data(25700001, AssetPathControl.PATH_FOLDER_IMAGE_HELP));
+            FullImageMap.Add(STATE.Lobby, new Data(26006001, AssetPathControl.PATH_FOLDER_IMAGE_HELP_FULL));
+            FullImageMap.Add(STATE.LobbySuperstar, new Data(26016001, AssetPathControl.PATH_FOLDER_IMAGE_HELP_FULL));
         }
         public static void Close()
         {

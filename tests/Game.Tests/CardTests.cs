@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Xunit;
+using UnityEngine;
+using Ext.Unity3D.UI;
+using com.quaretra.project.app.control;
+using com.quaretra.project.app.control.contents;
+using com.quaretra.project.app.scene;
+using com.quaretra.project.app.view;
+using com.quaretra.project.app.view.popup;
+using com.quaretra.project.app.view.scene;
+using com.quaretra.project.app.view.sub;
+using com.quaretra.project.client;
+
+namespace Game.Tests
+{
+	/// <summary>The inventory and the cards, from the Lobby's buttons: the card list, equip, sell, intensify, theme exchange, card book.</summary>
+	[Collection("engine")]
+	public class CardTests
+	{
+		[Fact]
+		public void TheInventoryShowsThePlayersCards()
+		{
+			InInventory("Cards", server =>
+			{
+				var serverCards = Me(server).Cards;
+				Assert.True(30 <= serverCards.Count);
+				Assert.Equal(serverCards.Select(c => c.objectID).OrderBy(id => id), InventoryControl.CardMap.Keys.OrderBy(id => id));
+				Assert.True(Scene().CardView.Scroller.NumberOfCells > 0);
+			});
+		}
+
+		[Fact]
+		public void SellingACardAddsItsSellPrice()
+		{
+			InInventory("Seller", server =>
+			{
+				var card = InventoryControl.CardMap.Values.First(c => !c.IsEquip && !c.IsMaterialCard && 0 < c.SellPrice);
+				int before = UserControl.RhythmPoint;
+				TapCard(card);
+				Players.Type("call InvenCardSelectView OnSell btnSell", Players.Shows<CardSellPopup>);
+				Players.Type("call CardSellPopup OnClick btnOk", () => InventoryControl.FindToCardItem(card.ObjectID) == null && State() == InventoryScene.STATE.Default);
+				Assert.Equal(before + card.SellPrice, UserControl.RhythmPoint);
+				Assert.Equal(before + card.SellPrice, Me(server).Player.rhythmPoint + Me(server).Player.freeRhythmPoint);
+				Assert.DoesNotContain(Me(server).Cards, c => c.objectID == card.ObjectID);
+			});
+		}
+
+		#region Helpers
+		// A player from the title to the Lobby, then the Lobby's Inventory button and the popups on the way answered.
+		static void InInventory(string nickname, Action<GameServer.Server> job)
+		{
+			GameServer.Server server = ServerFixture.StartServer();
+			try
+			{
+				NetworkControl.IsTermsAndPolicy = false;	// as on a fresh device: the title asks for the terms again
+				Players.ToLobby(server, nickname);
+				Answer(() => SceneControl.SceneInstance is LobbyScene && SceneControl.SceneInstance.State >= (int)LobbyScene.STATE.LoadingData);
+				Players.Type("call LobbyView OnInventory btnInventory", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.Inventory);
+				Answer(() => State() == InventoryScene.STATE.Default);
+				job(server);
+			}
+			finally
+			{
+				PlayerLoop.Reset();
+				server.Stop();
+			}
+		}
+
+		// The popups that come up answered with their Ok button until `ready` with none open.
+		static void Answer(Func<bool> ready)
+		{
+			for (int i = 0; i < 20 && !(ready() && Popup.OpenCount == 0); ++i)
+			{
+				PlayerLoop.RunUntil(() => Popup.OpenCount > 0 || ready(), 10);
+				if (Popup.OpenCount > 0)
+				{
+					Popup shown = Popup.Focused;
+					Players.Type("call Popup OnClick btnOk");
+					PlayerLoop.RunUntil(() => Popup.Focused != shown, 3);
+				}
+			}
+			Assert.True(ready() && Popup.OpenCount == 0);
+		}
+
+		static InventoryView Scene()
+		{
+			return (InventoryView)SceneControl.SceneInstance.SceneViewComponent;
+		}
+
+		static InventoryScene.STATE State()
+		{
+			var scene = SceneControl.SceneInstance as InventoryScene;
+			return scene == null ? (InventoryScene.STATE)(-1) : (InventoryScene.STATE)scene.State;
+		}
+
+		// A tap on the card's cell of the inventory list, scrolled to as a person would.
+		static void TapCard(InventoryControl.CardItem card)
+		{
+			var list = (List<InventoryControl.CardItem>)typeof(InventoryScene).GetField("displayCardList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SceneControl.SceneInstance);
+			int index = list.IndexOf(card);
+			Assert.True(0 <= index, "card not listed");
+			Scene().CardView.Scroller.JumpToDataIndex(index);
+			PlayerLoop.Step();
+			var cell = Scene().CardView.GetComponentsInChildren<InvenCardCellView>().First(c => c.name == index.ToString());
+			var button = (ButtonCache)typeof(InvenCardCellView).GetField("button", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cell);
+			button.Button.onClick.Invoke();
+			PlayerLoop.Step();
+		}
+
+		static GameServer.Member Me(GameServer.Server server)
+		{
+			return server.State.Members[Client.userObjectID.Value];
+		}
+
+		static GameServer.Card ServerCard(GameServer.Server server, long objectID)
+		{
+			return Me(server).Cards.First(c => c.objectID == objectID);
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,296 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+using UnityEngine;
+using UnityEngine.UI;
+using com.quaretra.project.app;
+using com.quaretra.project.app.control;
+using com.quaretra.project.app.control.contents;
+using com.quaretra.project.app.view;
+using com.quaretra.project.app.view.popup;
+using com.quaretra.project.app.view.sub;
+using com.quaretra.project.client.model.type;
+
+namespace Game.Tests
+{
+	/// <summary>The player's info and account jobs, reached from the TopView's "my info" in the Lobby.</summary>
+	[Collection("engine")]
+	public class InfoTests
+	{
+		// The newest open popup of exactly that type (a notice is a plain Popup).
+		static T Top<T>() where T : Popup
+		{
+			return UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault(p => p.GetType() == typeof(T));
+		}
+
+		// A notice (a plain Popup) on top.
+		static bool Notice()
+		{
+			return Popup.Focused != null && Popup.Focused.GetType() == typeof(Popup);
+		}
+
+		// The info popup back on top (it stays active while hidden under the popups it opens).
+		static bool InfoOnTop()
+		{
+			return Popup.Focused is InfoPopup;
+		}
+
+		static string Message(Popup popup)
+		{
+			var field = typeof(Popup).GetField("paramBuffer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			return ((Popup.Params)field.GetValue(popup)).message;
+		}
+
+		// A toggle of a list the prefab wires to the view's handler (found by its index name), switched on as a touch does.
+		static void Touch<T>(T view, Toggle toggle, Action<T, Toggle> handler)
+		{
+			toggle.isOn = true;
+			handler(view, toggle);
+			PlayerLoop.RunUntil(() => false, 0.1f);
+		}
+
+		static T Find<T>() where T : UnityEngine.Object
+		{
+			return UnityEngine.Object.FindObjectsOfType<T>().Last();
+		}
+
+		static bool LobbyIdle()
+		{
+			var lobby = SceneControl.SceneInstance as com.quaretra.project.app.scene.LobbyScene;
+			return lobby != null && lobby.State >= (int)com.quaretra.project.app.scene.LobbyScene.STATE.Wait && !Players.Shows<Popup>() && Players.Shows<TopView>();
+		}
+
+		// The popups the Lobby opens on arrival (attendance and its rewards, notices, help), each closed with its OK as a
+		// person would, until the Lobby waits for a touch.
+		static void ClearLobbyPopups()
+		{
+			for (int i = 0; i < 30 && !LobbyIdle(); ++i)
+			{
+				PlayerLoop.RunUntil(LobbyIdle, 0.5f);
+				if (Players.Shows<Popup>()) Program.Handle("call Popup OnClick btnOk");
+			}
+			Assert.True(LobbyIdle());
+		}
+
+		static void Run(string nickname, Action<GameServer.Server> job)
+		{
+			GameServer.Server server = ServerFixture.StartServer();
+			try
+			{
+				Players.ToLobby(server, nickname);
+				ClearLobbyPopups();
+				Players.Type("call TopView OnInfo profile", Players.Shows<InfoPopup>);
+				job(server);
+			}
+			finally
+			{
+				PlayerLoop.Reset();
+				server.Stop();
+			}
+		}
+
+		static GameServer.Auth AuthOf(GameServer.Server server)
+		{
+			return server.State.Auths.Single(a => a.userObjectID == UserControl.ObjectID);
+		}
+
+		// Info > sign up: the gift step, the e-mail and password, the confirmation, then the reward popups.
+		static void SignUp(string email, string password)
+		{
+			Players.Type("call InfoAccountView OnSignup", Players.Shows<SignUpPopup>);
+			Players.Type("call SignUpPopup OnClick btnOk");
+			Players.Type("type SignUpPopup input[0] " + email);
+			Players.Type("type SignUpPopup input[1] " + password);
+			Players.Type("type SignUpPopup input[2] " + password);
+			Players.Type("call SignUpPopup OnNext btnNext");
+			Players.Type("call SignUpPopup OnClick btnOk", Notice);
+			for (int i = 0; i < 10 && !InfoOnTop(); ++i)
+				Players.Type("call Popup OnClick btnOk", () => InfoOnTop() || Players.Shows<Popup>() && !(Popup.Focused is SignUpPopup));
+			Assert.True(InfoOnTop());
+		}
+
+		// Another player, who took that nickname.
+		static void Other(string nickname)
+		{
+			com.quaretra.project.client.model.account.Authentication auth = null;
+			com.quaretra.project.client.command.Account.createAuthentication((handle, a) => auth = a);
+			Assert.True(PlayerLoop.RunUntil(() => auth != null));
+			bool done = false;
+			com.quaretra.project.client.command.Account.createAccount(handle => done = true, auth.provider, auth.userID, auth.localPassword, nickname, (short)Language.enUS, Channel.ANDROID);
+			Assert.True(PlayerLoop.RunUntil(() => done));
+		}
+
+		[Fact]
+		public void ChangeNicknameCostsDiamonds()
+		{
+			Run("Info", server =>
+			{
+				int diamond = UserControl.Diamond;
+				Players.Type("call InfoBasicView OnEdit", Players.Shows<EditPopup>);
+				Players.Type("call EditPopup OnNicknameClick", Players.Shows<InputPopup>);
+				Players.Type("type InputPopup input[0] Renamed");
+				Players.Type("call InputPopup OnClick btnOk", Notice);
+				Players.Type("call Popup OnClick btnOk", () => UserControl.Nickname == "Renamed");
+				Assert.Equal(diamond - UserControl.NicknameChangeDiamondCost, UserControl.Diamond);
+				Assert.Equal("Renamed", server.State.Members[UserControl.ObjectID].Player.nickname);
+			});
+		}
+
+		[Fact]
+		public void TakenNicknameIsRefusedAndThePopupSaysSo()
+		{
+			Run("Info", server =>
+			{
+				Players.Type("call InfoBasicView OnEdit", Players.Shows<EditPopup>);
+				Players.Type("call EditPopup OnNicknameClick", Players.Shows<InputPopup>);
+				Other("Taken");
+				Players.Type("type InputPopup input[0] Taken");
+				Players.Type("call InputPopup OnClick btnOk", Notice);
+				Assert.Equal("Taken " + LocaleControl.GetString(StringTable.ID.Popup_notice_content_message_duplicated_2), Message(Top<Popup>()));
+				Assert.Equal("Info", UserControl.Nickname);
+			});
+		}
+
+		[Fact]
+		public void ChangeProfileImage()
+		{
+			Run("Info", server =>
+			{
+				Players.Type("call InfoBasicView OnEdit", Players.Shows<EditPopup>);
+				Players.Type("call EditPopup OnProfileClick", Players.Shows<ChangeProfilePopup>);
+				ChangeProfilePopup pop = Find<ChangeProfilePopup>();
+				Assert.True(Field<ChangeProfilePopup.Params>(pop, "paramBuffer").itemCount > 1);
+				pop.SelectedIndex = 1;	// the second face's toggle turned on
+				Players.Type("call ChangeProfilePopup OnClick btnOk", Players.Shows<EditPopup>);
+				var artists = ArtistControl.Map.Values.Where(a => a.IsProfileImage).ToList();
+				Assert.Equal(artists[1].Code, UserControl.ProfileCode);
+				Assert.Equal((int)artists[1].Code, server.State.Members[UserControl.ObjectID].Player.profileCode);
+			});
+		}
+
+		[Fact]
+		public void GuestSignsUpAsAnEmailAccount()
+		{
+			Run("Info", server =>
+			{
+				int diamond = UserControl.Diamond;
+				SignUp("info@example.com", "secret12");
+				Assert.True(LoginControl.IsRegularMember);
+				Assert.Equal("info@example.com", LoginControl.AccountCode);
+				Assert.Equal(GameServer.Account.LOCAL, AuthOf(server).provider);
+				Assert.True(UserControl.Diamond > diamond);
+			});
+		}
+
+		[Fact]
+		public void SignedUpPlayerChangesTheEmail()
+		{
+			Run("Info", server =>
+			{
+				SignUp("info@example.com", "secret12");
+				Players.Type("call InfoAccountView OnChangeEmail", Players.Shows<ChangeEmailPopup>);
+				Players.Type("type ChangeEmailPopup input[0] other@example.com");
+				Players.Type("type ChangeEmailPopup input[1] secret12");
+				Players.Type("call ChangeEmailPopup OnClick btnOk", Notice);
+				Players.Type("call Popup OnClick btnOk", InfoOnTop);
+				Assert.Equal("other@example.com", AuthOf(server).userID);
+				Assert.Equal("other@example.com", LoginControl.AccountCode);
+			});
+		}
+
+		[Fact]
+		public void GuestLeavesAndTheAccountIsDeleted()
+		{
+			Run("Leaver", server =>
+			{
+				long id = UserControl.ObjectID;
+				Players.Type("call InfoAccountView OnLeaveGuest", Players.Shows<InputPopup>);
+				Players.Type("type InputPopup input[0] Leaver");
+				Players.Type("call InputPopup OnClick btnOk", Notice);
+				Players.Type("call Popup OnClick btnOk", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.Title);
+				Assert.False(server.State.Members.ContainsKey(id));
+				Assert.False(LoginControl.IsLogined);
+			});
+		}
+
+		[Fact]
+		public void ClearDataDeletesOldCachedMusic()
+		{
+			Run("Info", server =>
+			{
+				Directory.CreateDirectory(AssetControl.PATH_FOLDER_SOUND);
+				for (int i = 0; i < 70; ++i)
+				{
+					string file = Path.Combine(AssetControl.PATH_FOLDER_SOUND, "old" + i + ".a.bytes");
+					File.WriteAllBytes(file, new byte[100]);
+					File.SetLastAccessTime(file, DateTime.Now.AddDays(-100 + i));
+				}
+				int before = Directory.GetFiles(AssetControl.PATH_FOLDER_SOUND).Length;
+				Players.Type("call InfoAccountView OnClearData", Players.Shows<ClearDataPopup>);
+				Players.Type("call ClearDataPopup OnClick btnOk", Notice);
+				Assert.Equal((SystemControl.BaseSoundFile + SystemControl.SaveSoundFile) * 2, Directory.GetFiles(AssetControl.PATH_FOLDER_SOUND).Length);
+				Assert.True(before > Directory.GetFiles(AssetControl.PATH_FOLDER_SOUND).Length);
+			});
+		}
+
+		[Fact]
+		public void LanguageChangeReopensTheScene()
+		{
+			Run("Info", server =>
+			{
+				Players.Type("call InfoOptionView OnLanguage", Players.Shows<LanguagePopup>);
+				Language other = LocaleControl.LanguageCode == (short)Language.koKR ? Language.enUS : Language.koKR;
+				Players.Type("call LanguagePopup OnSelect " + (other == Language.koKR ? "korean" : "english") + ".button");
+				Players.Type("call LanguagePopup OnClick btnOk", () => !Players.Shows<InfoPopup>() && SceneControl.SceneId == SceneControl.SCENE_TYPE.Lobby && Players.Shows<TopView>());
+				Assert.Equal((short)other, LocaleControl.LanguageCode);
+				Assert.Equal((short)other, server.State.Members[UserControl.ObjectID].Player.language);
+			});
+		}
+
+		[Fact]
+		public void OptionsAreKeptInThePlayerPrefs()
+		{
+			Run("Info", server =>
+			{
+				InfoSoundView sound = Find<InfoSoundView>();
+				Touch(sound, Field<System.Collections.Generic.List<Toggle>>(sound, "bgmToggles")[0], (v, t) => v.OnValueChangedBgm(t));
+				Touch(sound, Field<System.Collections.Generic.List<Toggle>>(sound, "effectToggles")[0], (v, t) => v.OnValueChangedEffect(t));
+				InfoSyncView sync = Find<InfoSyncView>();
+				Touch(sync, Field<System.Collections.Generic.List<Toggle>>(sync, "toggles")[1], (v, t) => v.OnValueChanged(t));
+				InfoOptionView option = Find<InfoOptionView>();
+				Touch(option, Field<System.Collections.Generic.List<Toggle>>(option, "toggles")[1], (v, t) => v.OnValueChanged(t));
+				PlayerPrefs.Save();
+				Assert.False(LoginControl.IsPlayBgmSound);
+				Assert.False(LoginControl.IsPlayEffectSound);
+				Assert.Equal(1, Setting.NoteSync);
+				Assert.Equal(0, Setting.Quality);
+			});
+		}
+
+		[Fact]
+		public void SupportOpensTheSupportPage()
+		{
+			Run("Info", server =>
+			{
+				string opened = null;
+				Application.LogCallback log = (text, stack, type) => { if (text.StartsWith("Application.OpenURL: ")) opened = text.Substring(21); };
+				Application.logMessageReceived += log;
+				try
+				{
+					Players.Type("call InfoAccountView OnSupprt", () => opened != null);
+				}
+				finally
+				{
+					Application.logMessageReceived -= log;
+				}
+				Assert.Equal(ExtraResourceControl.Find(1101).Url, opened);
+			});
+		}
+
+		static T Field<T>(object target, string name)
+		{
+			return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
+		}
+	}
+}

@@ -1,0 +1,132 @@
+using System;
+using System.Linq;
+using Xunit;
+using UnityEngine;
+using com.quaretra.project.app.control;
+using com.quaretra.project.app.control.based;
+using com.quaretra.project.app.control.contents;
+using com.quaretra.project.app.scene;
+using com.quaretra.project.app.view;
+using com.quaretra.project.app.view.popup;
+using com.quaretra.project.app.view.sub;
+
+namespace Game.Tests
+{
+	/// <summary>The daily attendance and the headphone recharge, reached from the Lobby.</summary>
+	[Collection("engine")]
+	public class PostBoxTests
+	{
+		static LobbyScene.STATE LobbyState()
+		{
+			return (LobbyScene.STATE)((LobbyScene)SceneControl.SceneInstance).State;
+		}
+
+		static GameServer.Member Member(GameServer.Server server, string nickname)
+		{
+			return server.State.Members.Values.First(m => m.Player.nickname == nickname);
+		}
+
+		// Today's attendance reward, shown at the Lobby's start to a player who has not taken it.
+		static void TakeAttendance()
+		{
+			Assert.True(PlayerLoop.RunUntil(Players.Shows<AttendancePopup>, 30));
+			Players.Type("call AttendancePopup OnClick btnOk", () => Popup.Focused != null && !(Popup.Focused is AttendancePopup));
+			CloseRewardsOver<AttendancePopup>();
+			// the check plays on today's day, then the button closes the calendar
+			Assert.True(PlayerLoop.RunUntil(() => ((AttendancePopup)Popup.Focused).isReceive, 30));
+			Players.Type("call AttendancePopup OnClick btnOk", () => !Players.Shows<AttendancePopup>());
+		}
+
+		// Closes the reward popups of a take (ProvideControl's), down to the popup T they were opened from.
+		static void CloseRewardsOver<T>() where T : Popup
+		{
+			for (int i = 0; i < 10 && (Popup.Focused is CardGetPopup || Popup.Focused is RewardPopup || Popup.Focused is CardBookGradeupPopup); i++)
+			{
+				Popup shown = Popup.Focused;	// a grade-up shows each new grade in turn, its Ok held while it plays
+				Assert.True(PlayerLoop.RunUntil(() => shown.BtnOkEnable, 10));
+				Players.Type("call " + shown.GetType().Name + " OnClick btnOk", () => Popup.Focused != shown || shown is CardBookGradeupPopup);
+			}
+			Assert.True(PlayerLoop.RunUntil(() => Popup.Focused is T && Players.Shows<T>(), 30), "on top: " + Popup.Focused);
+		}
+
+		// A new player in the Lobby with today's attendance taken.
+		static void ToLobbyView(GameServer.Server server, string nickname)
+		{
+			Players.ToLobby(server, nickname);
+			TakeAttendance();
+		}
+
+		[Fact]
+		public void TodaysAttendanceRewardIsTakenFromTheLobbyCalendar()
+		{
+			GameServer.Server server = ServerFixture.StartServer();
+			try
+			{
+				Players.ToLobby(server, "Daily");
+				Assert.True(PlayerLoop.RunUntil(Players.Shows<AttendancePopup>, 30));
+				Assert.False(AttendanceSystemControl.IsTakeReward);
+				int cards = InventoryControl.CardMap.Count;
+
+				TakeAttendance();
+				int today = DateTime.UtcNow.Day;
+				Assert.Contains(today, Member(server, "Daily").AttendanceDays);
+				Assert.True(AttendanceSystemControl.IsTakeReward);
+				Assert.Equal(1, AttendanceSystemControl.ConsecutiveCount);
+				Assert.Equal(Member(server, "Daily").Cards.Count, InventoryControl.CardMap.Count);
+				Assert.True(PlayerLoop.RunUntil(() => LobbyState() > LobbyScene.STATE.Attendance, 30));
+			}
+			finally
+			{
+				PlayerLoop.Reset();
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void UsedHeadphonesRechargeOneARechargePeriod()
+		{
+			GameServer.Server server = ServerFixture.StartServer();
+			try
+			{
+				ToLobbyView(server, "Phones");
+				Assert.Equal(UserControl.MaxRechagableHeadphone, UserControl.Headphone);
+				UserControl.UseHeadphone(2);
+				Assert.Equal(UserControl.MaxRechagableHeadphone - 2, UserControl.Headphone);
+
+				// one period and a half went by since the first was used
+				UserControl.LastHeadphoneChargeMs -= UserControl.HeadphoneChargeTermMs * 3 / 2;
+				Assert.True(PlayerLoop.RunUntil(() => UserControl.Headphone == UserControl.MaxRechagableHeadphone - 1, 5));
+				PlayerLoop.RunUntil(() => false, 0.1f);
+				Assert.Equal(UserControl.MaxRechagableHeadphone - 1, UserControl.Headphone);
+				Assert.InRange(UserControl.HeadphoneRemainingTimeMs, UserControl.HeadphoneChargeTermMs / 2 - 2000, UserControl.HeadphoneChargeTermMs / 2);
+			}
+			finally
+			{
+				PlayerLoop.Reset();
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void TheRechargeStopsAtTheMaximumAndKeepsPaidHeadphones()
+		{
+			GameServer.Server server = ServerFixture.StartServer();
+			try
+			{
+				ToLobbyView(server, "Full");
+				UserControl.FreeHeadphone = 0;
+				UserControl.PaidHeadphone = 2;
+				UserControl.LastHeadphoneChargeMs = TimeControl.CurrentTimeMs - UserControl.HeadphoneChargeTermMs * 10;
+				Assert.True(PlayerLoop.RunUntil(() => UserControl.Headphone != 2, 5));
+				Assert.Equal(UserControl.MaxRechagableHeadphone, UserControl.Headphone);
+				Assert.Equal(2, UserControl.PaidHeadphone);
+				Assert.InRange(TimeControl.CurrentTimeMs - UserControl.LastHeadphoneChargeMs, 0, 2000);
+			}
+			finally
+			{
+				PlayerLoop.Reset();
+				server.Stop();
+			}
+		}
+	}
+}
