@@ -14,28 +14,6 @@ namespace Game.Tests
 	[Collection("engine")]
 	public class LeagueTests
 	{
-		// The scene is at `state` with no popup over it; the popups met on the way (attendance, notices, first-time
-		// help, offers) are answered with their Ok button, as a person would.
-		static void Settle(SceneControl.SCENE_TYPE scene, int state)
-		{
-			Func<bool> settled = () => SceneControl.SceneId == scene && SceneControl.SceneInstance != null
-				&& SceneControl.SceneInstance.State == state && Popup.OpenCount == 0 && SceneControl.SceneInstance.SceneViewComponent.IsShown;
-			bool checkedIn = false;
-			for (int i = 0; i < 20 && !settled(); ++i)
-			{
-				PlayerLoop.RunUntil(() => Popup.OpenCount > 0 || settled(), 10);
-				Popup shown = Popup.Focused;
-				if (shown == null) continue;
-				// the attendance calendar: the first Ok checks today in, the Ok after the check closes it
-				AttendancePopup attendance = shown as AttendancePopup;
-				if (attendance != null && checkedIn) PlayerLoop.RunUntil(() => attendance.isReceive, 10);
-				checkedIn |= attendance != null;
-				Players.Type("call " + shown.GetType().Name + " OnClick btnOk");
-				PlayerLoop.RunUntil(() => Popup.Focused != shown, 5);
-			}
-			Assert.True(settled(), "settled in " + scene + " " + state);
-		}
-
 		static void RunGame(Action<GameServer.Server> job, string nickname)
 		{
 			GameServer.Server server = ServerFixture.StartServer();
@@ -43,7 +21,7 @@ namespace Game.Tests
 			{
 				NetworkControl.IsTermsAndPolicy = false;	// as on a fresh device: the title asks for the terms again
 				Players.ToLobby(server, nickname);
-				Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
 				job(server);
 			}
 			finally
@@ -59,7 +37,7 @@ namespace Game.Tests
 			RunGame(server =>
 			{
 				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic);
-				Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
+				Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
 				Assert.True(SelectMusicControl.DisplayList.Count > 0);
 			}, "Picker");
 		}
@@ -81,7 +59,7 @@ namespace Game.Tests
 			RunGame(server =>
 			{
 				Players.Type("call LobbyMoreView OnHelp opened", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.Help);
-				Settle(SceneControl.SCENE_TYPE.Help, (int)HelpScene.STATE.Menu);
+				Players.Settle(SceneControl.SCENE_TYPE.Help, (int)HelpScene.STATE.Menu);
 				Players.Type("call HelpView OnBack scroller", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.Lobby);
 			}, "Helped");
 		}
@@ -93,7 +71,7 @@ namespace Game.Tests
 			{
 				Players.Type("call ButtonToggle OnClick False", () => GameControl.LeagueMode == GameControl.LEAGUE_TYPE.Superstar);
 				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusicStar);
-				Settle(SceneControl.SCENE_TYPE.SelectMusicStar, (int)SelectMusicScene.STATE.WaitDone);
+				Players.Settle(SceneControl.SCENE_TYPE.SelectMusicStar, (int)SelectMusicScene.STATE.WaitDone);
 			}, "Star");
 		}
 	}

@@ -3,6 +3,8 @@ using System.Linq;
 using Xunit;
 using UnityEngine;
 using com.quaretra.project.app.control;
+using com.quaretra.project.app.view;
+using com.quaretra.project.app.view.popup;
 using com.quaretra.project.client;
 using com.quaretra.project.client.command;
 using com.quaretra.project.client.model.account;
@@ -92,6 +94,28 @@ namespace Game.Tests
 				Type("call TitleView OnAgree");
 			}
 			Assert.True(PlayerLoop.RunUntil(past, 60));
+		}
+
+		// The scene is at `state` with no popup over it; the popups met on the way (attendance, notices, first-time
+		// help, offers) are answered with their Ok button, as a person would.
+		public static void Settle(SceneControl.SCENE_TYPE scene, int state)
+		{
+			Func<bool> settled = () => SceneControl.SceneId == scene && SceneControl.SceneInstance != null
+				&& SceneControl.SceneInstance.State == state && Popup.OpenCount == 0 && SceneControl.SceneInstance.SceneViewComponent.IsShown;
+			bool checkedIn = false;
+			for (int i = 0; i < 20 && !settled(); ++i)
+			{
+				PlayerLoop.RunUntil(() => Popup.OpenCount > 0 || settled(), 10);
+				Popup shown = Popup.Focused;
+				if (shown == null) continue;
+				// the attendance calendar: the first Ok checks today in, the Ok after the check closes it
+				AttendancePopup attendance = shown as AttendancePopup;
+				if (attendance != null && checkedIn) PlayerLoop.RunUntil(() => attendance.isReceive, 10);
+				checkedIn |= attendance != null;
+				Type("call " + shown.GetType().Name + " OnClick btnOk");
+				PlayerLoop.RunUntil(() => Popup.Focused != shown, 5);
+			}
+			Assert.True(settled(), "settled in " + scene + " " + state);
 		}
 	}
 }

@@ -12,7 +12,7 @@ using com.quaretra.project.app.view.sub;
 
 namespace Game.Tests
 {
-	/// <summary>The daily attendance and the headphone recharge, reached from the Lobby.</summary>
+	/// <summary>The post box, the daily attendance and the headphone recharge, reached from the Lobby.</summary>
 	[Collection("engine")]
 	public class PostBoxTests
 	{
@@ -74,6 +74,31 @@ namespace Game.Tests
 				Assert.Equal(1, AttendanceSystemControl.ConsecutiveCount);
 				Assert.Equal(Member(server, "Daily").Cards.Count, InventoryControl.CardMap.Count);
 				Assert.True(PlayerLoop.RunUntil(() => LobbyState() > LobbyScene.STATE.Attendance, 30));
+			}
+			finally
+			{
+				PlayerLoop.Reset();
+				server.Stop();
+			}
+		}
+
+		// The welcome message a new player gets, its card packs taken with the post box's "take all" from the Lobby.
+		[Fact]
+		public void TheWelcomeMessagesAttachmentIsTakenFromThePostBox()
+		{
+			GameServer.Server server = ServerFixture.StartServer();
+			try
+			{
+				ToLobbyView(server, "Mail");
+				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+				int cards = InventoryControl.CardMap.Count;
+				Players.Type("call LobbyView OnMessage btnMessage", Players.Shows<MessageListPopup>);
+				Assert.Contains(MessageControl.Map.Values, m => m.IsReceipt);
+				Players.Type("call MessageListPopup OnClickedAllReceipt btnOk", () => !(Popup.Focused is MessageListPopup));
+				CloseRewardsOver<MessageListPopup>();
+				Assert.True(PlayerLoop.RunUntil(() => !MessageControl.Map.Values.Any(m => m.IsReceipt), 10));	// the list reloaded
+				Assert.True(cards < InventoryControl.CardMap.Count);
+				Assert.Equal(Member(server, "Mail").Cards.Count, InventoryControl.CardMap.Count);
 			}
 			finally
 			{
