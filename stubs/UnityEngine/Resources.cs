@@ -233,8 +233,16 @@ namespace UnityEngine
 		static void FillList(Component owner, FieldInfo f, Transform t, int count, string typeName)
 		{
 			IList list = (IList)f.GetValue(owner) ?? (IList)Activator.CreateInstance(f.FieldType);
+			Type et = f.FieldType.GetGenericArguments()[0];
 			for (int k = list.Count; k < count; ++k)
 			{
+				if (!typeof(Component).IsAssignableFrom(et))
+				{
+					object plain = Activator.CreateInstance(et);
+					FillPlain(plain, owner, 2);
+					list.Add(plain);
+					continue;
+				}
 				Component e = AddByName(new GameObject(k.ToString(), t, true), typeName);
 				Fill(e, 2);
 				list.Add(e);

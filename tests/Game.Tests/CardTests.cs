@@ -48,6 +48,39 @@ namespace Game.Tests
 			});
 		}
 
+		[Fact]
+		public void EquippingACardWearsItOnTheServer()
+		{
+			InInventory("Wearer", server =>
+			{
+				var card = InventoryControl.CardMap.Values.First(c => !c.IsEquip && !c.IsMaterialCard);
+				TapCard(card);
+				Players.Type("call InvenCardMainView OnChange", () => State() == InventoryScene.STATE.Equip);
+				Players.Type("call InvenCardEquipView OnEquip", () => card.IsEquip);
+				Assert.True(ServerCard(server, card.ObjectID).isEquip);
+			});
+		}
+
+		[Fact]
+		public void IntensifyingACardSpendsItsMaterials()
+		{
+			InInventory("Booster", server =>
+			{
+				var card = InventoryControl.CardMap.Values.First(c => !c.IsMaterialCard && !c.IsMaxLevel);
+				TapCard(card);
+				Players.Type("call InvenCardMainView OnIntensify", () => State() == InventoryScene.STATE.Intensify);
+				TapCard(InventoryControl.CardMap.Values.First(c => c != card && !c.IsEquip));	// one material, within the player's rhythm points
+				int cards = InventoryControl.CardMap.Count;
+				int rhythmPoint = UserControl.RhythmPoint;
+				Players.Type("call InvenCardIntensifyView OnTry", () => Popup.OpenCount > 0);
+				Answer(() => InventoryControl.CardMap.Count < cards);
+				Assert.Equal(Me(server).Cards.Count, InventoryControl.CardMap.Count);
+				Assert.Equal(ServerCard(server, card.ObjectID).score, card.Score);
+				Assert.True(UserControl.RhythmPoint < rhythmPoint);
+				Assert.Equal(Me(server).Player.rhythmPoint + Me(server).Player.freeRhythmPoint, UserControl.RhythmPoint);
+			});
+		}
+
 		#region Helpers
 		// A player from the title to the Lobby, then the Lobby's Inventory button and the popups on the way answered.
 		static void InInventory(string nickname, Action<GameServer.Server> job)
