@@ -217,7 +217,7 @@ namespace UnityEngine
 						}
 						else
 						{
-							object e = Activator.CreateInstance(et);
+							object e = Activator.CreateInstance(et, true);
 							if (e is Object) ((Object)e).name = f.Name + "[" + k + "]";
 							FillPlain(e, owner, 2);
 							array.SetValue(e, k);
@@ -251,7 +251,8 @@ namespace UnityEngine
 		}
 
 		// A line "<object path>/<member> = <numbers>": a field or property of a component (or the transform) on that object,
-		// or "<field>.<member>" of a plain object it holds, of type float, int, bool, Vector2, Vector3, Rect or float[].
+		// or "<field>.<member>" of a plain object it holds, of type float, int, bool, Vector2, Vector3, Rect, float[] or
+		// List<Vector2> (pairs).
 		static void SetValue(Transform root, string path, string[] parts)
 		{
 			int slash = path.LastIndexOf('/');
@@ -298,6 +299,7 @@ namespace UnityEngine
 				else if (mt == typeof(Vector3)) v = new Vector3(n[0], n[1], n.Count > 2 ? n[2] : 0);
 				else if (mt == typeof(Rect)) v = new Rect(n[0], n[1], n[2], n[3]);
 				else if (mt == typeof(float[])) v = n.ToArray();
+				else if (mt == typeof(List<Vector2>)) v = Enumerable.Range(0, n.Count / 2).Select(k => new Vector2(n[2 * k], n[2 * k + 1])).ToList();
 				else if (mt == typeof(string[])) v = parts.Skip(2).ToArray();
 				else continue;
 				if (f != null) f.SetValue(target, v); else p.SetValue(target, v);

@@ -81,6 +81,30 @@ namespace Game.Tests
 			});
 		}
 
+		// The card book from the Lobby: each card the player has is in its group's book, as the server keeps it.
+		[Fact]
+		public void TheCardBookShowsTheCollectedCards()
+		{
+			GameServer.Server server = ServerFixture.StartServer();
+			try
+			{
+				Players.ToLobby(server, "Collector");
+				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+				Players.Type("call LobbyView OnCardBook btnCardBook", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.CardBook);
+				Players.Settle(SceneControl.SCENE_TYPE.CardBook, (int)CardBookScene.STATE.WaitDone);
+				int collected = 0;
+				for (int i = 0; i < CardBookControl.MyInfo.GroupList.Count; ++i)
+					collected += CardBookControl.MyInfo.GroupList[i].Count;
+				Assert.True(0 < collected);
+				Assert.Equal(Me(server).CardBook.Count, collected);
+			}
+			finally
+			{
+				PlayerLoop.Reset();
+				server.Stop();
+			}
+		}
+
 		#region Helpers
 		// A player from the title to the Lobby, then the Lobby's Inventory button and the popups on the way answered.
 		static void InInventory(string nickname, Action<GameServer.Server> job)

@@ -24,19 +24,20 @@ namespace Ext.Unity3D.UI
 			get { return gameObject.transform; }
 		}
 
+		// looked up on first use when Rebuild has not run
 		public RectTransform rectTransform
 		{
-			get { return cachedRectTransform; }
+			get { return cachedRectTransform ? cachedRectTransform : (cachedRectTransform = gameObject.GetComponent<RectTransform>()); }
 		}
 
 		public Graphic graphic
 		{
-			get { return cachedGraphic; }
+			get { return cachedGraphic ? cachedGraphic : (cachedGraphic = gameObject.GetComponent<Graphic>()); }
 		}
 
 		public Image sprite
 		{
-			get { return cachedSprite; }
+			get { return cachedSprite ? cachedSprite : (cachedSprite = gameObject.GetComponent<Image>()); }
 		}
 
 		// an object without clips gets an empty Animation, so isPlaying can always be asked
