@@ -199,6 +199,29 @@ namespace Game.Tests
 			});
 		}
 
+		// The e-mail account on another device: the title's login, a wrong password refused, then the right one to the Lobby.
+		[Fact]
+		public void SignedUpPlayerLogsInFromTheTitleOfAnotherDevice()
+		{
+			Run("Roamer", server =>
+			{
+				SignUp("roamer@example.com", "secret12");
+				long objectID = UserControl.ObjectID;
+				Players.FreshTitle();
+				Players.Type("call TitleView OnLogin", Players.Shows<LoginPopup>);
+				Players.Type("type LoginPopup input[0] roamer@example.com");
+				Players.Type("type LoginPopup input[1] wrong123");
+				Players.Type("call LoginPopup OnClick btnOk", Notice);
+				Assert.Equal(LocaleControl.GetString(110303001), Message(Top<Popup>()));	// the password is wrong
+				Players.Type("call Popup OnClick btnOk", () => Top<LoginPopup>() != null && Top<LoginPopup>().gameObject.activeSelf);
+				Players.Type("type LoginPopup input[1] secret12");
+				Players.Type("call LoginPopup OnClick btnOk", Notice);
+				Players.Type("call Popup OnClick btnOk", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.Lobby);
+				Assert.Equal(objectID, UserControl.ObjectID);
+				Assert.True(LoginControl.IsRegularMember);
+			});
+		}
+
 		[Fact]
 		public void GuestLeavesAndTheAccountIsDeleted()
 		{

@@ -27,12 +27,18 @@ namespace Game.Tests
 			return UnityEngine.Object.FindObjectsOfType<T>().Length > 0;
 		}
 
+		// The title screen of a fresh device (no saved account) from Startup, past the language and the terms.
+		public static void FreshTitle()
+		{
+			PlayerPrefs.DeleteAll();
+			StartTests.Boot();
+			ChooseEnglishAndAgree(() => TitleEvent(com.quaretra.project.app.view.scene.TitleView.EVENT.NewGame));
+		}
+
 		// A new player: the program from Startup through the title screen, as the README's lines, to the tutorial.
 		public static void NewPlayer(string nickname)
 		{
-			PlayerPrefs.DeleteAll();	// a fresh device: no saved account
-			StartTests.Boot();
-			ChooseEnglishAndAgree(() => TitleEvent(com.quaretra.project.app.view.scene.TitleView.EVENT.NewGame));
+			FreshTitle();
 			Type("call TitleView OnNewGame", () => Shows<com.quaretra.project.app.view.Popup>());
 			Type("call Popup OnClick btnOk", Shows<com.quaretra.project.app.view.popup.InputPopup>);
 			Type("type InputPopup input[0] " + nickname);
