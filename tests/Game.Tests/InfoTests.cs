@@ -199,6 +199,22 @@ namespace Game.Tests
 			});
 		}
 
+		[Fact]
+		public void SignedUpPlayerChangesThePassword()
+		{
+			Run("Info", server =>
+			{
+				SignUp("info@example.com", "secret12");
+				Players.Type("call InfoAccountView OnChangePassword", Players.Shows<ChangePasswordPopup>);
+				Players.Type("type ChangePasswordPopup input[0] secret12");
+				Players.Type("type ChangePasswordPopup input[1] newpass34");
+				Players.Type("type ChangePasswordPopup input[2] newpass34");
+				Players.Type("call ChangePasswordPopup OnClick btnOk", Notice);
+				Players.Type("call Popup OnClick btnOk", InfoOnTop);
+				Assert.Equal("newpass34", AuthOf(server).password);
+			});
+		}
+
 		// The e-mail account on another device: the title's login, a wrong password refused, then the right one to the Lobby.
 		[Fact]
 		public void SignedUpPlayerLogsInFromTheTitleOfAnotherDevice()
