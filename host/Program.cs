@@ -93,7 +93,8 @@ public static class Program
 	}
 
 	// Invokes a public method as a prefab's button would; an argument that names a field of the component
-	// (a button, a child object; a dotted path for nested fields) is passed as that object.
+	// (a button, a child object; a dotted path for nested fields, an index for array and list elements) or a child
+	// object by its path ("menus/3", an unnamed button) is passed as that object.
 	static void Call(MonoBehaviour target, string methodName, string[] args)
 	{
 		MethodInfo method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
@@ -111,21 +112,21 @@ public static class Program
 		if (type.IsEnum) return Enum.Parse(type, arg);
 		if (typeof(UnityEngine.Object).IsAssignableFrom(type))
 		{
-			object value = Resolve(target, arg);
+			object value = arg.Contains('/') ? target.transform.Find(arg) : Resolve(target, arg);
 			if (type == typeof(GameObject) && value is Component) return ((Component)value).gameObject;
 			return value;
 		}
 		return System.Convert.ChangeType(arg, type);
 	}
 
-	// A field of the component by path: "btnOk", "english.button", "input[0]".
+	// A field of the component by path: "btnOk", "english.button", "input[0]", "menus[3].Items[0]".
 	static object Resolve(object target, string path)
 	{
 		foreach (string part in path.Split('.'))
 		{
 			int bracket = part.IndexOf('[');
 			target = Field(target, bracket < 0 ? part : part.Substring(0, bracket)).GetValue(target);
-			if (bracket >= 0) target = ((Array)target).GetValue(int.Parse(part.Substring(bracket + 1).TrimEnd(']')));
+			if (bracket >= 0) target = ((System.Collections.IList)target)[int.Parse(part.Substring(bracket + 1).TrimEnd(']'))];
 		}
 		return target;
 	}

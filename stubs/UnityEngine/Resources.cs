@@ -125,7 +125,7 @@ namespace UnityEngine
 				if (!line.Key.StartsWith(name + "/")) continue;
 				bool nested = false;
 				for (int i = line.Key.LastIndexOf('/'); i > name.Length && !nested; i = line.Key.LastIndexOf('/', i - 1))
-					nested = rootTypes.ContainsKey(line.Key.Substring(0, i));
+					nested = rootTypes.ContainsKey(line.Key.Substring(0, i)) && !line.Key.Substring(0, i).EndsWith("]");	// an element's lines are the root's
 				if (!nested) list.Add(new KeyValuePair<string, string>(line.Key.Substring(name.Length + 1), line.Value));
 			}
 			return list;
@@ -140,9 +140,11 @@ namespace UnityEngine
 			string typeName;
 			Component c = rootTypes.TryGetValue(name, out typeName) && typeName != null ? AddByName(root, typeName) : null;
 			var nested = new List<KeyValuePair<string, string>>();
+			var elementFields = new List<KeyValuePair<string, string>>();
 			var templates = new List<KeyValuePair<string, Component>>();
 			foreach (var child in ChildLines(name))
 			{
+				if (Regex.IsMatch(child.Key, @"^\w+\[\d+\]/\w+(\[\d+\])?$")) { elementFields.Add(child); continue; }
 				if (Regex.IsMatch(child.Key, @"/\w+\[\d+\]$") || IsListElement(c, child.Key)) { nested.Add(child); continue; }
 				GameObject go = EnsurePath(root.transform, child.Key);
 				if (child.Value == null) continue;
@@ -162,6 +164,7 @@ namespace UnityEngine
 				SetElement(owner as Component, parts[parts.Length - 1], t.Value);
 			}
 			foreach (var child in nested) FillElements(root.transform, child.Key, child.Value);
+			foreach (var child in elementFields) FillElementField(c, child.Key, child.Value);
 			foreach (var line in values)
 				if (line.Key.StartsWith(name + "/")) SetValue(root.transform, line.Key.Substring(name.Length + 1), line.Value);
 			return root;
@@ -248,6 +251,38 @@ namespace UnityEngine
 				list.Add(e);
 			}
 			f.SetValue(owner, list);
+		}
+
+		// A line "<field>[<k>]/<member> <type>" on element k of the root component's list of plain objects: the object its
+		// GameObject (or component) field holds gets that component; its list "<member>[<i>]" holds i + 1 blank children of
+		// that type, named by index. An element so named has its own object "<field>/<k>" (the prefab's item the element
+		// describes, named by index as the code finds it), which holds those children.
+		static void FillElementField(Component root, string path, string typeName)
+		{
+			Match m = Regex.Match(path, @"^(\w+)\[(\d+)\]/(\w+)(?:\[(\d+)\])?$");
+			FieldInfo list = root == null ? null : root.GetType().GetField(m.Groups[1].Value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			IList elements = list == null ? null : list.GetValue(root) as IList;
+			int k = int.Parse(m.Groups[2].Value);
+			object element = elements != null && k < elements.Count ? elements[k] : null;
+			FieldInfo f = element == null ? null : element.GetType().GetField(m.Groups[3].Value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (f == null) { Debug.LogError("placeholders.txt: no element field " + path); return; }
+			GameObject item = EnsurePath(root.transform, m.Groups[1].Value + "/" + k);
+			if (m.Groups[4].Success)
+			{
+				IList items = (IList)f.GetValue(element) ?? (IList)Activator.CreateInstance(f.FieldType);
+				for (int i = items.Count, count = int.Parse(m.Groups[4].Value) + 1; i < count; ++i)
+				{
+					Component e = AddByName(new GameObject(i.ToString(), item.transform, true), typeName);
+					Fill(e, 2);
+					items.Add(e);
+				}
+				f.SetValue(element, items);
+				return;
+			}
+			Object held = f.GetValue(element) as Object;
+			GameObject go = held is Component ? ((Component)held).gameObject : held as GameObject;
+			if (go == null) { Debug.LogError("placeholders.txt: no object " + path); return; }
+			Fill(AddByName(go, typeName), 2);
 		}
 
 		// A line "<object path>/<member> = <numbers>": a field or property of a component (or the transform) on that object,

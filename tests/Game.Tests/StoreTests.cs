@@ -40,28 +40,44 @@ namespace Game.Tests
 		}
 
 		// StoreControl's buy of a game-money product, run until the server answers.
-		static List<ProvideControl.Data> provided;
 		static API_RESULT Buy(Action<Action<API_RESULT, int, List<ProvideControl.Data>>> buy)
 		{
 			API_RESULT? result = null;
-			buy((r, code, list) => { result = r; provided = list; });
+			buy((r, code, list) => result = r);
 			Assert.True(PlayerLoop.RunUntil(() => result != null, 30));
 			return result.Value;
 		}
 
+		// A person buys rhythm points: the Lobby's store button (its help read first), the rhythm-point menu, an item, the buy
+		// popup's Ok, then the goods received and the purchase done answered with their Ok, back to the store.
 		[Fact]
-		public void BuyingRhythmPointsSpendsDiamondsAndAddsThePoints()
+		public void TheStoreSellsRhythmPointsForDiamonds()
 		{
 			GameServer.Server server = ServerFixture.StartServer();
 			try
 			{
-				ToIdleLobby(server, "Buyer");
-				RhythmPointStoreControl.UpdateDisplayList();
+				Players.ToLobby(server, "Buyer");
+				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+				Players.Type("call LobbyView OnStore btnStore", () => Players.Shows<FullHelpPopup>() || Players.Shows<StorePopup>());
+				for (int i = 0; i < 5 && Players.Shows<FullHelpPopup>(); i++) Players.Type("call FullHelpPopup OnClick btnOk");
+				Assert.True(PlayerLoop.RunUntil(Players.Shows<StorePopup>, 10));
+				StorePopup store = UnityEngine.Object.FindObjectsOfType<StorePopup>().Single();
+				Players.Type("call StorePopup OnMenu menus/3");
+				Assert.Equal(StorePopup.TYPE.RhythmPoint, store.Type);
 				var product = RhythmPointStoreControl.DisplayList[0];
 				int diamond = UserControl.Diamond, rhythmPoint = UserControl.RhythmPoint;
-				Assert.Equal(API_RESULT.Ok, Buy(cb => StoreControl.BuyRhythmPoint(product, cb)));
+				Players.Type("call StorePopup OnClickRhythmPoint menus[3].Items[0]", Players.Shows<StoreBuyPopup>);
+				Players.Type("call StoreBuyPopup OnClick btnOk", Players.Shows<RewardPopup>);
+				for (int i = 0; i < 5 && !(Popup.Focused is StorePopup); i++)
+				{
+					Popup shown = Popup.Focused;
+					Assert.True(PlayerLoop.RunUntil(() => shown.BtnOkEnable, 10));
+					Players.Type("call " + shown.GetType().Name + " OnClick btnOk", () => Popup.Focused != shown);
+				}
+				Assert.True(PlayerLoop.RunUntil(() => Popup.Focused == store && Popup.OpenCount == 1, 10));
 				Assert.Equal(diamond - product.Price, UserControl.Diamond);
-				Assert.Equal(product.Quantity, provided.Single().Quantity);	// applied by the purchase-done popup (StoreAssist)
+				Assert.Equal(rhythmPoint + product.Quantity, UserControl.RhythmPoint);
+				Assert.Equal((rhythmPoint + product.Quantity).ToString("#,0", System.Globalization.CultureInfo.InvariantCulture), store.RhythmPoint.text);
 				Assert.Equal(rhythmPoint + product.Quantity, OnServer(server).freeRhythmPoint + OnServer(server).rhythmPoint);
 				Assert.Equal(diamond - product.Price, OnServer(server).freeDiamond + OnServer(server).diamond);
 			}
