@@ -48,6 +48,29 @@ namespace Game.Tests
 			return result.Value;
 		}
 
+		// A player in the Lobby presses the store button (its first-time help read first).
+		static StorePopup OpenStore(GameServer.Server server, string nickname)
+		{
+			Players.ToLobby(server, nickname);
+			Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+			Players.Type("call LobbyView OnStore btnStore", () => Players.Shows<FullHelpPopup>() || Players.Shows<StorePopup>());
+			for (int i = 0; i < 5 && Players.Shows<FullHelpPopup>(); i++) Players.Type("call FullHelpPopup OnClick btnOk");
+			Assert.True(PlayerLoop.RunUntil(Players.Shows<StorePopup>, 10));
+			return UnityEngine.Object.FindObjectsOfType<StorePopup>().Single();
+		}
+
+		// The popups after a buy (goods received, purchase done) answered with their Ok, back to the store.
+		static void BackToStore(StorePopup store)
+		{
+			for (int i = 0; i < 5 && !(Popup.Focused is StorePopup); i++)
+			{
+				Popup shown = Popup.Focused;
+				Assert.True(PlayerLoop.RunUntil(() => shown.BtnOkEnable, 10));
+				Players.Type("call " + shown.GetType().Name + " OnClick btnOk", () => Popup.Focused != shown);
+			}
+			Assert.True(PlayerLoop.RunUntil(() => Popup.Focused == store && Popup.OpenCount == 1, 10));
+		}
+
 		// A person buys rhythm points: the Lobby's store button (its help read first), the rhythm-point menu, an item, the buy
 		// popup's Ok, then the goods received and the purchase done answered with their Ok, back to the store.
 		[Fact]
@@ -56,30 +79,44 @@ namespace Game.Tests
 			GameServer.Server server = ServerFixture.StartServer();
 			try
 			{
-				Players.ToLobby(server, "Buyer");
-				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
-				Players.Type("call LobbyView OnStore btnStore", () => Players.Shows<FullHelpPopup>() || Players.Shows<StorePopup>());
-				for (int i = 0; i < 5 && Players.Shows<FullHelpPopup>(); i++) Players.Type("call FullHelpPopup OnClick btnOk");
-				Assert.True(PlayerLoop.RunUntil(Players.Shows<StorePopup>, 10));
-				StorePopup store = UnityEngine.Object.FindObjectsOfType<StorePopup>().Single();
+				StorePopup store = OpenStore(server, "Buyer");
 				Players.Type("call StorePopup OnMenu menus/3");
 				Assert.Equal(StorePopup.TYPE.RhythmPoint, store.Type);
 				var product = RhythmPointStoreControl.DisplayList[0];
 				int diamond = UserControl.Diamond, rhythmPoint = UserControl.RhythmPoint;
 				Players.Type("call StorePopup OnClickRhythmPoint menus[3].Items[0]", Players.Shows<StoreBuyPopup>);
 				Players.Type("call StoreBuyPopup OnClick btnOk", Players.Shows<RewardPopup>);
-				for (int i = 0; i < 5 && !(Popup.Focused is StorePopup); i++)
-				{
-					Popup shown = Popup.Focused;
-					Assert.True(PlayerLoop.RunUntil(() => shown.BtnOkEnable, 10));
-					Players.Type("call " + shown.GetType().Name + " OnClick btnOk", () => Popup.Focused != shown);
-				}
-				Assert.True(PlayerLoop.RunUntil(() => Popup.Focused == store && Popup.OpenCount == 1, 10));
+				BackToStore(store);
 				Assert.Equal(diamond - product.Price, UserControl.Diamond);
 				Assert.Equal(rhythmPoint + product.Quantity, UserControl.RhythmPoint);
 				Assert.Equal((rhythmPoint + product.Quantity).ToString("#,0", System.Globalization.CultureInfo.InvariantCulture), store.RhythmPoint.text);
 				Assert.Equal(rhythmPoint + product.Quantity, OnServer(server).freeRhythmPoint + OnServer(server).rhythmPoint);
 				Assert.Equal(diamond - product.Price, OnServer(server).freeDiamond + OnServer(server).diamond);
+			}
+			finally
+			{
+				PlayerLoop.Reset();
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void TheStoreExpandsTheCardInventoryForDiamonds()
+		{
+			GameServer.Server server = ServerFixture.StartServer();
+			try
+			{
+				StorePopup store = OpenStore(server, "Expander");
+				Players.Type("call StorePopup OnMenu menus/6");
+				int max = UserControl.CardInvenMaxCount, diamond = UserControl.Diamond;
+				var product = CardInvenExpandStoreControl.Find(UserControl.CardInvenExpandCount);
+				Players.Type("call StorePopup OnClickInvenExpand menus[6].Items[0]", Players.Shows<StoreBuyPopup>);
+				Players.Type("call StoreBuyPopup OnClick btnOk", () => Popup.Focused != null && Popup.Focused.GetType() == typeof(Popup));	// bought
+				BackToStore(store);
+				Assert.Equal(max + product.Quantity + product.BonusQuantity, UserControl.CardInvenMaxCount);
+				Assert.Equal(UserControl.CardInvenMaxCount, OnServer(server).maxCardInvenCount);
+				Assert.Equal(diamond - product.Price, UserControl.Diamond);
+				Assert.Equal(UserControl.Diamond, OnServer(server).freeDiamond + OnServer(server).diamond);
 			}
 			finally
 			{
