@@ -107,6 +107,40 @@ namespace Game.Tests
 			}
 		}
 
+		// A player back after more than a week away: the comeback calendar at the Lobby's start, today's reward taken.
+		[Fact]
+		public void APlayerBackAfterAWeekAwayTakesTheComebackReward()
+		{
+			GameServer.Server server = ServerFixture.StartServer();
+			try
+			{
+				ToLobbyView(server, "Back");
+				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+				Member(server, "Back").Player.lastLogin -= 8L * 24 * 60 * 60 * 1000;	// last seen eight days ago
+				StartTests.Boot();
+				for (int i = 0; i < 10 && !Players.Shows<ComebackAttendancePopup>(); ++i)	// the notices before it answered
+				{
+					PlayerLoop.RunUntil(() => Popup.OpenCount > 0, 30);
+					Popup shown = Popup.Focused;
+					if (shown == null || shown is ComebackAttendancePopup) continue;
+					Players.Type("call " + shown.GetType().Name + " OnClick btnOk");
+					PlayerLoop.RunUntil(() => Popup.Focused != shown, 5);
+				}
+				var today = UnityEngine.Object.FindObjectsOfType<ComebackItemView>().Single(v => v.GetParam().mask == ComebackItemView.MASK.Today);
+				today.OnReceipt(today.gameObject);
+				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+				Assert.True(Member(server, "Back").ComebackTaken[0]);
+				GameServer.Player p = Member(server, "Back").Player;
+				Assert.Equal(p.freeDiamond + p.diamond, UserControl.Diamond);
+				Assert.Equal(p.freeRhythmPoint + p.rhythmPoint, UserControl.RhythmPoint);
+			}
+			finally
+			{
+				PlayerLoop.Reset();
+				server.Stop();
+			}
+		}
+
 		[Fact]
 		public void UsedHeadphonesRechargeOneARechargePeriod()
 		{
