@@ -120,7 +120,7 @@ namespace GameServer
 			Card card = Find(me, call.Param<long>(2));
 			JObject data = state.Tables.Row("CardData", card.cardID);
 			JObject[] others = data == null ? new JObject[0] : state.Tables.Rows("CardData").Cast<JObject>()
-				.Where(r => (int)r["artist"] == (int)data["artist"] && (int)r["theme"] != (int)data["theme"]).ToArray();
+				.Where(r => (int)r["artistID"] == (int)data["artistID"] && (int)r["theme"] != (int)data["theme"]).ToArray();
 			if (me.Player.themeChanger <= 0 || others.Length == 0)
 			{
 				throw new ApiError(ErrorCodes.ITEM_UPDATE);

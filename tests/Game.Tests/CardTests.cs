@@ -81,6 +81,30 @@ namespace Game.Tests
 			});
 		}
 
+		// A player with a theme changer (given on the server, loaded at the next start) exchanges a card's theme.
+		[Fact]
+		public void ACardsThemeIsExchangedWithAThemeChanger()
+		{
+			InInventory("Stylist", server =>
+			{
+				Me(server).Player.themeChanger = 1;
+				StartTests.Boot();
+				Answer(() => SceneControl.SceneInstance is LobbyScene && SceneControl.SceneInstance.State >= (int)LobbyScene.STATE.LoadingData);
+				Players.Type("call LobbyView OnInventory btnInventory", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.Inventory);
+				Answer(() => State() == InventoryScene.STATE.Default);
+				var card = InventoryControl.CardMap.Values.First(c => !c.IsMaterialCard);
+				short theme = card.Card.ThemeCode;
+				TapCard(card);
+				Players.Type("call InvenCardMainView OnExchangeTheme", () => Players.Shows<ThemeExchangePopup>() || Popup.Focused != null && Popup.Focused.GetType() == typeof(Popup));
+				if (!Players.Shows<ThemeExchangePopup>()) Players.Type("call Popup OnClick btnOk", Players.Shows<ThemeExchangePopup>);	// not the default theme: asked first
+				Players.Type("call ThemeExchangePopup OnExhange btnExchange", () => UserControl.ThemeChanger == 0);
+				Answer(() => State() == InventoryScene.STATE.Main);
+				Assert.NotEqual(theme, InventoryControl.FindToCardItem(card.ObjectID).Card.ThemeCode);
+				Assert.Equal(ServerCard(server, card.ObjectID).cardID, InventoryControl.FindToCardItem(card.ObjectID).Card.Code);
+				Assert.Equal(0, Me(server).Player.themeChanger);
+			});
+		}
+
 		// The card book from the Lobby: each card the player has is in its group's book, as the server keeps it.
 		[Fact]
 		public void TheCardBookShowsTheCollectedCards()
