@@ -65,7 +65,7 @@ namespace GameServer
 						m.LeagueReward = new JObject { ["leagueClass"] = leagueClass, ["updateClass"] = next, ["items"] = JArray.FromObject(items), ["ranking"] = ranking };
 					}
 					m.LeagueClass = next;
-					m.WeeklyMusic = new short[5];
+					m.WeeklyMusic = new short[] { -1, -1, -1, -1, -1 };
 					m.WeeklyScores = new int[5];
 					m.StarDays.Clear();
 					m.StarLeague = false;

@@ -114,7 +114,7 @@ namespace GameServer
 		public short SessionDifficult;
 		public bool SessionStar;
 		public short LeagueClass;
-		public short[] WeeklyMusic = new short[5];
+		public short[] WeeklyMusic = { -1, -1, -1, -1, -1 };	// -1: an empty slot, as the client reads it
 		public int[] WeeklyScores = new int[5];
 		public long WeeklyUpdatedAt;
 		public JObject LeagueReward;

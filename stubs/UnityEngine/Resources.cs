@@ -106,7 +106,7 @@ namespace UnityEngine
 				if (line.Length == 0 || line.StartsWith("#")) continue;
 				string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 				if (parts.Length > 2 && parts[1] == "=") values[parts[0]] = parts;
-				else rootTypes[parts[0]] = parts.Length > 1 ? parts[1] : null;
+				else rootTypes[parts[0]] = parts.Length > 1 ? string.Join(" ", parts.Skip(1)) : null;
 			}
 		}
 
@@ -148,7 +148,7 @@ namespace UnityEngine
 				if (Regex.IsMatch(child.Key, @"/\w+\[\d+\]$") || IsListElement(c, child.Key)) { nested.Add(child); continue; }
 				GameObject go = EnsurePath(root.transform, child.Key);
 				if (child.Value == null) continue;
-				Component cc = AddByName(go, child.Value);
+				Component cc = AddAll(go, child.Value);
 				Fill(cc, 1);
 				SetElement(c, child.Key, cc);
 				if (child.Key.Contains("/")) templates.Add(new KeyValuePair<string, Component>(child.Key, cc));
@@ -214,7 +214,7 @@ namespace UnityEngine
 						if (typeof(Component).IsAssignableFrom(et))
 						{
 							GameObject go = new GameObject(f.Name + "[" + k + "]", t, true);
-							Component e = AddByName(go, typeName);
+							Component e = AddAll(go, typeName);
 							Fill(e, 2);
 							array.SetValue(e, k);
 						}
@@ -246,7 +246,7 @@ namespace UnityEngine
 					list.Add(plain);
 					continue;
 				}
-				Component e = AddByName(new GameObject(k.ToString(), t, true), typeName);
+				Component e = AddAll(new GameObject(k.ToString(), t, true), typeName);
 				Fill(e, 2);
 				list.Add(e);
 			}
@@ -287,13 +287,21 @@ namespace UnityEngine
 
 		// A line "<object path>/<member> = <numbers>": a field or property of a component (or the transform) on that object,
 		// or "<field>.<member>" of a plain object it holds, of type float, int, bool, Vector2, Vector3, Rect, float[] or
-		// List<Vector2> (pairs).
+		// List<Vector2> (pairs); on every object of that path (the blanks of the plain objects of an array share their
+		// field's name).
 		static void SetValue(Transform root, string path, string[] parts)
 		{
 			int slash = path.LastIndexOf('/');
-			Transform t = slash < 0 ? root : root.Find(path.Substring(0, slash));
-			string member = path.Substring(slash + 1);
-			if (t == null) { Debug.LogError("placeholders.txt: no object " + path); return; }
+			var found = new List<Transform> { root };
+			if (slash >= 0)
+				foreach (string name in path.Substring(0, slash).Split('/'))
+					found = found.SelectMany(p => Enumerable.Range(0, p.childCount).Select(p.GetChild)).Where(c => c.name == name).ToList();
+			if (found.Count == 0) { Debug.LogError("placeholders.txt: no object " + path); return; }
+			foreach (Transform t in found) SetValue(t, path.Substring(slash + 1), path, parts);
+		}
+
+		static void SetValue(Transform t, string member, string path, string[] parts)
+		{
 			if (member.EndsWith("()"))
 			{
 				// "<object path>/<Method>() = 0": a component's own set-up method, as the editor runs it on the serialized values
@@ -378,6 +386,21 @@ namespace UnityEngine
 				t = next;
 			}
 			return t.gameObject;
+		}
+
+		// A line naming several types puts them all on the one object (a list cell that is its own button); the first is the
+		// one the line gives, and its empty serialized fields of the others' types hold those.
+		static Component AddAll(GameObject go, string typeNames)
+		{
+			string[] names = typeNames.Split(' ');
+			Component first = AddByName(go, names[0]);
+			for (int i = 1; i < names.Length && first != null; ++i)
+			{
+				Component other = AddByName(go, names[i]);
+				foreach (FieldInfo f in Cloner.SerializedFields(first.GetType()))
+					if (other != null && f.GetValue(first) == null && f.FieldType.IsInstanceOfType(other)) f.SetValue(first, other);
+			}
+			return first;
 		}
 
 		static Component AddByName(GameObject go, string typeName)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using Xunit;
 using UnityEngine;
@@ -7,22 +8,30 @@ using com.quaretra.project.app.view;
 using com.quaretra.project.app.view.popup;
 using com.quaretra.project.app.view.ingame;
 using com.quaretra.project.app.view.scene;
+using com.quaretra.project.app.view.sub;
+using com.quaretra.project.app.scene;
+using com.quaretra.project.app.control.contents;
+using com.quaretra.project.client;
 
 namespace Game.Tests
 {
-	/// <summary>The play: the tutorial's sync play from the title screen to the Lobby, and the judgement it rests on.</summary>
+	/// <summary>The play: the tutorial's sync play from the title screen to the Lobby, a song played from the Lobby to its
+	/// result, and the judgement they rest on.</summary>
 	[Collection("engine")]
 	public class PlayTests
 	{
-		// The second of the 4-key lanes (channel 4, where the sync chart's notes fall) in screen pixels: NGUI (-100, -160).
-		static readonly Vector2 Lane1 = new Vector2(960f - 100f * 1080f / 640f, 540f - 160f * 1080f / 640f);
+		// The 4-key lane of a channel (0, 4, 8, 12; the sync chart's notes fall on 4) in screen pixels: NGUI (-300 + 200 * lane, -160).
+		static Vector2 Lane(int channel)
+		{
+			return new Vector2(960f + (-300f + 200f * (channel / 4)) * 1080f / 640f, 540f - 160f * 1080f / 640f);
+		}
 
 		// One frame a touch on the lane: Began, then Ended, then none.
-		static void Tap()
+		static void Tap(Vector2 lane)
 		{
-			Input.SetTouches(new Touch { fingerId = 1, position = Lane1, phase = TouchPhase.Began });
+			Input.SetTouches(new Touch { fingerId = 1, position = lane, phase = TouchPhase.Began });
 			PlayerLoop.Step();
-			Input.SetTouches(new Touch { fingerId = 1, position = Lane1, phase = TouchPhase.Ended });
+			Input.SetTouches(new Touch { fingerId = 1, position = lane, phase = TouchPhase.Ended });
 			PlayerLoop.Step();
 			Input.SetTouches();
 		}
@@ -40,7 +49,7 @@ namespace Game.Tests
 			{
 				Note note = ingame.Notes[i];
 				Assert.True(PlayerLoop.RunUntil(() => ingame.Sequencer.Sec >= note.SecCali, 10));
-				Tap();
+				Tap(Lane(note.ChannelId));
 				Assert.True(Note.JUDGEMENT.Perfect <= note.Judge && note.Judge <= Note.JUDGEMENT.SuperPerfect, "note " + i + ": " + note.Judge);
 			}
 		}
@@ -77,6 +86,52 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void APlayedSongEndsInTheResultWithItsRecord()
+		{
+			GameServer.Server server = ServerFixture.StartServer();
+			try
+			{
+				// a saved player: Ready in the Lobby, the first song of the list on Easy, start, its download confirmed
+				Players.ToLobby(server, "Player");
+				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic);
+				Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
+				SelectMusicView select = (SelectMusicView)SceneControl.SceneInstance.SceneViewComponent;
+				select.SlotView.GetComponentsInChildren<SelectMusicSlotCellView>().First(c => c.name == "0").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+				short music = SelectMusicControl.DisplayList[0].Music.Code;
+				Assert.Equal(music, GameControl.SelectedMusicCode);
+				UnityEngine.UI.Toggle easy = select.DifficultView[0].GetComponent<UnityEngine.UI.Toggle>();
+				easy.isOn = true;	// the toggle's touch, then the handler the prefab wires it to
+				select.OnValueChanged(easy);
+				Players.Type("call SelectMusicView OnStart", () => Popup.Focused is GaugePopup && Popup.Focused.BtnOkVisible);
+				Players.Type("call GaugePopup OnClick btnOk", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.IngameLoading);
+
+				// the chart's notes, each tapped on its lane, then the result: the stage completed on the server, popups answered
+				Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Ingame && IngameView.Instance != null && IngameView.Instance.Notes.Count > 0, 60));
+				PlayTheNotes(IngameView.Instance);
+				Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Result && SceneControl.SceneInstance != null, 30));
+				AnswerPopupsUntil(() => SceneControl.SceneInstance.State == (int)ResultScene.STATE.Complete && Popup.OpenCount == 0);
+				GameServer.Record stored = server.State.Members[Client.userObjectID.Value].Records[music];
+				Assert.Equal(GameControl.ResultsInstance.TotalScore, stored.highscore);
+				Assert.True(0 < stored.highscore);
+				Assert.Equal(stored.highscore, GameControl.GetRecord(music).highscore);
+
+				// next: the music list again, showing the player's record of the song
+				Players.Type("call ResultView OnNext btnNext", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic);
+				Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
+				select = (SelectMusicView)SceneControl.SceneInstance.SceneViewComponent;
+				var score = (UnityEngine.UI.Text)typeof(SelectMusicRecordView).GetField("score", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(select.MyRecordView);
+				Assert.Equal(stored.highscore, int.Parse(score.text.Replace(",", "")));
+			}
+			finally
+			{
+				Input.SetTouches();
+				PlayerLoop.Reset();
+				server.Stop();
+			}
+		}
+
+		[Fact]
 		public void ATapIsJudgedByHowFarItFallsFromItsNote()
 		{
 			StartTests.SetPaths();
@@ -86,6 +141,20 @@ namespace Game.Tests
 			Assert.Equal(Note.JUDGEMENT.Perfect, view.CheckJudgementByTiming(view.GetRate(note + IngameView.SEC_JUDGEMENT_REAR * 0.4f, note)));
 			Assert.Equal(Note.JUDGEMENT.Good, view.CheckJudgementByTiming(view.GetRate(note - IngameView.SEC_JUDGEMENT_FRONT * 0.75f, note)));
 			Assert.Equal(Note.JUDGEMENT.None, view.CheckJudgementByTiming(view.GetRate(note + IngameView.SEC_JUDGEMENT_REAR * 1.1f, note)));
+		}
+
+		// The popups met on the way (a new record, rewards) answered with their Ok button, as a person would, until `done`.
+		static void AnswerPopupsUntil(Func<bool> done)
+		{
+			for (int i = 0; i < 20 && !done(); ++i)
+			{
+				PlayerLoop.RunUntil(() => Popup.OpenCount > 0 || done(), 10);
+				Popup shown = Popup.Focused;
+				if (shown == null) continue;
+				Players.Type("call " + shown.GetType().Name + " OnClick btnOk");
+				PlayerLoop.RunUntil(() => Popup.Focused != shown, 5);
+			}
+			Assert.True(done(), "the result did not complete");
 		}
 
 		static IngameAutoSync SyncScreen()
