@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 using UnityEngine;
 using com.quaretra.project.app.control;
@@ -7,6 +8,7 @@ using com.quaretra.project.app.control.contents;
 using com.quaretra.project.app.scene;
 using com.quaretra.project.app.view;
 using com.quaretra.project.app.view.popup;
+using com.quaretra.project.app.view.sub;
 
 namespace Game.Tests
 {
@@ -73,6 +75,30 @@ namespace Game.Tests
 				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusicStar);
 				Players.Settle(SceneControl.SCENE_TYPE.SelectMusicStar, (int)SelectMusicScene.STATE.WaitDone);
 			}, "Star");
+		}
+
+		// The music list's song played (its stage started and completed, as a play sends them), then the list's ranking
+		// button: the ranking lists the player with that score.
+		[Fact]
+		public void TheMusicRankingListsThePlayersScore()
+		{
+			RunGame(server =>
+			{
+				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic);
+				Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
+				short music = GameControl.SelectedMusicCode;
+				bool done = false;
+				com.quaretra.project.client.command.Game.stageStart((handle, challenge) => done = true, music, 0);
+				Assert.True(PlayerLoop.RunUntil(() => done, 10));
+				done = false;
+				com.quaretra.project.client.command.Game.stageComplete((handle, list, count) => done = true, 12345, 0, 0, 10, 10, 20, 0, false);
+				Assert.True(PlayerLoop.RunUntil(() => done, 10));
+				Players.Type("call SelectMusicView OnRecord", Players.Shows<MusicRankingPopup>);
+				var items = ((MusicRankingPopup.Params)typeof(Popup).GetField("paramBuffer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Popup.Focused)).itemParams;
+				var me = items.Single(i => i.type == RankingItem.TYPE.Player);
+				Assert.Equal("Ranked", me.nickname);
+				Assert.Equal(12345, me.score);
+			}, "Ranked");
 		}
 	}
 }
