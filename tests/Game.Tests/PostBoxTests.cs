@@ -141,6 +141,40 @@ namespace Game.Tests
 			}
 		}
 
+		// A rival who overtook the player gave a headphone (kept by the server): taken at the Lobby's next start.
+		[Fact]
+		public void AHeadphoneARivalGaveIsTakenAtTheLobby()
+		{
+			GameServer.Server server = ServerFixture.StartServer();
+			try
+			{
+				ToLobbyView(server, "Given");
+				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+				long rival = LeagueControl.RankingList[0].IsMe ? LeagueControl.RankingList[1].User.ObjectID : LeagueControl.RankingList[0].User.ObjectID;
+				Member(server, "Given").LeagueGifts.Add(new Newtonsoft.Json.Linq.JObject { ["senderID"] = rival, ["quantity"] = 1, ["provideItem"] = GameServer.Provide.FREE_HEADPHONE });
+				GameServer.Player p = Member(server, "Given").Player;
+				int headphone = p.freeHeadphone + p.headphone;
+				StartTests.Boot();
+				for (int i = 0; i < 10 && !Players.Shows<TakeHeadphonePopup>(); ++i)	// the notices before it answered
+				{
+					PlayerLoop.RunUntil(() => Popup.OpenCount > 0, 30);
+					Popup shown = Popup.Focused;
+					if (shown == null || shown is TakeHeadphonePopup) continue;
+					Players.Type("call " + shown.GetType().Name + " OnClick btnOk");
+					PlayerLoop.RunUntil(() => Popup.Focused != shown, 5);
+				}
+				Players.Type("call TakeHeadphonePopup OnClick btnOk", () => !Players.Shows<TakeHeadphonePopup>());
+				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+				Assert.Equal(headphone + 1, p.freeHeadphone + p.headphone);
+				Assert.Equal(p.freeHeadphone + p.headphone, UserControl.Headphone);
+			}
+			finally
+			{
+				PlayerLoop.Reset();
+				server.Stop();
+			}
+		}
+
 		[Fact]
 		public void UsedHeadphonesRechargeOneARechargePeriod()
 		{
