@@ -116,7 +116,7 @@ namespace UnityEngine
 			return rootTypes.ContainsKey(name);
 		}
 
-		// The lines "<name>/<child path> <type>" under `name` (not those under a longer listed name in between).
+		// The lines "<name>/<child path> <type>" under `name` (for an unlisted name, not those under a longer listed name in between).
 		static List<KeyValuePair<string, string>> ChildLines(string name)
 		{
 			var list = new List<KeyValuePair<string, string>>();
@@ -125,7 +125,7 @@ namespace UnityEngine
 				if (!line.Key.StartsWith(name + "/")) continue;
 				bool nested = false;
 				for (int i = line.Key.LastIndexOf('/'); i > name.Length && !nested; i = line.Key.LastIndexOf('/', i - 1))
-					nested = rootTypes.ContainsKey(line.Key.Substring(0, i)) && !line.Key.Substring(0, i).EndsWith("]");	// an element's lines are the root's
+					nested = rootTypes.ContainsKey(line.Key.Substring(0, i)) && !line.Key.Substring(0, i).EndsWith("]") && !rootTypes.ContainsKey(name);	// an element's lines, and those under a listed root's child lines, are the root's
 				if (!nested) list.Add(new KeyValuePair<string, string>(line.Key.Substring(name.Length + 1), line.Value));
 			}
 			return list;

@@ -8,11 +8,12 @@ using com.quaretra.project.app.control.contents;
 using com.quaretra.project.app.scene;
 using com.quaretra.project.app.view;
 using com.quaretra.project.app.view.popup;
+using com.quaretra.project.app.view.scene;
 using com.quaretra.project.app.view.sub;
 
 namespace Game.Tests
 {
-	/// <summary>Music selection, the weekly and superstar leagues, the music ranking and help, from the Lobby.</summary>
+	/// <summary>Music selection, the weekly league, the music ranking and help, from the Lobby.</summary>
 	[Collection("engine")]
 	public class LeagueTests
 	{
@@ -31,17 +32,6 @@ namespace Game.Tests
 				PlayerLoop.Reset();
 				server.Stop();
 			}
-		}
-
-		[Fact]
-		public void ReadyShowsTheMusicList()
-		{
-			RunGame(server =>
-			{
-				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic);
-				Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
-				Assert.True(SelectMusicControl.DisplayList.Count > 0);
-			}, "Picker");
 		}
 
 		[Fact]
@@ -66,17 +56,6 @@ namespace Game.Tests
 			}, "Helped");
 		}
 
-		[Fact]
-		public void TheSuperstarToggleLeadsReadyToTheMusicOfTheDay()
-		{
-			RunGame(server =>
-			{
-				Players.Type("call ButtonToggle OnClick False", () => GameControl.LeagueMode == GameControl.LEAGUE_TYPE.Superstar);
-				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusicStar);
-				Players.Settle(SceneControl.SCENE_TYPE.SelectMusicStar, (int)SelectMusicScene.STATE.WaitDone);
-			}, "Star");
-		}
-
 		// The music list's song played (its stage started and completed, as a play sends them), then the list's ranking
 		// button: the ranking lists the player with that score.
 		[Fact]
@@ -86,7 +65,10 @@ namespace Game.Tests
 			{
 				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic);
 				Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
+				SelectMusicView select = (SelectMusicView)SceneControl.SceneInstance.SceneViewComponent;
+				select.SlotView.GetComponentsInChildren<SelectMusicSlotCellView>().First(c => c.name == "0").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();	// the first song's touch
 				short music = GameControl.SelectedMusicCode;
+				Assert.Equal(SelectMusicControl.DisplayList[0].Music.Code, music);
 				bool done = false;
 				com.quaretra.project.client.command.Game.stageStart((handle, challenge) => done = true, music, 0);
 				Assert.True(PlayerLoop.RunUntil(() => done, 10));

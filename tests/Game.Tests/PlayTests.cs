@@ -131,6 +131,39 @@ namespace Game.Tests
 			}
 		}
 
+		// The superstar league: the Lobby's superstar switch, Ready, the music of the day played to its result, the day's
+		// score kept by the server.
+		[Fact]
+		public void ASuperstarPlayOfTheMusicOfTheDayScoresTheDay()
+		{
+			GameServer.Server server = ServerFixture.StartServer();
+			try
+			{
+				Players.ToLobby(server, "Star");
+				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+				Players.Type("call ButtonToggle OnClick False", () => GameControl.LeagueMode == GameControl.LEAGUE_TYPE.Superstar);
+				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusicStar);
+				Players.Settle(SceneControl.SCENE_TYPE.SelectMusicStar, (int)SelectMusicScene.STATE.WaitDone);
+				Players.Type("call SelectMusicView OnStart", () => Popup.Focused is GaugePopup && Popup.Focused.BtnOkVisible || SceneControl.SceneId == SceneControl.SCENE_TYPE.IngameLoading);
+				if (Popup.Focused is GaugePopup) Players.Type("call GaugePopup OnClick btnOk", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.IngameLoading);
+
+				Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Ingame && IngameView.Instance != null && IngameView.Instance.Notes.Count > 0, 60));
+				PlayTheNotes(IngameView.Instance);
+				Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Result && SceneControl.SceneInstance != null, 30));
+				AnswerPopupsUntil(() => SceneControl.SceneInstance.State == (int)ResultScene.STATE.Complete && Popup.OpenCount == 0);
+				GameServer.Member me = server.State.Members[Client.userObjectID.Value];
+				Assert.True(me.StarLeague);
+				Assert.Equal(GameControl.ResultsInstance.TotalScore, GameServer.StarLeague.Total(me));
+				Assert.True(0 < GameServer.StarLeague.Total(me));
+			}
+			finally
+			{
+				Input.SetTouches();
+				PlayerLoop.Reset();
+				server.Stop();
+			}
+		}
+
 		[Fact]
 		public void ATapIsJudgedByHowFarItFallsFromItsNote()
 		{
