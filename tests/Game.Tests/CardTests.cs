@@ -49,7 +49,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void EquippingACardWearsItOnTheServer()
+		public void EquippingACardWearsItOnTheServerAndChangeTakesItOff()
 		{
 			InInventory("Wearer", server =>
 			{
@@ -58,6 +58,10 @@ namespace Game.Tests
 				Players.Type("call InvenCardMainView OnChange", () => State() == InventoryScene.STATE.Equip);
 				Players.Type("call InvenCardEquipView OnEquip", () => card.IsEquip);
 				Assert.True(ServerCard(server, card.ObjectID).isEquip);
+				// and off again: the equipped card's change button takes it off
+				Assert.True(PlayerLoop.RunUntil(() => State() == InventoryScene.STATE.Main, 10));	// the worn card shown
+				Players.Type("call InvenCardMainView OnChange", () => !card.IsEquip);
+				Assert.False(ServerCard(server, card.ObjectID).isEquip);
 			});
 		}
 
