@@ -157,17 +157,7 @@ namespace Game.Tests
 		// The popups that come up answered with their Ok button until `ready` with none open.
 		static void Answer(Func<bool> ready)
 		{
-			for (int i = 0; i < 20 && !(ready() && Popup.OpenCount == 0); ++i)
-			{
-				PlayerLoop.RunUntil(() => Popup.OpenCount > 0 || ready(), 10);
-				if (Popup.OpenCount > 0)
-				{
-					Popup shown = Popup.Focused;
-					Players.Type("call Popup OnClick btnOk");
-					PlayerLoop.RunUntil(() => Popup.Focused != shown, 3);
-				}
-			}
-			Assert.True(ready() && Popup.OpenCount == 0);
+			Players.AnswerUntil(() => ready() && Popup.OpenCount == 0, "answered");
 		}
 
 		static InventoryView Scene()

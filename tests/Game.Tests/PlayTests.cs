@@ -110,7 +110,7 @@ namespace Game.Tests
 				Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Ingame && IngameView.Instance != null && IngameView.Instance.Notes.Count > 0, 60));
 				PlayTheNotes(IngameView.Instance);
 				Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Result && SceneControl.SceneInstance != null, 30));
-				AnswerPopupsUntil(() => SceneControl.SceneInstance.State == (int)ResultScene.STATE.Complete && Popup.OpenCount == 0);
+				Players.AnswerUntil(() => SceneControl.SceneInstance.State == (int)ResultScene.STATE.Complete && Popup.OpenCount == 0, "the result did not complete");
 				GameServer.Record stored = server.State.Members[Client.userObjectID.Value].Records[music];
 				Assert.Equal(GameControl.ResultsInstance.TotalScore, stored.highscore);
 				Assert.True(0 < stored.highscore);
@@ -150,7 +150,7 @@ namespace Game.Tests
 				Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Ingame && IngameView.Instance != null && IngameView.Instance.Notes.Count > 0, 60));
 				PlayTheNotes(IngameView.Instance);
 				Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Result && SceneControl.SceneInstance != null, 30));
-				AnswerPopupsUntil(() => SceneControl.SceneInstance.State == (int)ResultScene.STATE.Complete && Popup.OpenCount == 0);
+				Players.AnswerUntil(() => SceneControl.SceneInstance.State == (int)ResultScene.STATE.Complete && Popup.OpenCount == 0, "the result did not complete");
 				GameServer.Member me = server.State.Members[Client.userObjectID.Value];
 				Assert.True(me.StarLeague);
 				Assert.Equal(GameControl.ResultsInstance.TotalScore, GameServer.StarLeague.Total(me));
@@ -174,20 +174,6 @@ namespace Game.Tests
 			Assert.Equal(Note.JUDGEMENT.Perfect, view.CheckJudgementByTiming(view.GetRate(note + IngameView.SEC_JUDGEMENT_REAR * 0.4f, note)));
 			Assert.Equal(Note.JUDGEMENT.Good, view.CheckJudgementByTiming(view.GetRate(note - IngameView.SEC_JUDGEMENT_FRONT * 0.75f, note)));
 			Assert.Equal(Note.JUDGEMENT.None, view.CheckJudgementByTiming(view.GetRate(note + IngameView.SEC_JUDGEMENT_REAR * 1.1f, note)));
-		}
-
-		// The popups met on the way (a new record, rewards) answered with their Ok button, as a person would, until `done`.
-		static void AnswerPopupsUntil(Func<bool> done)
-		{
-			for (int i = 0; i < 20 && !done(); ++i)
-			{
-				PlayerLoop.RunUntil(() => Popup.OpenCount > 0 || done(), 10);
-				Popup shown = Popup.Focused;
-				if (shown == null) continue;
-				Players.Type("call " + shown.GetType().Name + " OnClick btnOk");
-				PlayerLoop.RunUntil(() => Popup.Focused != shown, 5);
-			}
-			Assert.True(done(), "the result did not complete");
 		}
 
 		static IngameAutoSync SyncScreen()

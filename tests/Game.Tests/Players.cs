@@ -106,14 +106,21 @@ namespace Game.Tests
 		// help, offers) are answered with their Ok button, as a person would.
 		public static void Settle(SceneControl.SCENE_TYPE scene, int state)
 		{
-			Func<bool> settled = () => SceneControl.SceneId == scene && SceneControl.SceneInstance != null
-				&& SceneControl.SceneInstance.State == state && Popup.OpenCount == 0 && SceneControl.SceneInstance.SceneViewComponent.IsShown;
+			AnswerUntil(() => SceneControl.SceneId == scene && SceneControl.SceneInstance != null
+				&& SceneControl.SceneInstance.State == state && Popup.OpenCount == 0 && SceneControl.SceneInstance.SceneViewComponent.IsShown,
+				"settled in " + scene + " " + state);
+		}
+
+		// The popups met on the way answered with their Ok button, as a person would, until `done` (a popup `done` waits
+		// for is left open).
+		public static void AnswerUntil(Func<bool> done, string what)
+		{
 			bool checkedIn = false;
-			for (int i = 0; i < 20 && !settled(); ++i)
+			for (int i = 0; i < 20 && !done(); ++i)
 			{
-				PlayerLoop.RunUntil(() => Popup.OpenCount > 0 || settled(), 10);
+				PlayerLoop.RunUntil(() => Popup.OpenCount > 0 || done(), 10);
 				Popup shown = Popup.Focused;
-				if (shown == null) continue;
+				if (shown == null || done()) continue;
 				// the attendance calendar: the first Ok checks today in, the Ok after the check closes it
 				AttendancePopup attendance = shown as AttendancePopup;
 				if (attendance != null && checkedIn) PlayerLoop.RunUntil(() => attendance.isReceive, 10);
@@ -121,7 +128,7 @@ namespace Game.Tests
 				Type("call " + shown.GetType().Name + " OnClick btnOk");
 				PlayerLoop.RunUntil(() => Popup.Focused != shown, 5);
 			}
-			Assert.True(settled(), "settled in " + scene + " " + state);
+			Assert.True(done(), what);
 		}
 	}
 }

@@ -118,14 +118,7 @@ namespace Game.Tests
 				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
 				Member(server, "Back").Player.lastLogin -= 8L * 24 * 60 * 60 * 1000;	// last seen eight days ago
 				StartTests.Boot();
-				for (int i = 0; i < 10 && !Players.Shows<ComebackAttendancePopup>(); ++i)	// the notices before it answered
-				{
-					PlayerLoop.RunUntil(() => Popup.OpenCount > 0, 30);
-					Popup shown = Popup.Focused;
-					if (shown == null || shown is ComebackAttendancePopup) continue;
-					Players.Type("call " + shown.GetType().Name + " OnClick btnOk");
-					PlayerLoop.RunUntil(() => Popup.Focused != shown, 5);
-				}
+				Players.AnswerUntil(Players.Shows<ComebackAttendancePopup>, "ComebackAttendancePopup");	// the notices before it answered
 				var today = UnityEngine.Object.FindObjectsOfType<ComebackItemView>().Single(v => v.GetParam().mask == ComebackItemView.MASK.Today);
 				today.OnReceipt(today.gameObject);
 				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
@@ -155,14 +148,7 @@ namespace Game.Tests
 				GameServer.Player p = Member(server, "Given").Player;
 				int headphone = p.freeHeadphone + p.headphone;
 				StartTests.Boot();
-				for (int i = 0; i < 10 && !Players.Shows<TakeHeadphonePopup>(); ++i)	// the notices before it answered
-				{
-					PlayerLoop.RunUntil(() => Popup.OpenCount > 0, 30);
-					Popup shown = Popup.Focused;
-					if (shown == null || shown is TakeHeadphonePopup) continue;
-					Players.Type("call " + shown.GetType().Name + " OnClick btnOk");
-					PlayerLoop.RunUntil(() => Popup.Focused != shown, 5);
-				}
+				Players.AnswerUntil(Players.Shows<TakeHeadphonePopup>, "TakeHeadphonePopup");	// the notices before it answered
 				Players.Type("call TakeHeadphonePopup OnClick btnOk", () => !Players.Shows<TakeHeadphonePopup>());
 				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
 				Assert.Equal(headphone + 1, p.freeHeadphone + p.headphone);
