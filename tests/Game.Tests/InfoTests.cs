@@ -147,6 +147,7 @@ namespace Game.Tests
 				Other("Taken");
 				Players.Type("type InputPopup input[0] Taken");
 				Players.Type("call InputPopup OnClick btnOk", Notice);
+				Assert.False(string.IsNullOrEmpty(LocaleControl.GetString(StringTable.ID.Popup_notice_content_message_duplicated_2)));
 				Assert.Equal("Taken " + LocaleControl.GetString(StringTable.ID.Popup_notice_content_message_duplicated_2), Message(Top<Popup>()));
 				Assert.Equal("Info", UserControl.Nickname);
 			});
@@ -228,6 +229,7 @@ namespace Game.Tests
 				Players.Type("type LoginPopup input[0] roamer@example.com");
 				Players.Type("type LoginPopup input[1] wrong123");
 				Players.Type("call LoginPopup OnClick btnOk", Notice);
+				Assert.False(string.IsNullOrEmpty(LocaleControl.GetString(110303001)));
 				Assert.Equal(LocaleControl.GetString(110303001), Message(Top<Popup>()));	// the password is wrong
 				Players.Type("call Popup OnClick btnOk", () => Top<LoginPopup>() != null && Top<LoginPopup>().gameObject.activeSelf);
 				Players.Type("type LoginPopup input[1] secret12");
