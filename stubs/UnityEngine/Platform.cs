@@ -60,6 +60,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+		static readonly Queue<Touch[]> nextFrames = new Queue<Touch[]>();
 		static Touch[] touches = new Touch[0];
 
 		public static bool multiTouchEnabled { get; set; } = true;
@@ -85,20 +86,25 @@ namespace UnityEngine
 			keysDown.Add(key);
 		}
 
-		// Host feed: the touches read from now on (until set again).
-		public static void SetTouches(params Touch[] current)
+		// Host feed: a tap at that screen position: Began in the next frame, Ended in the one after, then none.
+		public static void Tap(Vector2 position)
 		{
-			touches = current ?? new Touch[0];
+			touches = new[] { new Touch { fingerId = 1, position = position, phase = TouchPhase.Began } };
+			nextFrames.Clear();
+			nextFrames.Enqueue(new[] { new Touch { fingerId = 1, position = position, phase = TouchPhase.Ended } });
+			nextFrames.Enqueue(new Touch[0]);
 		}
 
 		internal static void EndFrame()
 		{
 			keysDown.Clear();
+			if (nextFrames.Count > 0) touches = nextFrames.Dequeue();
 		}
 
 		internal static void Clear()
 		{
 			keysDown.Clear();
+			nextFrames.Clear();
 			touches = new Touch[0];
 		}
 	}

@@ -170,13 +170,13 @@ namespace UnityEngine
 			return root;
 		}
 
-		// A line "<name>/<field>[<i>] <type>" naming a list field of the root component is filled as below, on the root.
+		// A line "<name>/<field>[<i>] <type>" naming a list or array field of the root component is filled as below, on the root.
 		static bool IsListElement(Component root, string path)
 		{
 			Match m = Regex.Match(path, @"^(\w+)\[\d+\]$");
 			if (root == null || !m.Success) return false;
 			foreach (FieldInfo f in Cloner.SerializedFields(root.GetType()))
-				if (f.Name == m.Groups[1].Value) return f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>);
+				if (f.Name == m.Groups[1].Value) return f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>);
 			return false;
 		}
 

@@ -179,9 +179,7 @@ namespace Game.Tests
 			Assert.True(0 <= index, "card not listed");
 			Scene().CardView.Scroller.JumpToDataIndex(index);
 			PlayerLoop.Step();
-			var cell = Scene().CardView.GetComponentsInChildren<InvenCardCellView>().First(c => c.name == index.ToString());
-			var button = (ButtonCache)typeof(InvenCardCellView).GetField("button", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cell);
-			button.Button.onClick.Invoke();
+			Players.Type("click InvenCardCellView@" + index + " button.Button");
 			PlayerLoop.Step();
 		}
 

@@ -42,11 +42,11 @@ namespace Game.Tests
 			return ((Popup.Params)field.GetValue(popup)).message;
 		}
 
-		// A toggle of a list the prefab wires to the view's handler (found by its index name), switched on as a touch does.
-		static void Touch<T>(T view, Toggle toggle, Action<T, Toggle> handler)
+		// A toggle of a list, touched, then the view's handler the prefab wires it to.
+		static void Touch(string view, string toggle, string handler)
 		{
-			toggle.isOn = true;
-			handler(view, toggle);
+			Players.Type("click " + view + " " + toggle);
+			Players.Type("call " + view + " " + handler + " " + toggle);
 			PlayerLoop.RunUntil(() => false, 0.1f);
 		}
 
@@ -162,7 +162,7 @@ namespace Game.Tests
 				Players.Type("call EditPopup OnProfileClick", Players.Shows<ChangeProfilePopup>);
 				ChangeProfilePopup pop = Find<ChangeProfilePopup>();
 				Assert.True(Field<ChangeProfilePopup.Params>(pop, "paramBuffer").itemCount > 1);
-				pop.SelectedIndex = 1;	// the second face's toggle turned on
+				Touch("ChangeProfilePopup", "items[1]", "OnValueChanged");	// the second face
 				Players.Type("call ChangeProfilePopup OnClick btnOk", Players.Shows<EditPopup>);
 				var artists = ArtistControl.Map.Values.Where(a => a.IsProfileImage).ToList();
 				Assert.Equal(artists[1].Code, UserControl.ProfileCode);
@@ -294,13 +294,10 @@ namespace Game.Tests
 		{
 			Run("Info", server =>
 			{
-				InfoSoundView sound = Find<InfoSoundView>();
-				Touch(sound, Field<System.Collections.Generic.List<Toggle>>(sound, "bgmToggles")[0], (v, t) => v.OnValueChangedBgm(t));
-				Touch(sound, Field<System.Collections.Generic.List<Toggle>>(sound, "effectToggles")[0], (v, t) => v.OnValueChangedEffect(t));
-				InfoSyncView sync = Find<InfoSyncView>();
-				Touch(sync, Field<System.Collections.Generic.List<Toggle>>(sync, "toggles")[1], (v, t) => v.OnValueChanged(t));
-				InfoOptionView option = Find<InfoOptionView>();
-				Touch(option, Field<System.Collections.Generic.List<Toggle>>(option, "toggles")[1], (v, t) => v.OnValueChanged(t));
+				Touch("InfoSoundView", "bgmToggles[0]", "OnValueChangedBgm");
+				Touch("InfoSoundView", "effectToggles[0]", "OnValueChangedEffect");
+				Touch("InfoSyncView", "toggles[1]", "OnValueChanged");
+				Touch("InfoOptionView", "toggles[1]", "OnValueChanged");
 				PlayerPrefs.Save();
 				Assert.False(LoginControl.IsPlayBgmSound);
 				Assert.False(LoginControl.IsPlayEffectSound);

@@ -65,8 +65,7 @@ namespace Game.Tests
 			{
 				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic);
 				Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
-				SelectMusicView select = (SelectMusicView)SceneControl.SceneInstance.SceneViewComponent;
-				select.SlotView.GetComponentsInChildren<SelectMusicSlotCellView>().First(c => c.name == "0").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();	// the first song's touch
+				Players.Type("click SelectMusicSlotCellView@0");	// the first song's touch
 				short music = GameControl.SelectedMusicCode;
 				Assert.Equal(SelectMusicControl.DisplayList[0].Music.Code, music);
 				bool done = false;

@@ -20,27 +20,8 @@ namespace Game.Tests
 	[Collection("engine")]
 	public class PlayTests
 	{
-		// The 4-key lane of a channel (0, 4, 8, 12; the sync chart's notes fall on 4) in screen pixels: NGUI (-300 + 200 * lane, -160).
-		static Vector2 Lane(int channel)
-		{
-			return new Vector2(960f + (-300f + 200f * (channel / 4)) * 1080f / 640f, 540f - 160f * 1080f / 640f);
-		}
-
-		// One frame a touch on the lane: Began, then Ended, then none.
-		static void Tap(Vector2 lane)
-		{
-			Input.SetTouches(new Touch { fingerId = 1, position = lane, phase = TouchPhase.Began });
-			PlayerLoop.Step();
-			Input.SetTouches(new Touch { fingerId = 1, position = lane, phase = TouchPhase.Ended });
-			PlayerLoop.Step();
-			Input.SetTouches();
-		}
-
-		// What a button's message does on the sync screen (NGUI sends it by name to the handler).
-		static void Press(IngameAutoSync sync, string handler)
-		{
-			typeof(IngameAutoSync).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(sync, new object[] { sync.gameObject });
-		}
+		// The 4-key lanes (channels 0, 4, 8, 12; the sync chart's notes fall on 4) where a touch lands: README "Start the game".
+		static readonly string[] Lanes = { "454 270", "791 270", "1129 270", "1466 270" };
 
 		// A tap on each note as it reaches the judgement line, by the sequencer's clock: each is judged Perfect or better.
 		static void PlayTheNotes(IngameView ingame)
@@ -49,7 +30,7 @@ namespace Game.Tests
 			{
 				Note note = ingame.Notes[i];
 				Assert.True(PlayerLoop.RunUntil(() => ingame.Sequencer.Sec >= note.SecCali, 10));
-				Tap(Lane(note.ChannelId));
+				Players.Type("touch " + Lanes[note.ChannelId / 4], () => note.Judge != Note.JUDGEMENT.None);
 				Assert.True(Note.JUDGEMENT.Perfect <= note.Judge && note.Judge <= Note.JUDGEMENT.SuperPerfect, "note " + i + ": " + note.Judge);
 			}
 		}
@@ -65,21 +46,20 @@ namespace Game.Tests
 				// the tutorial's sync play: touch to start, a tap on each note
 				Assert.True(PlayerLoop.RunUntil(() => SyncScreen() != null && SyncScreen().State == IngameAutoSync.STATE.Step1_CheckYourRhythmReady, 60));
 				IngameAutoSync sync = SyncScreen();
-				Press(sync, "OnTouchToStart");
+				Players.Type("call IngameAutoSync OnTouchToStart Step1Touch");
 				PlayTheNotes(IngameView.Instance);
 				Assert.True(PlayerLoop.RunUntil(() => sync.State == IngameAutoSync.STATE.Step4_1_Nice || sync.State == IngameAutoSync.STATE.Step4_2_Bad, 20));
 				Assert.Equal(IngameAutoSync.STATE.Step4_1_Nice, sync.State);
 
 				// the found timing applied, the same again, then on
-				Press(sync, "OnReplayAndSyncApply");
+				Players.Type("call IngameAutoSync OnReplayAndSyncApply Step4_1");
 				PlayTheNotes(IngameView.Instance);
 				Assert.True(PlayerLoop.RunUntil(() => sync.State == IngameAutoSync.STATE.Step8_Great, 20));
-				Press(sync, "OnNext");
+				Players.Type("call IngameAutoSync OnNext Step8");
 				Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Lobby, 60));
 			}
 			finally
 			{
-				Input.SetTouches();
 				PlayerLoop.Reset();
 				server.Stop();
 			}
@@ -96,13 +76,11 @@ namespace Game.Tests
 				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
 				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic);
 				Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
-				SelectMusicView select = (SelectMusicView)SceneControl.SceneInstance.SceneViewComponent;
-				select.SlotView.GetComponentsInChildren<SelectMusicSlotCellView>().First(c => c.name == "0").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+				Players.Type("click SelectMusicSlotCellView@0");
 				short music = SelectMusicControl.DisplayList[0].Music.Code;
 				Assert.Equal(music, GameControl.SelectedMusicCode);
-				UnityEngine.UI.Toggle easy = select.DifficultView[0].GetComponent<UnityEngine.UI.Toggle>();
-				easy.isOn = true;	// the toggle's touch, then the handler the prefab wires it to
-				select.OnValueChanged(easy);
+				Players.Type("click SelectMusicView difficultView[0]");	// the toggle's touch, then the handler the prefab wires it to
+				Players.Type("call SelectMusicView OnValueChanged difficultView[0]");
 				Players.Type("call SelectMusicView OnStart", () => Popup.Focused is GaugePopup && Popup.Focused.BtnOkVisible);
 				Players.Type("call GaugePopup OnClick btnOk", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.IngameLoading);
 
@@ -119,13 +97,12 @@ namespace Game.Tests
 				// next: the music list again, showing the player's record of the song
 				Players.Type("call ResultView OnNext btnNext", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic);
 				Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
-				select = (SelectMusicView)SceneControl.SceneInstance.SceneViewComponent;
+				SelectMusicView select = (SelectMusicView)SceneControl.SceneInstance.SceneViewComponent;
 				var score = (UnityEngine.UI.Text)typeof(SelectMusicRecordView).GetField("score", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(select.MyRecordView);
 				Assert.Equal(stored.highscore, int.Parse(score.text.Replace(",", "")));
 			}
 			finally
 			{
-				Input.SetTouches();
 				PlayerLoop.Reset();
 				server.Stop();
 			}
@@ -158,7 +135,6 @@ namespace Game.Tests
 			}
 			finally
 			{
-				Input.SetTouches();
 				PlayerLoop.Reset();
 				server.Stop();
 			}
