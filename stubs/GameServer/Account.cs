@@ -72,6 +72,8 @@ namespace GameServer
 			p.maxCardInvenCount = state.Tables.Config(Tables.INIT_MAX_CARD_INVENTORY, 100);
 			state.Members[p.objectID] = member;
 			PostBox.Send(state, member, "Welcome!", "A card pack to start with.", Provide.CARD_PACK_NORMAL, 5);
+			PostBox.Send(state, member, "Notice", "Welcome to the game. Have fun!", null, null, PostBox.TYPE_NOTICE);
+			PostBox.SendSelectCards(state, member, now);
 			return null;
 		}
 

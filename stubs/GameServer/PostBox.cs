@@ -43,11 +43,25 @@ namespace GameServer
 			return message;
 		}
 
+		// The select-card offers running now (SelectCardData's period), each a message of its own type and texts.
+		public static void SendSelectCards(State state, Member member, long now)
+		{
+			foreach (JObject row in state.Tables.Rows("SelectCardData"))
+				if ((long)row["startAt"] <= now && now < (long)row["endAt"])
+					Send(state, member, (string)row["subject"], (string)row["description"], Provide.SELECT_CARD, 1, (int)row["messagetype"]).SelectCardCode = (int)row["code"];
+		}
+
+		// The list; a select-card message in it is announced with its offer's code, which the client takes it with.
 		static object GetMessageList(Call call)
 		{
 			Member me = call.Me();
 			long now = State.Now();
 			me.Messages.RemoveAll(m => m.expiredAt < now);
+			Message selectCard = me.Messages.FirstOrDefault(m => m.provideItem == Provide.SELECT_CARD);
+			if (selectCard != null)
+			{
+				call.Invoke("selectCardAvailable", new JObject { ["code"] = selectCard.SelectCardCode }.ToString());
+			}
 			return me.Messages;
 		}
 

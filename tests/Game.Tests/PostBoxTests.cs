@@ -9,6 +9,7 @@ using com.quaretra.project.app.scene;
 using com.quaretra.project.app.view;
 using com.quaretra.project.app.view.popup;
 using com.quaretra.project.app.view.sub;
+using com.quaretra.project.client.model.type;
 
 namespace Game.Tests
 {
@@ -47,6 +48,14 @@ namespace Game.Tests
 				Players.Type("call " + shown.GetType().Name + " OnClick btnOk", () => Popup.Focused != shown || shown is CardBookGradeupPopup);
 			}
 			Assert.True(PlayerLoop.RunUntil(() => Popup.Focused is T && Players.Shows<T>(), 30), "on top: " + Popup.Focused);
+		}
+
+		// The index in the post box's list (its cell's name) of the first message that matches, -1 if none.
+		static int Listed(Func<MessageControl.Data, bool> match)
+		{
+			for (int i = 0; i < MessageControl.DisplayList.Count; ++i)
+				if (match(MessageControl.DisplayList[i])) return i;
+			return -1;
 		}
 
 		// A new player in the Lobby with today's attendance taken.
@@ -96,9 +105,41 @@ namespace Game.Tests
 				Assert.Contains(MessageControl.Map.Values, m => m.IsReceipt);
 				Players.Type("call MessageListPopup OnClickedAllReceipt btnOk", () => !(Popup.Focused is MessageListPopup));
 				CloseRewardsOver<MessageListPopup>();
-				Assert.True(PlayerLoop.RunUntil(() => !MessageControl.Map.Values.Any(m => m.IsReceipt), 10));	// the list reloaded
+				Assert.True(PlayerLoop.RunUntil(() => !MessageControl.Map.Values.Any(m => m.IsReceipt && m.ProvideItem != ItemCategory.SELECT_CARD), 10));	// the list reloaded (a select card is chosen, not taken with all)
 				Assert.True(cards < InventoryControl.CardMap.Count);
 				Assert.Equal(Member(server, "Mail").Cards.Count, InventoryControl.CardMap.Count);
+			}
+			finally
+			{
+				PlayerLoop.Reset();
+				server.Stop();
+			}
+		}
+
+		// The notice beside the welcome message (no attachment) deleted with its delete button; a select-card message taken
+		// for a card of the first group: the group, the card and its detail chosen, then the card shown.
+		[Fact]
+		public void TheNoticeIsDeletedAndTheSelectCardIsTakenForTheChosenCard()
+		{
+			GameServer.Server server = ServerFixture.StartServer();
+			try
+			{
+				ToLobbyView(server, "Post");
+				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+				GameServer.Member me = Member(server, "Post");
+				Players.Type("call LobbyView OnMessage btnMessage", Players.Shows<MessageListPopup>);
+				Players.Type("call MessageItem@" + Listed(m => !m.IsReceipt) + " OnClickedDelete", () => Listed(m => !m.IsReceipt) < 0);
+				Assert.DoesNotContain(me.Messages, m => m.provideItem == null);
+
+				int cards = me.Cards.Count;
+				Players.Type("call MessageItem@" + Listed(m => m.ProvideItem == ItemCategory.SELECT_CARD) + " OnClickedReceipt", Players.Shows<ChangeGroupPopup>);
+				Players.Type("call ChangeGroupPopup OnClickItem items[0]", Players.Shows<SelectCardPopup>);
+				Players.Type("call SelectCardPopup OnClickItem items[0]", Players.Shows<SelectCardDetailPopup>);
+				Players.Type("call SelectCardDetailPopup OnClick btnOk", Players.Shows<CardGetPopup>);
+				CloseRewardsOver<MessageListPopup>();
+				Assert.DoesNotContain(me.Messages, m => m.provideItem == GameServer.Provide.SELECT_CARD);
+				Assert.Equal(cards + 1, me.Cards.Count);
+				Assert.Equal(me.Cards.Count, InventoryControl.CardMap.Count);
 			}
 			finally
 			{
@@ -126,6 +167,28 @@ namespace Game.Tests
 				GameServer.Player p = Member(server, "Back").Player;
 				Assert.Equal(p.freeDiamond + p.diamond, UserControl.Diamond);
 				Assert.Equal(p.freeRhythmPoint + p.rhythmPoint, UserControl.RhythmPoint);
+			}
+			finally
+			{
+				PlayerLoop.Reset();
+				server.Stop();
+			}
+		}
+
+		// The comeback calendar closed with its Ok, today's reward left: the Lobby goes on to its idle state.
+		[Fact]
+		public void TheComebackCalendarsOkMovesTheLobbyOn()
+		{
+			GameServer.Server server = ServerFixture.StartServer();
+			try
+			{
+				ToLobbyView(server, "Later");
+				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+				Member(server, "Later").Player.lastLogin -= 8L * 24 * 60 * 60 * 1000;
+				StartTests.Boot();
+				Players.AnswerUntil(Players.Shows<ComebackAttendancePopup>, "ComebackAttendancePopup");
+				Players.Type("call ComebackAttendancePopup OnClick btnOk", () => !Players.Shows<ComebackAttendancePopup>());
+				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
 			}
 			finally
 			{

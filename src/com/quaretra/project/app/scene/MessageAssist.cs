@@ -7,6 +7,7 @@ using com.quaretra.project.app.control.contents;
 using com.quaretra.project.app.view;
 using com.quaretra.project.app.view.popup;
 using com.quaretra.project.app.view.sub;
+using com.quaretra.project.client;
 using com.quaretra.project.client.model.type;
 
 namespace com.quaretra.project.app.scene
@@ -245,6 +246,20 @@ namespace com.quaretra.project.app.scene
 				p.btnOkText = LocaleControl.GetString(LocaleCodes.MESSAGE_EXPIRED_POP_BTN1);
 				ViewControl.OpenNoticePopup(p, delegate (bool isOk)
 				{
+					Reload(pop);
+				});
+				return;
+			}
+
+			// a select card: the player chooses the card (group, card, detail), which is taken with the offer's code
+			if (data.ProvideItem == ItemCategory.SELECT_CARD)
+			{
+				pop.Hide();
+				SelectGroupAssist.Open_Message(objectID, Client.selectCardCode, delegate (bool isOk)
+				{
+					pop.Show();
+					if (isOk && taken != null)
+						taken();
 					Reload(pop);
 				});
 				return;

@@ -5,7 +5,7 @@ using com.quaretra.project.app.control.contents;
 
 namespace com.quaretra.project.app.util
 {
-	// Plays the installed music of the selected item as a looping preview, and fades it out.
+	// Plays the downloaded preview of the selected music, looping, and fades it out.
 	public class MusicPreviewAssist
 	{
 		private MiniAudioCS sound = null;
@@ -22,11 +22,11 @@ namespace com.quaretra.project.app.util
 
 			try
 			{
-				sound = MiniAudioCS.OpenOneshot(WWWFile.DownloadPath.GetFileInstalledUri(musicData.SoundDownloadPath));
+				sound = MiniAudioCS.OpenOneshot(WWWFile.DownloadPath.GetFileInstalledUri(musicData.SoundPreviewDownloadPath));
 			}
 			catch (Exception)
 			{
-				// not installed yet: no preview
+				// not downloaded yet: no preview
 				sound = null;
 				return;
 			}

@@ -119,7 +119,7 @@ namespace com.quaretra.project.app.scene
                 }
             };
 
-            ViewControl.OpenPopup("Custom/Popup_Comeback_Attendance", p, null);
+            ViewControl.OpenPopup("Custom/Popup_Comeback_Attendance", p, (pop, btn) => { if (btn.isOk) Complete(); });
         }
         
 

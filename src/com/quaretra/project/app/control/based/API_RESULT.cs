@@ -4,7 +4,7 @@ namespace com.quaretra.project.app.control.based
 	public enum API_RESULT
 	{
 		Ok = 0,
-		SUCCESS,
+		SUCCESS = Ok,	// the name some callers test success by
 		Except,
 		Failed,
 		Invalid,
