@@ -1,5 +1,6 @@
 // The host: plays Unity's part and no more. It sets the engine stand-in's paths, builds scene "Game"
-// (whose root holds Startup) and runs the player loop; typed lines stand in for a person's touches.
+// (whose root holds Startup) or the one named as its argument and runs the player loop; typed lines stand in for a
+// person's touches.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -15,6 +16,8 @@ using com.quaretra.project.app.view.scene;
 
 public static class Program
 {
+	static string scene = "Game";
+
 	static int Main(string[] args)
 	{
 		string src = FindSource();
@@ -32,7 +35,7 @@ public static class Program
 		}) { IsBackground = true }.Start();
 
 		Assembly.Load("Game");	// Unity loads the game's scripts before the first scene
-		SceneLoader.LoadScene("Game", false);
+		SceneLoader.LoadScene(scene = args.Length > 0 ? args[0] : scene, false);
 		Console.WriteLine("commands: screen | call <ComponentType> <Method> [args] | click <ComponentType> [field or path] | type <ComponentType> <field> <text> | touch <x> <y> | quit");
 		bool quit = false;
 		while (!quit && !Application.quitRequested)
@@ -186,7 +189,7 @@ public static class Program
 	// The current scene and its state, the open popups and the webview, with what they show.
 	static void Screen()
 	{
-		Console.WriteLine("scene: " + SceneControl.SceneId);
+		Console.WriteLine("scene: " + (scene == "Game" ? SceneControl.SceneId.ToString() : scene));
 		if (SceneControl.SceneInstance != null)
 		{
 			System.Type states = SceneControl.SceneInstance.GetType().GetNestedType("STATE");
