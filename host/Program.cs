@@ -34,9 +34,12 @@ public static class Program
 			lines.Add("quit");
 		}) { IsBackground = true }.Start();
 
+		// the client's default API address, a fixed IP (the API test harness asks the time there at its start), is this
+		// machine's server stand-in, as the hosts line points the names the client calls at it
+		WWW.HostMap[new Uri(com.quaretra.project.client.Client.endpoint).Host] = "127.0.0.1:80";
 		Assembly.Load("Game");	// Unity loads the game's scripts before the first scene
 		SceneLoader.LoadScene(scene = args.Length > 0 ? args[0] : scene, false);
-		Console.WriteLine("commands: screen | call <ComponentType> <Method> [args] | click <ComponentType> [field or path] | type <ComponentType> <field> <text> | touch <x> <y> | quit");
+		Console.WriteLine("commands: screen | call <ComponentType> <Method> [args] | click <ComponentType> [field or path] | type <ComponentType> <field> <text> | touch <x> <y> | gui <text> | gui <label> = <text> | quit");
 		bool quit = false;
 		while (!quit && !Application.quitRequested)
 		{
@@ -82,6 +85,9 @@ public static class Program
 				break;
 			case "touch":
 				Input.Tap(new Vector2(float.Parse(words[1]), float.Parse(words[2])));
+				break;
+			case "gui":
+				GUI.Type(line.Substring(4));
 				break;
 			default:
 				Console.WriteLine("unknown command: " + words[0]);
@@ -186,7 +192,7 @@ public static class Program
 		field.onEndEdit.Invoke(text);
 	}
 
-	// The current scene and its state, the open popups and the webview, with what they show.
+	// The current scene and its state, the open popups and the webview, with what they show; what OnGUI drew.
 	static void Screen()
 	{
 		Console.WriteLine("scene: " + (scene == "Game" ? SceneControl.SceneId.ToString() : scene));
@@ -209,6 +215,7 @@ public static class Program
 		}
 		Webview.WebviewRoot webview = Webview.WebviewManager.GetRoot();
 		if (webview != null && webview.IsShow) Console.WriteLine("webview: " + webview.Url);
+		foreach (string shown in GUI.Shown) Console.WriteLine("  " + shown);
 	}
 
 	// The texts under the root, and what the play and the sync screen show in NGUI's numbers and gauges: the play's

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's player loop: runs frames (messages by reflection, coroutines, deferred Destroy) for a host or a test.
+// Stand-in for the Unity engine's player loop: runs frames (messages by reflection, OnGUI once a frame, coroutines, deferred Destroy) for a host or a test.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -44,6 +44,9 @@ namespace UnityEngine
 			RunCoroutines(false);
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (mb.started && mb.isActiveAndEnabled) Send(mb, "LateUpdate");
+			GUI.BeginPass();
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+				if (mb.started && mb.isActiveAndEnabled) Send(mb, "OnGUI");
 			inEndOfFrame = true;
 			try { RunCoroutines(true); }
 			finally { inEndOfFrame = false; }

@@ -33,11 +33,11 @@ namespace Game.Tests
 			Client.instance.pause(false);
 		}
 
-		public static void Boot()
+		public static void Boot(string scene = "Game")
 		{
 			SetPaths();
 			Reset();
-			SceneLoader.LoadScene("Game", false);
+			SceneLoader.LoadScene(scene, false);
 		}
 
 		[Fact]
