@@ -21,7 +21,7 @@ namespace GameServer
 
 		static DateTime Today()
 		{
-			return DateTime.UtcNow.Date;
+			return DateTimeOffset.FromUnixTimeMilliseconds(State.Now()).UtcDateTime.Date;
 		}
 
 		// The days of this month already taken start again each month.

@@ -59,7 +59,7 @@ namespace GameServer
 					}
 					List<int[]> items = state.Tables.Rows("LeagueWeeklyRewardData").Cast<JObject>()
 						.Where(r => (int)r["leagueClass"] == leagueClass && (int)r["grade"] == rank)
-						.Select(r => new[] { (int)r["itemCategory"], (int)r["quantity"] }).ToList();
+						.Select(r => new[] { (int)r["paymentCategory"], (int)r["quantity"] }).ToList();
 					if (Total(m) > 0)
 					{
 						m.LeagueReward = new JObject { ["leagueClass"] = leagueClass, ["updateClass"] = next, ["items"] = JArray.FromObject(items), ["ranking"] = ranking };

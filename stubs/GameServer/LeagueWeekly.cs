@@ -15,7 +15,8 @@ namespace GameServer
 			{ "takeLeagueGiftAll", TakeLeagueGiftAll },
 		};
 
-		// {leagueClass, endAt, ranking: [user + updatedAt + music1ID..5, score1..5]}, the player included.
+		// {leagueClass, endAt, ranking: [user + updatedAt + music1ID..5, score1..5]}, the player included; while last week's
+		// reward waits, endAt is last week's end, so the client asks for it (LeagueRewardAssist).
 		static object GetRank(Call call)
 		{
 			State state = call.State;
@@ -31,7 +32,7 @@ namespace GameServer
 			return new JObject
 			{
 				["leagueClass"] = me.LeagueClass,
-				["endAt"] = state.WeekStart + League.WeekMs,
+				["endAt"] = state.WeekStart + (me.LeagueReward != null ? 0 : League.WeekMs),
 				["ranking"] = new JArray(shown.Select(m => League.Entry(m, true))),
 			};
 		}

@@ -1,4 +1,5 @@
-// Game server stand-in: `dotnet run --project stubs/GameServer [port]` serves until killed.
+// Game server stand-in: `dotnet run --project stubs/GameServer [port]` serves until killed; a line typed to it
+// (a number of days) moves its clock on.
 using System;
 using System.Threading;
 
@@ -10,7 +11,12 @@ namespace GameServer
 		{
 			int port = args.Length > 0 ? int.Parse(args[0]) : 80;
 			Server server = Server.Start(port);
-			Console.WriteLine("GameServer listening on " + server.BaseUrl);
+			Console.WriteLine("GameServer listening on " + server.BaseUrl + "; a typed number of days moves its clock on");
+			string line;
+			while ((line = Console.ReadLine()) != null)
+			{
+				State.Offset += long.Parse(line) * 24 * 60 * 60 * 1000;
+			}
 			Thread.Sleep(Timeout.Infinite);
 		}
 	}

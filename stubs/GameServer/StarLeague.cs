@@ -21,7 +21,7 @@ namespace GameServer
 		// 1 (Monday) to 7.
 		static int Today()
 		{
-			return ((int)DateTime.UtcNow.DayOfWeek + 6) % 7 + 1;
+			return ((int)DateTimeOffset.FromUnixTimeMilliseconds(State.Now()).UtcDateTime.DayOfWeek + 6) % 7 + 1;
 		}
 
 		// The player's music of the day: drawn from MusicData at first ask, and kept for the week.

@@ -200,9 +200,12 @@ namespace GameServer
 			return ++lastId;
 		}
 
+		// How far the server's clock is moved on (the console's lines, a test): a week's roll or a comeback without waiting.
+		public static long Offset;
+
 		public static long Now()
 		{
-			return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + Offset;
 		}
 
 		public string NewToken()

@@ -45,6 +45,25 @@ namespace Game.Tests
 			}, "Weekly");
 		}
 
+		// A player who scored this week, back after the week's roll (the server's clock moved on to next week): the ranking
+		// and the reward at the Lobby's start.
+		[Fact]
+		public void TheWeekEndRewardReachesThePlayerAfterTheWeeksRoll()
+		{
+			RunGame(server =>
+			{
+				GameServer.Member me = server.State.Members[UserControl.Me.objectID];
+				me.WeeklyMusic[0] = 1;	// a song scored this week
+				me.WeeklyScores[0] = 12345;
+				GameServer.State.Offset = server.State.WeekStart + GameServer.League.WeekMs - GameServer.State.Now();	// to next Monday
+				StartTests.Boot();
+				Players.AnswerUntil(Players.Shows<LeagueRankingPopup>, "LeagueRankingPopup");	// the notices before it answered
+				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+				Assert.Equal(5, me.Player.headphone);	// LeagueWeeklyRewardData: the first of class 0
+				Assert.Equal(me.Player.freeHeadphone + me.Player.headphone, UserControl.Headphone);
+			}, "Weekend");
+		}
+
 		[Fact]
 		public void HelpOpensFromMoreAndGoesBack()
 		{

@@ -19,6 +19,7 @@ namespace Game.Tests
 		// The server stand-in on a free loopback port, with the host names the client fetches from mapped to it.
 		public static GameServer.Server StartServer()
 		{
+			GameServer.State.Offset = 0;	// the server's clock as it is
 			return GameServer.Server.Start(MapHostsToFreePort());
 		}
 
