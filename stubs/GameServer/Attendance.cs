@@ -12,6 +12,13 @@ namespace GameServer
 		public const long ComebackAfterMs = 1000L * 60 * 60 * 24 * 7;
 		public const long ComebackLastsMs = 1000L * 60 * 60 * 24 * 7;
 
+		// The item of a reward's icon (its ExtraResourceData code, shown with that item's text): the attendance tables
+		// name an icon kind (iconType: IconType) and an icon, not an item.
+		static readonly Dictionary<int, int> IconItems = new Dictionary<int, int>
+		{
+			{ 201, Provide.FREE_DIAMOND }, { 202, Provide.FREE_RHYTHM_POINT }, { 203, Provide.FREE_HEADPHONE }, { 204, Provide.CARD_PACK_NORMAL },
+		};
+
 		public static readonly Dictionary<string, Func<Call, object>> Methods = new Dictionary<string, Func<Call, object>>
 		{
 			{ "getAttendanceInfo", GetAttendanceInfo },
@@ -74,10 +81,10 @@ namespace GameServer
 			{
 				for (int i = 1; i <= 5; i++)
 				{
-					JToken type = row["iconType" + i], quantity = row["quantity" + i];
-					if (type != null && type.Type != JTokenType.Null && quantity != null && quantity.Type != JTokenType.Null)
+					JToken icon = row["icon" + i], quantity = row["quantity" + i];
+					if (icon != null && icon.Type != JTokenType.Null && quantity != null && quantity.Type != JTokenType.Null)
 					{
-						items.Add(new[] { (int)type, (int)quantity });
+						items.Add(new[] { IconItems[(int)icon], (int)quantity });
 					}
 				}
 			}
@@ -85,7 +92,7 @@ namespace GameServer
 				.FirstOrDefault(r => (int)r["months"] == today.Month && (int)r["consecutive"] == me.AttendanceConsecutive);
 			if (bonus != null)
 			{
-				items.Add(new[] { (int)bonus["iconType"], (int)bonus["quantity"] });
+				items.Add(new[] { IconItems[(int)bonus["icon"]], (int)bonus["quantity"] });
 			}
 			return Provide.Rewards(state, me, "attendance", items);
 		}
@@ -116,7 +123,7 @@ namespace GameServer
 				int day = next + 1;
 				me.ComebackTaken[next] = true;
 				me.ComebackLastTake = Today();
-				take.Add(Provide.Give(state, me, "comeback-" + day, (int)row["iconType" + day], (int)row["quantity" + day]));
+				take.Add(Provide.Give(state, me, "comeback-" + day, IconItems[(int)row["icon" + day]], (int)row["quantity" + day]));
 			}
 			JObject status = new JObject { ["comebackAttendanceID"] = me.ComebackID, ["endAt"] = me.ComebackEndAt };
 			for (int i = 0; i < 7; i++)

@@ -116,13 +116,16 @@ namespace Game.Tests
 			{
 				ToLobbyView(server, "Back");
 				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
-				Member(server, "Back").Player.lastLogin -= 8L * 24 * 60 * 60 * 1000;	// last seen eight days ago
+				GameServer.State.Offset += 8L * 24 * 60 * 60 * 1000;	// back eight days later
 				StartTests.Boot();
 				Players.AnswerUntil(Players.Shows<ComebackAttendancePopup>, "ComebackAttendancePopup");	// the notices before it answered
+				int rhythmPoint = UserControl.RhythmPoint, cards = InventoryControl.CardMap.Count;
 				var today = UnityEngine.Object.FindObjectsOfType<ComebackItemView>().Single(v => v.GetParam().mask == ComebackItemView.MASK.Today);
 				today.OnReceipt(today.gameObject);
 				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
 				Assert.True(Member(server, "Back").ComebackTaken[0]);
+				Assert.Equal(rhythmPoint + 100, UserControl.RhythmPoint);	// ComebackAttendanceData's day 1: 100 rhythm points
+				Assert.Equal(cards, InventoryControl.CardMap.Count);
 				GameServer.Player p = Member(server, "Back").Player;
 				Assert.Equal(p.freeDiamond + p.diamond, UserControl.Diamond);
 				Assert.Equal(p.freeRhythmPoint + p.rhythmPoint, UserControl.RhythmPoint);
