@@ -4,7 +4,7 @@ namespace com.quaretra.project.app.control.based
 	public enum API_RESULT
 	{
 		Ok = 0,
-		SUCCESS,
+		SUCCESS = Ok,	// the same: its callers (SelectCardDetailAssist, ProvideControl.Open) test it on results answered Ok
 		Except,
 		Failed,
 		Invalid,
