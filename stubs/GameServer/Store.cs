@@ -138,6 +138,9 @@ namespace GameServer
 			return null;
 		}
 
+		// FenmevanCoinStoreData's itemType is the client's SpecialItemType: THEME_CHANGER, MATERIAL_CARD, SELECT_CARD.
+		static readonly int[] SpecialItems = { Provide.THEME_CHANGER, Provide.CARD_PACK_MATERIAL, Provide.SELECT_CARD };
+
 		// (uid, tok, code): a coin-store item (FenmevanCoinStoreData, served as "SpecialStoreData"), paid in coins.
 		static object BuySpecialItem(Call call)
 		{
@@ -145,7 +148,7 @@ namespace GameServer
 			Member me = call.Me();
 			JObject row = Product(state, "FenmevanCoinStoreData", call.Param<long>(2));
 			Pay(me.Player, Provide.DALCOMCOIN, (int)row["price"]);
-			int item = (int)row["itemType"];
+			int item = SpecialItems[(int)row["itemType"]];
 			JObject given = Provide.Give(state, me, "buySpecialItem", item, (int)row["quantity"] + (int)row["bonusQuantity"], (int)row["itemDetailCode"]);
 			if (item == Provide.SELECT_CARD)
 			{

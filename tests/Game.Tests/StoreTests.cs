@@ -125,6 +125,37 @@ namespace Game.Tests
 			}
 		}
 
+		// A person buys the coin menu's select card (its cell's buy button, the buy popup's Ok, the bought popup's Ok) and uses
+		// it: the group, the card, its confirmation; the card is the player's and the select card spent.
+		[Fact]
+		public void ASelectCardBoughtWithCoinsIsUsedForACard()
+		{
+			GameServer.Server server = ServerFixture.StartServer();
+			try
+			{
+				StorePopup store = OpenStore(server, "Chooser");
+				Players.Type("call StorePopup OnMenu menus/1");
+				int cards = InventoryControl.CardMap.Count, coin = UserControl.FenmevanCoin;
+				// the select card's Buy (21); the method reads the cell's index from its name: the tab named 1 stands for cell 1
+				Players.Type("call StorePopup OnClickCellButton 21 menus/1", Players.Shows<StoreBuyPopup>);
+				Players.Type("call StoreBuyPopup OnClick btnOk", Players.Shows<RewardPopup>);
+				Players.Type("call RewardPopup OnClick btnOk", Players.Shows<ChangeGroupPopup>);
+				Players.Type("call ChangeGroupPopup OnClickItem item(Clone)/", Players.Shows<SelectCardPopup>);	// the first group
+				Players.Type("call SelectCardPopup OnClickItem item(Clone)/", Players.Shows<SelectCardDetailPopup>);	// its first card
+				Players.Type("call SelectCardDetailPopup OnClick btnOk", Players.Shows<CardGetPopup>);
+				BackToStore(store);
+				Assert.Equal(cards + 1, InventoryControl.CardMap.Count);
+				Assert.Equal(OnServer(server).freeFenmevanCoin + OnServer(server).fenmevanCoin, UserControl.FenmevanCoin);
+				Assert.Equal(coin - FenmevanCoinStoreControl.DisplayList[1].Price, UserControl.FenmevanCoin);
+				Assert.Equal(0, server.State.Members[UserControl.Me.objectID].SelectCardCount[1]);
+			}
+			finally
+			{
+				PlayerLoop.Reset();
+				server.Stop();
+			}
+		}
+
 		// The client refuses a buy it cannot pay, without a call.
 		[Fact]
 		public void AGameMoneyBuyWithTooLittleMoneyIsRefused()
