@@ -76,20 +76,21 @@ namespace GameServer
 			return state.Members.Values.Where(m => m.StarLeague).OrderByDescending(Total).ToList();
 		}
 
-		// {rank, totalScore, rate, isReceived, rankList: [user + totalScore, rank, shardID]}
+		// {rank, totalScore, rate, isReceived, rankList: [user + totalScore, rank, shardID]}; ranks count from 0 as the client's
+		// (it shows rank + 1; -1: not ranked)
 		static object GetRank(Call call)
 		{
 			State state = call.State;
 			Member me = call.Me();
 			League.Roll(state);
 			List<Member> ranked = Ranked(state);
-			int rank = ranked.IndexOf(me) + 1;
+			int rank = ranked.IndexOf(me);
 			JArray list = new JArray();
 			for (int i = 0; i < ranked.Count; i++)
 			{
 				JObject entry = Account.UserOf(ranked[i]);
 				entry["totalScore"] = (double)Total(ranked[i]);
-				entry["rank"] = (long)(i + 1);
+				entry["rank"] = (long)i;
 				entry["shardID"] = 0;
 				list.Add(entry);
 			}
@@ -97,7 +98,7 @@ namespace GameServer
 			{
 				["rank"] = (long)rank,
 				["totalScore"] = (double)Total(me),
-				["rate"] = rank == 0 ? 100.0 : rank * 100.0 / ranked.Count,
+				["rate"] = rank < 0 ? 100.0 : (rank + 1) * 100.0 / ranked.Count,
 				["isReceived"] = me.StarReward != null,
 				["rankList"] = list,
 			};
@@ -157,7 +158,7 @@ namespace GameServer
 				m.StarReward = new JObject
 				{
 					["turn"] = (int)(state.WeekStart / League.WeekMs),
-					["rank"] = (long)rank,
+					["rank"] = (long)i,
 					["score"] = Total(m),
 					["rate"] = rank * 100.0 / ranked.Count,
 					["leaderCard"] = m.Player.leaderCard == null ? null : JObject.FromObject(m.Player.leaderCard),
