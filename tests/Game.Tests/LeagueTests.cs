@@ -64,6 +64,25 @@ namespace Game.Tests
 			}, "Weekend");
 		}
 
+		// Three songs of the music list played in one week, each to its result and, with Next, to the music list again (the
+		// weekly ranking's computer players then pick songs of as many groups as the player's records and one more); not the
+		// second song: its perfect play opens the hidden game.
+		[Fact]
+		public void ThreeSongsPlayedInAWeekReachTheResultAndTheMusicListAgain()
+		{
+			RunGame(server =>
+			{
+				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic);
+				foreach (int song in new[] { 0, 2, 3 })
+				{
+					PlayTests.PlayToResult(song);
+					Players.Type("call ResultView OnNext btnNext");	// then the weekly ranking, its popups answered
+				}
+				Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
+				Assert.Equal(3, server.State.Members[UserControl.Me.objectID].WeeklyScores.Count(s => s > 0));
+			}, "Thrice");
+		}
+
 		[Fact]
 		public void HelpOpensFromMoreAndGoesBack()
 		{

@@ -95,22 +95,7 @@ namespace Game.Tests
 				Players.ToLobby(server, "Player");
 				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
 				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic);
-				Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
-				SelectMusicView select = (SelectMusicView)SceneControl.SceneInstance.SceneViewComponent;
-				select.SlotView.GetComponentsInChildren<SelectMusicSlotCellView>().First(c => c.name == "0").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-				short music = SelectMusicControl.DisplayList[0].Music.Code;
-				Assert.Equal(music, GameControl.SelectedMusicCode);
-				UnityEngine.UI.Toggle easy = select.DifficultView[0].GetComponent<UnityEngine.UI.Toggle>();
-				easy.isOn = true;	// the toggle's touch, then the handler the prefab wires it to
-				select.OnValueChanged(easy);
-				Players.Type("call SelectMusicView OnStart", () => Popup.Focused is GaugePopup && Popup.Focused.BtnOkVisible);
-				Players.Type("call GaugePopup OnClick btnOk", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.IngameLoading);
-
-				// the chart's notes, each tapped on its lane, then the result: the stage completed on the server, popups answered
-				Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Ingame && IngameView.Instance != null && IngameView.Instance.Notes.Count > 0, 60));
-				PlayTheNotes(IngameView.Instance);
-				Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Result && SceneControl.SceneInstance != null, 30));
-				Players.AnswerUntil(() => SceneControl.SceneInstance.State == (int)ResultScene.STATE.Complete && Popup.OpenCount == 0, "the result did not complete");
+				short music = PlayToResult(0);
 				GameServer.Record stored = server.State.Members[Client.userObjectID.Value].Records[music];
 				Assert.Equal(GameControl.ResultsInstance.TotalScore, stored.highscore);
 				Assert.True(0 < stored.highscore);
@@ -119,7 +104,7 @@ namespace Game.Tests
 				// next: the music list again, showing the player's record of the song
 				Players.Type("call ResultView OnNext btnNext", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic);
 				Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
-				select = (SelectMusicView)SceneControl.SceneInstance.SceneViewComponent;
+				SelectMusicView select = (SelectMusicView)SceneControl.SceneInstance.SceneViewComponent;
 				var score = (UnityEngine.UI.Text)typeof(SelectMusicRecordView).GetField("score", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(select.MyRecordView);
 				Assert.Equal(stored.highscore, int.Parse(score.text.Replace(",", "")));
 			}
@@ -129,6 +114,27 @@ namespace Game.Tests
 				PlayerLoop.Reset();
 				server.Stop();
 			}
+		}
+
+		// From the music list, its song at `index` on Easy played to the result: the song's touch, start, its download
+		// confirmed, the chart's notes each tapped on its lane, the stage completed on the server, the popups answered.
+		public static short PlayToResult(int index)
+		{
+			Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
+			SelectMusicView select = (SelectMusicView)SceneControl.SceneInstance.SceneViewComponent;
+			select.SlotView.GetComponentsInChildren<SelectMusicSlotCellView>().First(c => c.name == index.ToString()).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			short music = SelectMusicControl.DisplayList[index].Music.Code;
+			Assert.Equal(music, GameControl.SelectedMusicCode);
+			UnityEngine.UI.Toggle easy = select.DifficultView[0].GetComponent<UnityEngine.UI.Toggle>();
+			easy.isOn = true;	// the toggle's touch, then the handler the prefab wires it to
+			select.OnValueChanged(easy);
+			Players.Type("call SelectMusicView OnStart", () => Popup.Focused is GaugePopup && Popup.Focused.BtnOkVisible || SceneControl.SceneId == SceneControl.SCENE_TYPE.IngameLoading);
+			if (Popup.Focused is GaugePopup) Players.Type("call GaugePopup OnClick btnOk", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.IngameLoading);	// not when downloaded before
+			Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Ingame && IngameView.Instance != null && IngameView.Instance.Notes.Count > 0, 60));
+			PlayTheNotes(IngameView.Instance);
+			Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Result && SceneControl.SceneInstance != null, 30));
+			Players.AnswerUntil(() => SceneControl.SceneInstance.State == (int)ResultScene.STATE.Complete && Popup.OpenCount == 0, "the result did not complete");
+			return music;
 		}
 
 		// The superstar league: the Lobby's superstar switch, Ready, the music of the day played to its result, the day's
