@@ -13,9 +13,10 @@ namespace GameServer
 			Server server = Server.Start(port);
 			Console.WriteLine("GameServer listening on " + server.BaseUrl + "; a typed number of days moves its clock on");
 			string line;
+			long days;
 			while ((line = Console.ReadLine()) != null)
 			{
-				State.Offset += long.Parse(line) * 24 * 60 * 60 * 1000;
+				if (long.TryParse(line, out days)) State.Offset += days * 24 * 60 * 60 * 1000;
 			}
 			Thread.Sleep(Timeout.Infinite);
 		}
