@@ -45,6 +45,44 @@ namespace Game.Tests
 			}, "Weekly");
 		}
 
+		// A player who scored this week, back after the week's roll (the server's clock moved on to next week): the ranking
+		// and the reward at the Lobby's start.
+		[Fact]
+		public void TheWeekEndRewardReachesThePlayerAfterTheWeeksRoll()
+		{
+			RunGame(server =>
+			{
+				GameServer.Member me = server.State.Members[UserControl.Me.objectID];
+				me.WeeklyMusic[0] = 1;	// a song scored this week
+				me.WeeklyScores[0] = 12345;
+				GameServer.State.Offset = server.State.WeekStart + GameServer.League.WeekMs - GameServer.State.Now();	// to next Monday
+				StartTests.Boot();
+				Players.AnswerUntil(Players.Shows<LeagueRankingPopup>, "LeagueRankingPopup");	// the notices before it answered
+				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+				Assert.Equal(5, me.Player.headphone);	// LeagueWeeklyRewardData: the first of class 0
+				Assert.Equal(me.Player.freeHeadphone + me.Player.headphone, UserControl.Headphone);
+			}, "Weekend");
+		}
+
+		// Three songs of the music list played in one week, each to its result and, with Next, to the music list again (the
+		// weekly ranking's computer players then pick songs of as many groups as the player's records and one more); not the
+		// second song: its perfect play opens the hidden game.
+		[Fact]
+		public void ThreeSongsPlayedInAWeekReachTheResultAndTheMusicListAgain()
+		{
+			RunGame(server =>
+			{
+				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic);
+				foreach (int song in new[] { 0, 2, 3 })
+				{
+					PlayTests.PlayToResult(song);
+					Players.Type("call ResultView OnNext btnNext");	// then the weekly ranking, its popups answered
+				}
+				Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
+				Assert.Equal(3, server.State.Members[UserControl.Me.objectID].WeeklyScores.Count(s => s > 0));
+			}, "Thrice");
+		}
+
 		[Fact]
 		public void HelpOpensFromMoreAndGoesBack()
 		{
