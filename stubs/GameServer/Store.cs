@@ -157,11 +157,11 @@ namespace GameServer
 			return new JArray(given);
 		}
 
-		// (uid, tok, storeCode, cardCode): spends one select-card of that code for the chosen card.
+		// (uid, tok, storeCode, cardCode): spends one select-card of that store row's offer for the chosen card.
 		static object SelectItem(Call call)
 		{
 			Member me = call.Me();
-			int code = (int)call.Param<long>(2);
+			int code = (int)call.State.Tables.Row("FenmevanCoinStoreData", call.Param<long>(2))["itemDetailCode"];
 			long count;
 			if (!me.SelectCardCount.TryGetValue(code, out count) || count <= 0)
 			{
