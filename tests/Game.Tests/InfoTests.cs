@@ -61,25 +61,13 @@ namespace Game.Tests
 			return lobby != null && lobby.State >= (int)com.quaretra.project.app.scene.LobbyScene.STATE.Wait && !Players.Shows<Popup>() && Players.Shows<TopView>();
 		}
 
-		// The popups the Lobby opens on arrival (attendance and its rewards, notices, help), each closed with its OK as a
-		// person would, until the Lobby waits for a touch.
-		static void ClearLobbyPopups()
-		{
-			for (int i = 0; i < 30 && !LobbyIdle(); ++i)
-			{
-				PlayerLoop.RunUntil(LobbyIdle, 0.5f);
-				if (Players.Shows<Popup>()) Program.Handle("call Popup OnClick btnOk");
-			}
-			Assert.True(LobbyIdle());
-		}
-
 		static void Run(string nickname, Action<GameServer.Server> job)
 		{
 			GameServer.Server server = ServerFixture.StartServer();
 			try
 			{
 				Players.ToLobby(server, nickname);
-				ClearLobbyPopups();
+				Players.AnswerUntil(LobbyIdle, "the Lobby waits");	// its start's popups (attendance and its rewards, notices, help)
 				Players.Type("call TopView OnInfo profile", Players.Shows<InfoPopup>);
 				job(server);
 			}

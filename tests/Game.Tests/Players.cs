@@ -125,10 +125,25 @@ namespace Game.Tests
 				AttendancePopup attendance = shown as AttendancePopup;
 				if (attendance != null && checkedIn) PlayerLoop.RunUntil(() => attendance.isReceive, 10);
 				checkedIn |= attendance != null;
-				Type("call " + shown.GetType().Name + " OnClick btnOk");
-				PlayerLoop.RunUntil(() => Popup.Focused != shown, 5);
+				PlayerLoop.RunUntil(() => shown.BtnOkEnable, 10);	// a card book grade-up shows each group in turn, its Ok held while it plays
+				if (shown is CardGetPopup) OpenPack();
+				else Type("call " + shown.GetType().Name + " OnClick btnOk");
+				PlayerLoop.RunUntil(() => Popup.Focused != shown || !shown.BtnOkEnable, 5);
 			}
 			Assert.True(done(), what);
+		}
+
+		// The card pack on top as a person opens it: a touch on the pack, then on the cards shown (Next) until the last ones'
+		// Ok closes it (a touch before the cards have all appeared does nothing).
+		public static void OpenPack()
+		{
+			Popup pack = Popup.Focused;
+			for (int i = 0; i < 60 && Popup.Focused == pack; ++i)
+			{
+				Type("call CardGetPopup OnAppearClick gameObject");
+				PlayerLoop.RunUntil(() => Popup.Focused != pack, 0.3f);
+			}
+			Assert.True(Popup.Focused != pack, "the pack stayed open");
 		}
 	}
 }

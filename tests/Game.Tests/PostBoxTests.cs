@@ -44,7 +44,8 @@ namespace Game.Tests
 			{
 				Popup shown = Popup.Focused;	// a grade-up shows each new grade in turn, its Ok held while it plays
 				Assert.True(PlayerLoop.RunUntil(() => shown.BtnOkEnable, 10));
-				Players.Type("call " + shown.GetType().Name + " OnClick btnOk", () => Popup.Focused != shown || shown is CardBookGradeupPopup);
+				if (shown is CardGetPopup) Players.OpenPack();
+				else Players.Type("call " + shown.GetType().Name + " OnClick btnOk", () => Popup.Focused != shown || shown is CardBookGradeupPopup);
 			}
 			Assert.True(PlayerLoop.RunUntil(() => Popup.Focused is T && Players.Shows<T>(), 30), "on top: " + Popup.Focused);
 		}
