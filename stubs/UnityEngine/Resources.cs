@@ -164,7 +164,7 @@ namespace UnityEngine
 				SetElement(owner as Component, parts[parts.Length - 1], t.Value);
 			}
 			foreach (var child in nested) FillElements(root.transform, child.Key, child.Value);
-			foreach (var child in elementFields) FillElementField(c, child.Key, child.Value);
+			foreach (var child in elementFields) FillElementField(root.transform, child.Key, child.Value);
 			foreach (var line in values)
 				if (line.Key.StartsWith(name + "/")) SetValue(root.transform, line.Key.Substring(name.Length + 1), line.Value);
 			return root;
@@ -187,7 +187,7 @@ namespace UnityEngine
 		{
 			Match m = Regex.Match(path, @"^(?:(.*)/)?(\w+)\[(\d+)\]$");
 			Transform t = m.Groups[1].Success ? root.Find(m.Groups[1].Value) : root;
-			if (t == null) { Debug.LogError("placeholders.txt: no object " + path); return; }
+			if (t == null) { FillElementField(root, path, typeName); return; }
 			int count = int.Parse(m.Groups[3].Value) + 1;
 			foreach (Component owner in t.gameObject.GetComponents<Component>())
 			{
@@ -253,28 +253,35 @@ namespace UnityEngine
 			f.SetValue(owner, list);
 		}
 
-		// A line "<field>[<k>]/<member> <type>" on element k of the root component's list of plain objects: the object its
-		// GameObject (or component) field holds gets that component; its list "<member>[<i>]" holds i + 1 blank children of
-		// that type, named by index. An element so named has its own object "<field>/<k>" (the prefab's item the element
-		// describes, named by index as the code finds it), which holds those children.
-		static void FillElementField(Component root, string path, string typeName)
+		// A line "[<object path>/]<field>[<k>]/<member> <type>" on element k of a component's list of plain objects (the root
+		// component's, or one's on that object): the object its GameObject (or component) field holds gets that component; its
+		// list or array "<member>[<i>]" holds i + 1 blank children of that type, named by index. An element so named has its
+		// own object "<field>/<k>" (the prefab's item the element describes, named by index as the code finds it), which holds
+		// those children.
+		static void FillElementField(Transform root, string path, string typeName)
 		{
-			Match m = Regex.Match(path, @"^(\w+)\[(\d+)\]/(\w+)(?:\[(\d+)\])?$");
-			FieldInfo list = root == null ? null : root.GetType().GetField(m.Groups[1].Value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			IList elements = list == null ? null : list.GetValue(root) as IList;
-			int k = int.Parse(m.Groups[2].Value);
+			Match m = Regex.Match(path, @"^(?:(.*)/)?(\w+)\[(\d+)\]/(\w+)(?:\[(\d+)\])?$");
+			if (!m.Success) { Debug.LogError("placeholders.txt: no object " + path); return; }
+			Transform t = m.Groups[1].Success ? root.Find(m.Groups[1].Value) : root;
+			FieldInfo list = null;
+			Component owner = t == null ? null : t.GetComponents<Component>().FirstOrDefault(o => (list = o.GetType().GetField(m.Groups[2].Value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) != null);
+			IList elements = owner == null ? null : list.GetValue(owner) as IList;
+			int k = int.Parse(m.Groups[3].Value);
 			object element = elements != null && k < elements.Count ? elements[k] : null;
-			FieldInfo f = element == null ? null : element.GetType().GetField(m.Groups[3].Value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			FieldInfo f = element == null ? null : element.GetType().GetField(m.Groups[4].Value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (f == null) { Debug.LogError("placeholders.txt: no element field " + path); return; }
-			GameObject item = EnsurePath(root.transform, m.Groups[1].Value + "/" + k);
-			if (m.Groups[4].Success)
+			GameObject item = EnsurePath(t, m.Groups[2].Value + "/" + k);
+			if (m.Groups[5].Success)
 			{
 				IList items = (IList)f.GetValue(element) ?? (IList)Activator.CreateInstance(f.FieldType);
-				for (int i = items.Count, count = int.Parse(m.Groups[4].Value) + 1; i < count; ++i)
+				int count = int.Parse(m.Groups[5].Value) + 1;
+				if (items.IsFixedSize) { Array grown = Array.CreateInstance(f.FieldType.GetElementType(), Math.Max(count, items.Count)); items.CopyTo(grown, 0); items = grown; }
+				for (int i = 0; i < count; ++i)
 				{
+					if (i < items.Count && items[i] != null) continue;
 					Component e = AddByName(new GameObject(i.ToString(), item.transform, true), typeName);
 					Fill(e, 2);
-					items.Add(e);
+					if (i < items.Count) items[i] = e; else items.Add(e);
 				}
 				f.SetValue(element, items);
 				return;

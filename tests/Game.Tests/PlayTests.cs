@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Xunit;
@@ -35,28 +36,31 @@ namespace Game.Tests
 			}
 		}
 
+		// The title screen as the README's lines (English, the two terms, a new player of that name), then the tutorial's
+		// sync play (touch to start, a tap on each note; the found timing applied, the same again), on to the Lobby.
+		static void ThroughTheSyncPlay(string nickname)
+		{
+			Players.NewPlayer(nickname);
+			Assert.True(PlayerLoop.RunUntil(() => SyncScreen() != null && SyncScreen().State == IngameAutoSync.STATE.Step1_CheckYourRhythmReady, 60));
+			IngameAutoSync sync = SyncScreen();
+			Players.Type("call IngameAutoSync OnTouchToStart Step1Touch");
+			PlayTheNotes(IngameView.Instance);
+			Assert.True(PlayerLoop.RunUntil(() => sync.State == IngameAutoSync.STATE.Step4_1_Nice || sync.State == IngameAutoSync.STATE.Step4_2_Bad, 20));
+			Assert.Equal(IngameAutoSync.STATE.Step4_1_Nice, sync.State);
+			Players.Type("call IngameAutoSync OnReplayAndSyncApply Step4_1");
+			PlayTheNotes(IngameView.Instance);
+			Assert.True(PlayerLoop.RunUntil(() => sync.State == IngameAutoSync.STATE.Step8_Great, 20));
+			Players.Type("call IngameAutoSync OnNext Step8");
+			Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Lobby, 60));
+		}
+
 		[Fact]
 		public void NewPlayersTutorialSyncPlayEndsInTheLobby()
 		{
 			GameServer.Server server = ServerFixture.StartServer();
 			try
 			{
-				// the title screen as the README's lines: English, the two terms, a new player named Tester
-				Players.NewPlayer("Tester");
-				// the tutorial's sync play: touch to start, a tap on each note
-				Assert.True(PlayerLoop.RunUntil(() => SyncScreen() != null && SyncScreen().State == IngameAutoSync.STATE.Step1_CheckYourRhythmReady, 60));
-				IngameAutoSync sync = SyncScreen();
-				Players.Type("call IngameAutoSync OnTouchToStart Step1Touch");
-				PlayTheNotes(IngameView.Instance);
-				Assert.True(PlayerLoop.RunUntil(() => sync.State == IngameAutoSync.STATE.Step4_1_Nice || sync.State == IngameAutoSync.STATE.Step4_2_Bad, 20));
-				Assert.Equal(IngameAutoSync.STATE.Step4_1_Nice, sync.State);
-
-				// the found timing applied, the same again, then on
-				Players.Type("call IngameAutoSync OnReplayAndSyncApply Step4_1");
-				PlayTheNotes(IngameView.Instance);
-				Assert.True(PlayerLoop.RunUntil(() => sync.State == IngameAutoSync.STATE.Step8_Great, 20));
-				Players.Type("call IngameAutoSync OnNext Step8");
-				Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Lobby, 60));
+				ThroughTheSyncPlay("Tester");
 			}
 			finally
 			{
@@ -71,21 +75,10 @@ namespace Game.Tests
 			GameServer.Server server = ServerFixture.StartServer();
 			try
 			{
-				// a saved player: Ready in the Lobby, the first song of the list on Easy, start, its download confirmed
+				// a saved player's song, the chart's notes each tapped on its lane, then the result: the stage completed on the
+				// server, popups answered
 				Players.ToLobby(server, "Player");
-				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
-				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic);
-				Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
-				Players.Type("click SelectMusicSlotCellView@0");
-				short music = SelectMusicControl.DisplayList[0].Music.Code;
-				Assert.Equal(music, GameControl.SelectedMusicCode);
-				Players.Type("click SelectMusicView difficultView[0]");	// the toggle's touch, then the handler the prefab wires it to
-				Players.Type("call SelectMusicView OnValueChanged difficultView[0]");
-				Players.Type("call SelectMusicView OnStart", () => Popup.Focused is GaugePopup && Popup.Focused.BtnOkVisible);
-				Players.Type("call GaugePopup OnClick btnOk", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.IngameLoading);
-
-				// the chart's notes, each tapped on its lane, then the result: the stage completed on the server, popups answered
-				Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Ingame && IngameView.Instance != null && IngameView.Instance.Notes.Count > 0, 60));
+				short music = StartTheFirstSong();
 				PlayTheNotes(IngameView.Instance);
 				Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Result && SceneControl.SceneInstance != null, 30));
 				Players.AnswerUntil(() => SceneControl.SceneInstance.State == (int)ResultScene.STATE.Complete && Popup.OpenCount == 0, "the result did not complete");
@@ -103,6 +96,41 @@ namespace Game.Tests
 			}
 			finally
 			{
+				PlayerLoop.Reset();
+				server.Stop();
+			}
+		}
+
+		// The tutorial's end in the Lobby: a face chosen, then its card pack (a group's cards, worn as it closes) opened card
+		// by card; a play with those cards shows the shown one's stars, and nothing in it is logged as an exception or an error.
+		[Fact]
+		public void APlayWithTheTutorialsStarredCardsShowsTheirStars()
+		{
+			GameServer.Server server = ServerFixture.StartServer();
+			var logged = new List<string>();
+			Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception || type == LogType.Error) logged.Add(text + "\n" + stack); };
+			try
+			{
+				ThroughTheSyncPlay("Starred");
+				Assert.True(PlayerLoop.RunUntil(Players.Shows<ChangeProfilePopup>, 30));
+				Players.Type("click ChangeProfilePopup items[2]");
+				Players.Type("call ChangeProfilePopup OnValueChanged items[2]");
+				Players.Type("call ChangeProfilePopup OnClick btnOk", Players.Shows<CardGetPopup>);
+				Assert.Equal(ArtistControl.Map.Values.Where(a => a.IsProfileImage).ElementAt(2).Code, UserControl.ProfileCode);
+				Players.OpenPack();
+				Application.logMessageReceived += log;
+				StartTheFirstSong();
+				IngameView play = IngameView.Instance;
+				IngameView.IngameCard shown = play.Cards[play.CardFrontIndex];
+				Assert.True(0 < shown.Level);
+				Assert.Equal(shown.Level, play.Renderer.CardFront.Stars.Count(star => star.gameObject.activeSelf));
+				PlayTheNotes(play);
+				Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Result, 30));
+				Assert.Empty(logged);
+			}
+			finally
+			{
+				Application.logMessageReceived -= log;
 				PlayerLoop.Reset();
 				server.Stop();
 			}
@@ -150,6 +178,24 @@ namespace Game.Tests
 			Assert.Equal(Note.JUDGEMENT.Perfect, view.CheckJudgementByTiming(view.GetRate(note + IngameView.SEC_JUDGEMENT_REAR * 0.4f, note)));
 			Assert.Equal(Note.JUDGEMENT.Good, view.CheckJudgementByTiming(view.GetRate(note - IngameView.SEC_JUDGEMENT_FRONT * 0.75f, note)));
 			Assert.Equal(Note.JUDGEMENT.None, view.CheckJudgementByTiming(view.GetRate(note + IngameView.SEC_JUDGEMENT_REAR * 1.1f, note)));
+		}
+
+		// Ready in the Lobby (its start's popups answered), the first song of the list on Easy, start (its download confirmed
+		// the first time), until the play has its notes.
+		static short StartTheFirstSong()
+		{
+			Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+			Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic);
+			Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
+			Players.Type("click SelectMusicSlotCellView@0");
+			short music = SelectMusicControl.DisplayList[0].Music.Code;
+			Assert.Equal(music, GameControl.SelectedMusicCode);
+			Players.Type("click SelectMusicView difficultView[0]");	// the toggle's touch, then the handler the prefab wires it to
+			Players.Type("call SelectMusicView OnValueChanged difficultView[0]");
+			Players.Type("call SelectMusicView OnStart", () => Popup.Focused is GaugePopup && Popup.Focused.BtnOkVisible || SceneControl.SceneId == SceneControl.SCENE_TYPE.IngameLoading);
+			if (Popup.Focused is GaugePopup) Players.Type("call GaugePopup OnClick btnOk", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.IngameLoading);	// the first time
+			Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Ingame && IngameView.Instance != null && IngameView.Instance.Notes.Count > 0, 60));
+			return music;
 		}
 
 		static IngameAutoSync SyncScreen()
