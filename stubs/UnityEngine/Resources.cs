@@ -144,7 +144,7 @@ namespace UnityEngine
 			var templates = new List<KeyValuePair<string, Component>>();
 			foreach (var child in ChildLines(name))
 			{
-				if (Regex.IsMatch(child.Key, @"^\w+\[\d+\]/\w+(\[\d+\])?$")) { elementFields.Add(child); continue; }
+				if (Regex.IsMatch(child.Key, @"^\w+\[\d+\]/")) { elementFields.Add(child); continue; }
 				if (Regex.IsMatch(child.Key, @"/\w+\[\d+\]$") || IsListElement(c, child.Key)) { nested.Add(child); continue; }
 				GameObject go = EnsurePath(root.transform, child.Key);
 				if (child.Value == null) continue;
@@ -257,10 +257,12 @@ namespace UnityEngine
 		// component's, or one's on that object): the object its GameObject (or component) field holds gets that component; its
 		// list or array "<member>[<i>]" holds i + 1 blank children of that type, named by index. An element so named has its
 		// own object "<field>/<k>" (the prefab's item the element describes, named by index as the code finds it), which holds
-		// those children.
+		// those children. "<field>[<k>]/<member>/<child path> <type>" names a child of the object the member holds (a line
+		// before the one giving that object its component: the component's blank field of the child's name holds it), or the
+		// elements of an array under it.
 		static void FillElementField(Transform root, string path, string typeName)
 		{
-			Match m = Regex.Match(path, @"^(?:(.*)/)?(\w+)\[(\d+)\]/(\w+)(?:\[(\d+)\])?$");
+			Match m = Regex.Match(path, @"^(?:(.*)/)?(\w+)\[(\d+)\]/(\w+)(?:\[(\d+)\])?(?:/(.+))?$");
 			if (!m.Success) { Debug.LogError("placeholders.txt: no object " + path); return; }
 			Transform t = m.Groups[1].Success ? root.Find(m.Groups[1].Value) : root;
 			FieldInfo list = null;
@@ -289,7 +291,9 @@ namespace UnityEngine
 			Object held = f.GetValue(element) as Object;
 			GameObject go = held is Component ? ((Component)held).gameObject : held as GameObject;
 			if (go == null) { Debug.LogError("placeholders.txt: no object " + path); return; }
-			Fill(AddByName(go, typeName), 2);
+			if (!m.Groups[6].Success) Fill(AddByName(go, typeName), 2);
+			else if (path.EndsWith("]")) FillElements(go.transform, m.Groups[6].Value, typeName);
+			else Fill(AddAll(EnsurePath(go.transform, m.Groups[6].Value), typeName), 2);
 		}
 
 		// A line "<object path>/<member> = <numbers>": a field or property of a component (or the transform) on that object,
