@@ -298,8 +298,8 @@ namespace UnityEngine
 
 		// A line "<object path>/<member> = <numbers>": a field or property of a component (or the transform) on that object,
 		// or "<field>.<member>" of a plain object it holds, of type float, int, bool, Vector2, Vector3, Rect, float[] or
-		// List<Vector2> (pairs); on every object of that path (the blanks of the plain objects of an array share their
-		// field's name).
+		// List<Vector2> (pairs), or "activeSelf" of the object itself (0: the prefab's object starts inactive); on every object
+		// of that path (the blanks of the plain objects of an array share their field's name).
 		static void SetValue(Transform root, string path, string[] parts)
 		{
 			int slash = path.LastIndexOf('/');
@@ -326,6 +326,7 @@ namespace UnityEngine
 			float number;
 			for (int i = 2; i < parts.Length; ++i)
 				if (float.TryParse(parts[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number)) n.Add(number);
+			if (member == "activeSelf") { t.gameObject.SetActive(n[0] != 0); return; }
 			foreach (Component owner in t.gameObject.GetComponents<Component>())
 			{
 				Type type = owner.GetType();
