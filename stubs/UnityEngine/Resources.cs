@@ -144,7 +144,7 @@ namespace UnityEngine
 			var templates = new List<KeyValuePair<string, Component>>();
 			foreach (var child in ChildLines(name))
 			{
-				if (Regex.IsMatch(child.Key, @"^\w+\[\d+\]/\w+(\[\d+\])?$")) { elementFields.Add(child); continue; }
+				if (Regex.IsMatch(child.Key, @"^\w+\[\d+\]/")) { elementFields.Add(child); continue; }
 				if (Regex.IsMatch(child.Key, @"/\w+\[\d+\]$") || IsListElement(c, child.Key)) { nested.Add(child); continue; }
 				GameObject go = EnsurePath(root.transform, child.Key);
 				if (child.Value == null) continue;
@@ -164,7 +164,7 @@ namespace UnityEngine
 				SetElement(owner as Component, parts[parts.Length - 1], t.Value);
 			}
 			foreach (var child in nested) FillElements(root.transform, child.Key, child.Value);
-			foreach (var child in elementFields) FillElementField(c, child.Key, child.Value);
+			foreach (var child in elementFields) FillElementField(root.transform, child.Key, child.Value);
 			foreach (var line in values)
 				if (line.Key.StartsWith(name + "/")) SetValue(root.transform, line.Key.Substring(name.Length + 1), line.Value);
 			return root;
@@ -187,7 +187,7 @@ namespace UnityEngine
 		{
 			Match m = Regex.Match(path, @"^(?:(.*)/)?(\w+)\[(\d+)\]$");
 			Transform t = m.Groups[1].Success ? root.Find(m.Groups[1].Value) : root;
-			if (t == null) { Debug.LogError("placeholders.txt: no object " + path); return; }
+			if (t == null) { FillElementField(root, path, typeName); return; }
 			int count = int.Parse(m.Groups[3].Value) + 1;
 			foreach (Component owner in t.gameObject.GetComponents<Component>())
 			{
@@ -253,28 +253,37 @@ namespace UnityEngine
 			f.SetValue(owner, list);
 		}
 
-		// A line "<field>[<k>]/<member> <type>" on element k of the root component's list of plain objects: the object its
-		// GameObject (or component) field holds gets that component; its list "<member>[<i>]" holds i + 1 blank children of
-		// that type, named by index. An element so named has its own object "<field>/<k>" (the prefab's item the element
-		// describes, named by index as the code finds it), which holds those children.
-		static void FillElementField(Component root, string path, string typeName)
+		// A line "[<object path>/]<field>[<k>]/<member> <type>" on element k of a component's list of plain objects (the root
+		// component's, or one's on that object): the object its GameObject (or component) field holds gets that component; its
+		// list or array "<member>[<i>]" holds i + 1 blank children of that type, named by index. An element so named has its
+		// own object "<field>/<k>" (the prefab's item the element describes, named by index as the code finds it), which holds
+		// those children. "<field>[<k>]/<member>/<child path> <type>" names a child of the object the member holds (a line
+		// before the one giving that object its component: the component's blank field of the child's name holds it), or the
+		// elements of an array under it.
+		static void FillElementField(Transform root, string path, string typeName)
 		{
-			Match m = Regex.Match(path, @"^(\w+)\[(\d+)\]/(\w+)(?:\[(\d+)\])?$");
-			FieldInfo list = root == null ? null : root.GetType().GetField(m.Groups[1].Value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			IList elements = list == null ? null : list.GetValue(root) as IList;
-			int k = int.Parse(m.Groups[2].Value);
+			Match m = Regex.Match(path, @"^(?:(.*)/)?(\w+)\[(\d+)\]/(\w+)(?:\[(\d+)\])?(?:/(.+))?$");
+			if (!m.Success) { Debug.LogError("placeholders.txt: no object " + path); return; }
+			Transform t = m.Groups[1].Success ? root.Find(m.Groups[1].Value) : root;
+			FieldInfo list = null;
+			Component owner = t == null ? null : t.GetComponents<Component>().FirstOrDefault(o => (list = o.GetType().GetField(m.Groups[2].Value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) != null);
+			IList elements = owner == null ? null : list.GetValue(owner) as IList;
+			int k = int.Parse(m.Groups[3].Value);
 			object element = elements != null && k < elements.Count ? elements[k] : null;
-			FieldInfo f = element == null ? null : element.GetType().GetField(m.Groups[3].Value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			FieldInfo f = element == null ? null : element.GetType().GetField(m.Groups[4].Value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (f == null) { Debug.LogError("placeholders.txt: no element field " + path); return; }
-			GameObject item = EnsurePath(root.transform, m.Groups[1].Value + "/" + k);
-			if (m.Groups[4].Success)
+			GameObject item = EnsurePath(t, m.Groups[2].Value + "/" + k);
+			if (m.Groups[5].Success)
 			{
 				IList items = (IList)f.GetValue(element) ?? (IList)Activator.CreateInstance(f.FieldType);
-				for (int i = items.Count, count = int.Parse(m.Groups[4].Value) + 1; i < count; ++i)
+				int count = int.Parse(m.Groups[5].Value) + 1;
+				if (items.IsFixedSize) { Array grown = Array.CreateInstance(f.FieldType.GetElementType(), Math.Max(count, items.Count)); items.CopyTo(grown, 0); items = grown; }
+				for (int i = 0; i < count; ++i)
 				{
+					if (i < items.Count && items[i] != null) continue;
 					Component e = AddByName(new GameObject(i.ToString(), item.transform, true), typeName);
 					Fill(e, 2);
-					items.Add(e);
+					if (i < items.Count) items[i] = e; else items.Add(e);
 				}
 				f.SetValue(element, items);
 				return;
@@ -282,13 +291,15 @@ namespace UnityEngine
 			Object held = f.GetValue(element) as Object;
 			GameObject go = held is Component ? ((Component)held).gameObject : held as GameObject;
 			if (go == null) { Debug.LogError("placeholders.txt: no object " + path); return; }
-			Fill(AddByName(go, typeName), 2);
+			if (!m.Groups[6].Success) Fill(AddByName(go, typeName), 2);
+			else if (path.EndsWith("]")) FillElements(go.transform, m.Groups[6].Value, typeName);
+			else Fill(AddAll(EnsurePath(go.transform, m.Groups[6].Value), typeName), 2);
 		}
 
 		// A line "<object path>/<member> = <numbers>": a field or property of a component (or the transform) on that object,
 		// or "<field>.<member>" of a plain object it holds, of type float, int, bool, Vector2, Vector3, Rect, float[] or
-		// List<Vector2> (pairs); on every object of that path (the blanks of the plain objects of an array share their
-		// field's name).
+		// List<Vector2> (pairs), "none" for a reference left empty, or "activeSelf" of the object itself (0: the prefab's object
+		// starts inactive); on every object of that path (the blanks of the plain objects of an array share their field's name).
 		static void SetValue(Transform root, string path, string[] parts)
 		{
 			int slash = path.LastIndexOf('/');
@@ -315,6 +326,7 @@ namespace UnityEngine
 			float number;
 			for (int i = 2; i < parts.Length; ++i)
 				if (float.TryParse(parts[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number)) n.Add(number);
+			if (member == "activeSelf") { t.gameObject.SetActive(n[0] != 0); return; }
 			foreach (Component owner in t.gameObject.GetComponents<Component>())
 			{
 				Type type = owner.GetType();
@@ -344,6 +356,7 @@ namespace UnityEngine
 				else if (mt == typeof(float[])) v = n.ToArray();
 				else if (mt == typeof(List<Vector2>)) v = Enumerable.Range(0, n.Count / 2).Select(k => new Vector2(n[2 * k], n[2 * k + 1])).ToList();
 				else if (mt == typeof(string[])) v = parts.Skip(2).ToArray();
+				else if (typeof(Object).IsAssignableFrom(mt) && parts[2] == "none") v = null;
 				else continue;
 				if (f != null) f.SetValue(target, v); else p.SetValue(target, v);
 				return;

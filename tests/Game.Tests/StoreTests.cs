@@ -136,8 +136,7 @@ namespace Game.Tests
 				StorePopup store = OpenStore(server, "Chooser");
 				Players.Type("call StorePopup OnMenu menus/1");
 				int cards = InventoryControl.CardMap.Count, coin = UserControl.FenmevanCoin;
-				// the select card's Buy (21); the method reads the cell's index from its name: the tab named 1 stands for cell 1
-				Players.Type("call StorePopup OnClickCellButton 21 menus/1", Players.Shows<StoreBuyPopup>);
+				Players.Type("call FenmevanCoinStoreItem@1/itemPrefabs[1] OnClickBuy gameObject", Players.Shows<StoreBuyPopup>);	// the second cell's Buy
 				Players.Type("call StoreBuyPopup OnClick btnOk", Players.Shows<RewardPopup>);
 				Players.Type("call RewardPopup OnClick btnOk", Players.Shows<ChangeGroupPopup>);
 				Players.Type("call ChangeGroupPopup OnClickItem items[0]", Players.Shows<SelectCardPopup>);	// the first group
