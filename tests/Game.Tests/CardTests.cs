@@ -177,8 +177,7 @@ namespace Game.Tests
 			var list = (List<InventoryControl.CardItem>)typeof(InventoryScene).GetField("displayCardList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SceneControl.SceneInstance);
 			int index = list.IndexOf(card);
 			Assert.True(0 <= index, "card not listed");
-			Scene().CardView.Scroller.JumpToDataIndex(index);
-			PlayerLoop.Step();
+			Players.Type("call EnhancedScroller@cardView/scroller JumpToDataIndex " + index);
 			Players.Type("click InvenCardCellView@" + index + " button.Button");
 			PlayerLoop.Step();
 		}
