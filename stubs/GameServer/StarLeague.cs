@@ -132,7 +132,8 @@ namespace GameServer
 			return new JObject { ["day"] = (short)today, ["music"] = star.music, ["score"] = star.score, ["count"] = star.count, ["changeCount"] = star.changeCount };
 		}
 
-		// Sets each player's last-week reward (FenmevanStageRewardData rows whose rank range holds the rank), before the week's reset.
+		// Sets each player's last-week reward (the items of the FenmevanStageRewardData rows whose rank range, gradeMin to
+		// gradeMax, or else whose percentage range, rangeMin to rangeMax, holds the player), before the week's reset.
 		public static void Settle(State state)
 		{
 			List<Member> ranked = Ranked(state);
@@ -140,19 +141,20 @@ namespace GameServer
 			{
 				Member m = ranked[i];
 				int rank = i + 1;
+				double rate = rank * 100.0 / ranked.Count;
 				List<int[]> items = new List<int[]>();
 				foreach (JObject row in state.Tables.Rows("FenmevanStageRewardData").Cast<JObject>())
 				{
-					if (row["rangeMin"].Type == JTokenType.Null || rank < (int)row["rangeMin"] || row["rangeMax"].Type != JTokenType.Null && rank > (int)row["rangeMax"])
+					bool byRank = row["gradeMax"].Type != JTokenType.Null;
+					JToken min = row[byRank ? "gradeMin" : "rangeMin"], max = row[byRank ? "gradeMax" : "rangeMax"];
+					double at = byRank ? rank : rate;
+					if (min.Type == JTokenType.Null || at < (double)min || max.Type != JTokenType.Null && at > (double)max)
 					{
 						continue;
 					}
-					for (int n = 1; n <= 5; n++)
+					foreach (JObject item in JArray.Parse((string)row["rewardItem"]).Cast<JObject>().Where(item => (bool)item["b"]))
 					{
-						if (row["iconCode" + n] != null && row["iconCode" + n].Type != JTokenType.Null)
-						{
-							items.Add(new[] { (int)row["iconCode" + n], (int)row["itemValue" + n] });
-						}
+						items.Add(new[] { (int)item["p"], (int)item["q"] });
 					}
 				}
 				m.StarReward = new JObject
@@ -160,7 +162,7 @@ namespace GameServer
 					["turn"] = (int)(state.WeekStart / League.WeekMs),
 					["rank"] = (long)i,
 					["score"] = Total(m),
-					["rate"] = rank * 100.0 / ranked.Count,
+					["rate"] = rate,
 					["leaderCard"] = m.Player.leaderCard == null ? null : JObject.FromObject(m.Player.leaderCard),
 					["items"] = JArray.FromObject(items),
 				};

@@ -64,6 +64,25 @@ namespace Game.Tests
 			}, "Weekend");
 		}
 
+		// The same for a superstar league player, ranked first of the week: the superstar ranking, then its reward
+		// (FenmevanStageRewardData: rank 1 of the rank ranges, 300 diamonds).
+		[Fact]
+		public void TheSuperstarWeekEndRewardReachesTheFirstAfterTheWeeksRoll()
+		{
+			RunGame(server =>
+			{
+				GameServer.Member me = server.State.Members[UserControl.Me.objectID];
+				me.StarLeague = true;
+				me.StarDays[0] = new GameServer.StarDay { music = 1, score = 12345 };	// a day scored this week
+				int diamond = me.Player.diamond;
+				GameServer.State.Offset = server.State.WeekStart + GameServer.League.WeekMs - GameServer.State.Now();	// to next Monday
+				StartTests.Boot();
+				Players.AnswerUntil(Players.Shows<StarLeagueRankingPopup>, "StarLeagueRankingPopup");
+				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+				Assert.Equal(diamond + 300, me.Player.diamond);
+			}, "Superstar");
+		}
+
 		// Three songs of the music list played in one week, each to its result and, with Next, to the music list again (the
 		// weekly ranking's computer players then pick songs of as many groups as the player's records and one more); not the
 		// second song: its perfect play opens the hidden game.
