@@ -219,19 +219,22 @@ public static class Program
 	}
 
 	// The texts under the root, and what the play and the sync screen show in NGUI's numbers and gauges: the play's
-	// score, combo, the judgement shown and the counts, life, fever, pause and game over; the sync step and its timing.
+	// score, combo, the judgement shown and the counts, life, fever, pause and game over, the next note as it falls (its
+	// channel and its time, with the player's timing); the sync step and its timing.
 	static void PrintShown(GameObject root)
 	{
 		foreach (Text text in root.GetComponentsInChildren<Text>())
 			if (!string.IsNullOrEmpty(text.text)) Console.WriteLine("  " + text.name + ": " + text.text);
 		foreach (IngameView play in root.GetComponentsInChildren<IngameView>())
 		{
-			Note last = Enumerable.Range(0, play.Notes != null ? play.Notes.Count : 0).Select(i => play.Notes[i]).LastOrDefault(n => n.Judge != Note.JUDGEMENT.None);
+			var notes = Enumerable.Range(0, play.Notes != null ? play.Notes.Count : 0).Select(i => play.Notes[i]);
+			Note last = notes.LastOrDefault(n => n.Judge != Note.JUDGEMENT.None), next = notes.FirstOrDefault(n => n.Judge == Note.JUDGEMENT.None);
 			Console.WriteLine("  play: " + play.State + (play.Sequencer != null ? string.Format(" {0:0.0} s", play.Sequencer.Sec) : "")
 				+ (play.Score != null ? ", score " + (int)play.Score.CurrentScore : "") + ", combo " + play.ComboCount + (last != null ? ", " + last.Judge : "")
 				+ (play.JudgementCount != null ? " (" + string.Join(" ", Enumerable.Range(0, 4).Select(j => (Note.JUDGEMENT)j + " " + play.JudgementCount[j])) + ")" : "")
 				+ ", life " + (int)(IngameView.CurrentLifeGaugeNormalized * 100) + "%, fever " + IngameView.CurrentFeverState
-				+ (play.IsPaused ? ", paused" : "") + (play.PopupGameOver && play.PopupGameOver.gameObject.activeSelf ? ", game over" : ""));
+				+ (play.IsPaused ? ", paused" : "") + (play.PopupGameOver && play.PopupGameOver.gameObject.activeSelf ? ", game over" : "")
+				+ (next != null ? string.Format(", next note: channel {0} at {1:0.00} s", next.ChannelId, next.SecCali) : ""));
 		}
 		foreach (IngameAutoSync sync in root.GetComponentsInChildren<IngameAutoSync>())
 			Console.WriteLine(string.Format("  sync: {0}, timing {1:+0.00;-0.00} s", sync.State, sync.TotalSyncSec));
