@@ -34,6 +34,16 @@ namespace Game.Tests
 			}
 		}
 
+		// The server's clock moved on to next Monday, the game started again: the ranking popup of type T reached (the
+		// notices before it answered), then the Lobby settled.
+		static void BackAfterTheWeeksRoll<T>(GameServer.Server server) where T : Popup
+		{
+			GameServer.State.Offset = server.State.WeekStart + GameServer.League.WeekMs - GameServer.State.Now();
+			StartTests.Boot();
+			Players.AnswerUntil(Players.Shows<T>, typeof(T).Name);
+			Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+		}
+
 		[Fact]
 		public void TheLobbyShowsTheWeeklyLeagueWithThePlayerAmongOthers()
 		{
@@ -55,10 +65,7 @@ namespace Game.Tests
 				GameServer.Member me = server.State.Members[UserControl.Me.objectID];
 				me.WeeklyMusic[0] = 1;	// a song scored this week
 				me.WeeklyScores[0] = 12345;
-				GameServer.State.Offset = server.State.WeekStart + GameServer.League.WeekMs - GameServer.State.Now();	// to next Monday
-				StartTests.Boot();
-				Players.AnswerUntil(Players.Shows<LeagueRankingPopup>, "LeagueRankingPopup");	// the notices before it answered
-				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+				BackAfterTheWeeksRoll<LeagueRankingPopup>(server);
 				Assert.Equal(5, me.Player.headphone);	// LeagueWeeklyRewardData: the first of class 0
 				Assert.Equal(me.Player.freeHeadphone + me.Player.headphone, UserControl.Headphone);
 			}, "Weekend");
@@ -75,10 +82,7 @@ namespace Game.Tests
 				me.StarLeague = true;
 				me.StarDays[0] = new GameServer.StarDay { music = 1, score = 12345 };	// a day scored this week
 				int diamond = me.Player.diamond;
-				GameServer.State.Offset = server.State.WeekStart + GameServer.League.WeekMs - GameServer.State.Now();	// to next Monday
-				StartTests.Boot();
-				Players.AnswerUntil(Players.Shows<StarLeagueRankingPopup>, "StarLeagueRankingPopup");
-				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
+				BackAfterTheWeeksRoll<StarLeagueRankingPopup>(server);
 				Assert.Equal(diamond + 300, me.Player.diamond);
 			}, "Superstar");
 		}

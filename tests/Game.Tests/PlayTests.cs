@@ -105,10 +105,16 @@ namespace Game.Tests
 		public static short PlayToResult(int index)
 		{
 			short music = StartSong(index);
+			PlayedToTheResult();
+			return music;
+		}
+
+		// The play's notes each tapped on its lane, the stage completed on the server, the result's popups answered.
+		static void PlayedToTheResult()
+		{
 			PlayTheNotes(IngameView.Instance);
 			Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Result && SceneControl.SceneInstance != null, 30));
 			Players.AnswerUntil(() => SceneControl.SceneInstance.State == (int)ResultScene.STATE.Complete && Popup.OpenCount == 0, "the result did not complete");
-			return music;
 		}
 
 		// The tutorial's end in the Lobby: a face chosen, then its card pack (a group's cards, worn as it closes) opened card
@@ -161,13 +167,8 @@ namespace Game.Tests
 				Players.Type("call ButtonToggle OnClick False", () => GameControl.LeagueMode == GameControl.LEAGUE_TYPE.Superstar);
 				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusicStar);
 				Players.Settle(SceneControl.SCENE_TYPE.SelectMusicStar, (int)SelectMusicScene.STATE.WaitDone);
-				Players.Type("call SelectMusicView OnStart", () => Popup.Focused is GaugePopup && Popup.Focused.BtnOkVisible || SceneControl.SceneId == SceneControl.SCENE_TYPE.IngameLoading);
-				if (Popup.Focused is GaugePopup) Players.Type("call GaugePopup OnClick btnOk", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.IngameLoading);
-
-				Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Ingame && IngameView.Instance != null && IngameView.Instance.Notes.Count > 0, 60));
-				PlayTheNotes(IngameView.Instance);
-				Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Result && SceneControl.SceneInstance != null, 30));
-				Players.AnswerUntil(() => SceneControl.SceneInstance.State == (int)ResultScene.STATE.Complete && Popup.OpenCount == 0, "the result did not complete");
+				Start();
+				PlayedToTheResult();
 				GameServer.Member me = server.State.Members[Client.userObjectID.Value];
 				Assert.True(me.StarLeague);
 				Assert.Equal(GameControl.ResultsInstance.TotalScore, GameServer.StarLeague.Total(me));
@@ -192,8 +193,7 @@ namespace Game.Tests
 			Assert.Equal(Note.JUDGEMENT.None, view.CheckJudgementByTiming(view.GetRate(note + IngameView.SEC_JUDGEMENT_REAR * 1.1f, note)));
 		}
 
-		// From the music list, its song at `index` on Easy: the song's touch, start, its download confirmed (not when
-		// downloaded before), until the play has its notes.
+		// From the music list, its song at `index` on Easy: the song's touch, then its start.
 		static short StartSong(int index)
 		{
 			Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
@@ -202,10 +202,16 @@ namespace Game.Tests
 			Assert.Equal(music, GameControl.SelectedMusicCode);
 			Players.Type("click SelectMusicView difficultView[0]");	// the toggle's touch, then the handler the prefab wires it to
 			Players.Type("call SelectMusicView OnValueChanged difficultView[0]");
+			Start();
+			return music;
+		}
+
+		// The music list's start, its download confirmed (not when downloaded before), until the play has its notes.
+		static void Start()
+		{
 			Players.Type("call SelectMusicView OnStart", () => Popup.Focused is GaugePopup && Popup.Focused.BtnOkVisible || SceneControl.SceneId == SceneControl.SCENE_TYPE.IngameLoading);
 			if (Popup.Focused is GaugePopup) Players.Type("call GaugePopup OnClick btnOk", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.IngameLoading);
 			Assert.True(PlayerLoop.RunUntil(() => SceneControl.SceneId == SceneControl.SCENE_TYPE.Ingame && IngameView.Instance != null && IngameView.Instance.Notes.Count > 0, 60));
-			return music;
 		}
 
 		static IngameAutoSync SyncScreen()
