@@ -93,7 +93,7 @@ namespace GameServer
 			{
 				Attendance.StartComeback(state, member, now);
 			}
-			if (member.ComebackEndAt > now)
+			if (Attendance.ComebackLeftToday(member, now))
 			{
 				call.Invoke("comebackAttendanceAvailable");
 			}

@@ -110,6 +110,12 @@ namespace GameServer
 			me.ComebackLastTake = DateTime.MinValue;
 		}
 
+		// A comeback day's reward left to take today: the comeback week running, a day not taken, none taken today.
+		public static bool ComebackLeftToday(Member me, long now)
+		{
+			return me.ComebackEndAt > now && Array.IndexOf(me.ComebackTaken, false) >= 0 && me.ComebackLastTake != Today();
+		}
+
 		// {status: {comebackAttendanceID, isTakeReward1..7, endAt}, take: [the next day's reward, once a day, tag "comeback-<day>"]}
 		static object ComebackAttendanceGetAndTake(Call call)
 		{
@@ -118,7 +124,7 @@ namespace GameServer
 			JArray take = new JArray();
 			int next = Array.IndexOf(me.ComebackTaken, false);
 			JObject row = state.Tables.Row("ComebackAttendanceData", me.ComebackID);
-			if (me.ComebackEndAt > State.Now() && next >= 0 && me.ComebackLastTake != Today() && row != null)
+			if (ComebackLeftToday(me, State.Now()) && row != null)
 			{
 				int day = next + 1;
 				me.ComebackTaken[next] = true;

@@ -48,7 +48,7 @@ namespace GameServer
 		}
 
 		// The CardIntensifyData / CardBalanceData code of a grade and level (as CardIntensifyControl.GetCode: C1..S5 0..19, R1..R10 20..29), and its column name.
-		static int Code(Card card)
+		public static int Code(Card card)
 		{
 			return card.grade <= GRADE_S ? card.grade * 5 + card.level - 1 : card.grade == GRADE_R ? 20 + card.level - 1 : -1;
 		}

@@ -115,11 +115,22 @@ namespace GameServer
 			return 0;
 		}
 
-		// (uid, tok, step): the next step only; PROFILE_SETTING gives the tutorial card pack.
+		// (uid, tok, step): the next step only; PROFILE_SETTING gives the tutorial card pack. PROFILE_SETTING sent again
+		// (the keep-account question's Cancel, TutorialAssist) resets what the client resets: no card, no card book, no
+		// profile, the tutorial from the start, and a nickname changer for the new nickname the title asks.
 		static object TutorialStepComplete(Call call)
 		{
 			Member me = call.Me();
 			short step = call.Param<short>(2);
+			if (step == PROFILE_SETTING && me.Player.tutorialStep == PROFILE_SETTING)
+			{
+				me.Cards.Clear();
+				me.CardBook.Clear();
+				me.Player.profileCode = null;
+				me.Player.tutorialStep = -1;
+				me.Player.nicknameChanger++;
+				return new JArray();
+			}
 			if (step == me.Player.tutorialStep)
 			{
 				throw new ApiError(ErrorCodes.TUTORIAL_STEP_DUPLICATED);

@@ -71,6 +71,12 @@ namespace GameServer
 		public static Card NewCard(State state, Member member, short cardID, int grade, short level)
 		{
 			Card card = new Card { objectID = state.NextId(), cardID = cardID, grade = grade, level = level, energy = 0, score = 0 };
+			JObject balance = state.Tables.Row("CardBalanceData", CardInventory.Code(card));
+			if (balance != null)
+			{
+				card.score = (short)state.Random.Next((int)balance["minScore"], (int)balance["maxScore"] + 1);
+				card.energy = (short)state.Random.Next((int)balance["minEnergy"], (int)balance["maxEnergy"] + 1);
+			}
 			member.Cards.Add(card);
 			return card;
 		}

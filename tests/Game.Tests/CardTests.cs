@@ -29,6 +29,13 @@ namespace Game.Tests
 				Assert.True(30 <= serverCards.Count);
 				Assert.Equal(serverCards.Select(c => c.objectID).OrderBy(id => id), InventoryControl.CardMap.Keys.OrderBy(id => id));
 				Assert.True(Scene().CardView.Scroller.NumberOfCells > 0);
+				// each made with a score of its grade and level's balance row
+				foreach (var c in serverCards)
+				{
+					var balance = server.State.Tables.Row("CardBalanceData", GameServer.CardInventory.Code(c));
+					Assert.InRange((int)c.score, (int)balance["minScore"], (int)balance["maxScore"]);
+					Assert.Equal(c.score, InventoryControl.CardMap[c.objectID].Score);
+				}
 			});
 		}
 
@@ -109,7 +116,8 @@ namespace Game.Tests
 			});
 		}
 
-		// The card book from the Lobby: each card the player has is in its group's book, as the server keeps it.
+		// The card book from the Lobby: each card the player has is in its group's book, as the server keeps it; a group of
+		// grade-C cards has grade C, its gauge's target above its points.
 		[Fact]
 		public void TheCardBookShowsTheCollectedCards()
 		{
@@ -117,6 +125,10 @@ namespace Game.Tests
 			try
 			{
 				Players.ToLobby(server, "Collector");
+				// every card grade C, loaded at the next start
+				foreach (var card in Me(server).Cards) card.grade = 0;
+				foreach (var info in Me(server).CardBook.Values) info.grade = 0;
+				StartTests.Boot();
 				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
 				Players.Type("call LobbyView OnCardBook btnCardBook", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.CardBook);
 				Players.Settle(SceneControl.SCENE_TYPE.CardBook, (int)CardBookScene.STATE.WaitDone);
@@ -125,6 +137,10 @@ namespace Game.Tests
 					collected += CardBookControl.MyInfo.GroupList[i].Count;
 				Assert.True(0 < collected);
 				Assert.Equal(Me(server).CardBook.Count, collected);
+				var group = CardBookControl.MyInfo.GroupList[0];
+				Assert.True(0 < group.Count);
+				Assert.Equal(com.quaretra.project.client.model.type.CardGrade.C, group.GetGrade(true));
+				Assert.True(group.Point < group.NextPoint, group.Point + " / " + group.NextPoint);
 			}
 			finally
 			{

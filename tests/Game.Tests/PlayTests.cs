@@ -128,12 +128,8 @@ namespace Game.Tests
 			try
 			{
 				ThroughTheSyncPlay("Starred");
-				Assert.True(PlayerLoop.RunUntil(Players.Shows<ChangeProfilePopup>, 30));
-				Players.Type("click ChangeProfilePopup items[2]");
-				Players.Type("call ChangeProfilePopup OnValueChanged items[2]");
-				Players.Type("call ChangeProfilePopup OnClick btnOk", Players.Shows<CardGetPopup>);
+				ChooseAFaceAndOpenThePack();
 				Assert.Equal(ArtistControl.Map.Values.Where(a => a.IsProfileImage).ElementAt(2).Code, UserControl.ProfileCode);
-				Players.OpenPack();
 				Application.logMessageReceived += log;
 				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
 				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic);
@@ -149,6 +145,46 @@ namespace Game.Tests
 			finally
 			{
 				Application.logMessageReceived -= log;
+				PlayerLoop.Reset();
+				server.Stop();
+			}
+		}
+
+		// The tutorial's face (the third) chosen, then its card pack opened card by card.
+		static void ChooseAFaceAndOpenThePack()
+		{
+			Assert.True(PlayerLoop.RunUntil(Players.Shows<ChangeProfilePopup>, 30));
+			Players.Type("click ChangeProfilePopup items[2]");
+			Players.Type("call ChangeProfilePopup OnValueChanged items[2]");
+			Players.Type("call ChangeProfilePopup OnClick btnOk", Players.Shows<CardGetPopup>);
+			Players.OpenPack();
+		}
+
+		// The tutorial's keep-account question answered Cancel: the title asks a new nickname (given with the nickname
+		// changer of the reset, no diamond spent) and the tutorial starts over with no card.
+		[Fact]
+		public void CancelOnTheKeepAccountQuestionStartsTheTutorialOver()
+		{
+			GameServer.Server server = ServerFixture.StartServer();
+			try
+			{
+				ThroughTheSyncPlay("Restart");
+				ChooseAFaceAndOpenThePack();
+				GameServer.Member me = server.State.Members[Client.userObjectID.Value];
+				int diamonds = me.Player.freeDiamond + me.Player.diamond;
+				Players.AnswerUntil(() => Popup.Focused != null && Popup.Focused.name == "System/Popup_Notice_2Btn", "the keep-account question");
+				Players.Type("call Popup OnClick btnCancel", () => Popup.Focused != null && Popup.Focused.name == "System/Popup_Notice_1Btn");
+				Players.Type("call Popup OnClick btnOk", Players.Shows<InputPopup>);
+				Players.Type("type InputPopup input[0] Again");
+				Players.Type("call InputPopup OnClick btnOk");
+				Players.Type("call Popup OnClick btnOk", () => SyncScreen() != null && SyncScreen().State == IngameAutoSync.STATE.Step1_CheckYourRhythmReady);
+				Assert.Equal("Again", me.Player.nickname);
+				Assert.Equal(diamonds, me.Player.freeDiamond + me.Player.diamond);
+				Assert.Empty(me.Cards);
+				Assert.Empty(InventoryControl.CardMap);
+			}
+			finally
+			{
 				PlayerLoop.Reset();
 				server.Stop();
 			}

@@ -149,7 +149,8 @@ namespace Game.Tests
 			}
 		}
 
-		// A player back after more than a week away: the comeback calendar at the Lobby's start, today's reward taken.
+		// A player back after more than a week away: the comeback calendar at the Lobby's start, today's reward taken; not
+		// shown again on a second start that day.
 		[Fact]
 		public void APlayerBackAfterAWeekAwayTakesTheComebackReward()
 		{
@@ -171,6 +172,10 @@ namespace Game.Tests
 				GameServer.Player p = Member(server, "Back").Player;
 				Assert.Equal(p.freeDiamond + p.diamond, UserControl.Diamond);
 				Assert.Equal(p.freeRhythmPoint + p.rhythmPoint, UserControl.RhythmPoint);
+
+				// a second start the same day, today's reward taken: no calendar, the Lobby settles
+				StartTests.Boot();
+				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
 			}
 			finally
 			{
