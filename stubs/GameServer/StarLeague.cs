@@ -55,7 +55,7 @@ namespace GameServer
 			StarDay star = Day(state, me, today);
 			Game.Open(state, me, (short)star.music, call.Param<short>(3), true);
 			me.StarLeague = true;
-			return new JObject { ["fenmevanCoinAppear"] = (short)state.Random.Next(0, 2), ["musicID"] = me.Session };
+			return new JObject { ["fenmevanCoinAppear"] = state.CoinAppear ?? (short)state.Random.Next(0, 2), ["musicID"] = me.Session };
 		}
 
 		// Today's play: its best score and play count.

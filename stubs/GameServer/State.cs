@@ -187,6 +187,8 @@ namespace GameServer
 		public readonly Dictionary<short, Dictionary<long, long[]>> MusicRanking = new Dictionary<short, Dictionary<long, long[]>>();
 		public readonly Random Random = new Random();
 		public long WeekStart = League.WeekStartOf(Now());
+		// The superstar play's coin notes (fenmevanCoinAppear): at random, 0 or 1, unless a test sets it.
+		public short? CoinAppear;
 		long lastId = 10000;
 
 		public State(Tables tables, string baseUrl)

@@ -220,7 +220,9 @@ namespace UnityEngine
 						}
 						else
 						{
-							object e = Activator.CreateInstance(et, true);
+							// as Unity's serializer: a class without a parameterless constructor is made without one
+							object e = et.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+								? Activator.CreateInstance(et, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(et);
 							if (e is Object) ((Object)e).name = f.Name + "[" + k + "]";
 							FillPlain(e, owner, 2);
 							array.SetValue(e, k);
@@ -297,7 +299,7 @@ namespace UnityEngine
 		}
 
 		// A line "<object path>/<member> = <numbers>": a field or property of a component (or the transform) on that object,
-		// or "<field>.<member>" of a plain object it holds, of type float, int, bool, Vector2, Vector3, Rect, float[] or
+		// or "<field>.<member>" of a plain object it holds ("<field>[<k>].<member>" of an element), of type float, int, bool, Vector2, Vector3, Rect, float[] or
 		// List<Vector2> (pairs), "none" for a reference left empty, or "activeSelf" of the object itself (0: the prefab's object
 		// starts inactive); on every object of that path (the blanks of the plain objects of an array share their field's name).
 		static void SetValue(Transform root, string path, string[] parts)
@@ -335,9 +337,12 @@ namespace UnityEngine
 				int dot = member.LastIndexOf('.');
 				if (dot >= 0)
 				{
-					// "<field>.<member>": a member of a plain serialized object the component holds
-					FieldInfo holder = type.GetField(member.Substring(0, dot), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					// "<field>.<member>": a member of a plain serialized object the component holds ("<field>[<k>].<member>": of
+					// element k of its array or list)
+					Match e = Regex.Match(member.Substring(0, dot), @"^(\w+)(?:\[(\d+)\])?$");
+					FieldInfo holder = type.GetField(e.Groups[1].Value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 					target = holder == null ? null : holder.GetValue(owner);
+					if (e.Groups[2].Success) target = target is IList && int.Parse(e.Groups[2].Value) < ((IList)target).Count ? ((IList)target)[int.Parse(e.Groups[2].Value)] : null;
 					if (target == null) continue;
 					type = target.GetType();
 					name = member.Substring(dot + 1);

@@ -190,21 +190,27 @@ namespace Game.Tests
 			}
 		}
 
-		// The superstar league: the Lobby's superstar switch, Ready, the music of the day played to its result, the day's
-		// score kept by the server.
+		// The superstar league: the Lobby's superstar switch, Ready, the music of the day played to its result, with its coin
+		// note, and nothing logged as an exception or an error; the day's score kept by the server.
 		[Fact]
 		public void ASuperstarPlayOfTheMusicOfTheDayScoresTheDay()
 		{
 			GameServer.Server server = ServerFixture.StartServer();
+			server.State.CoinAppear = 1;	// the coin note, not left to chance
+			var logged = new List<string>();
+			Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception || type == LogType.Error) logged.Add(text + "\n" + stack); };
 			try
 			{
 				Players.ToLobby(server, "Star");
+				Application.logMessageReceived += log;
 				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
 				Players.Type("call ButtonToggle OnClick False", () => GameControl.LeagueMode == GameControl.LEAGUE_TYPE.Superstar);
 				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusicStar);
 				Players.Settle(SceneControl.SCENE_TYPE.SelectMusicStar, (int)SelectMusicScene.STATE.WaitDone);
 				Start();
+				Assert.Contains(Enumerable.Range(0, IngameView.Instance.Notes.Count), i => IngameView.Instance.Notes[i].SpecialType == 4);
 				PlayedToTheResult();
+				Assert.Empty(logged);
 				GameServer.Member me = server.State.Members[Client.userObjectID.Value];
 				Assert.True(me.StarLeague);
 				Assert.Equal(GameControl.ResultsInstance.TotalScore, GameServer.StarLeague.Total(me));
@@ -212,6 +218,7 @@ namespace Game.Tests
 			}
 			finally
 			{
+				Application.logMessageReceived -= log;
 				PlayerLoop.Reset();
 				server.Stop();
 			}
