@@ -41,6 +41,11 @@ namespace Game.Tests
 		static void ThroughTheSyncPlay(string nickname)
 		{
 			Players.NewPlayer(nickname);
+			TheSyncPlay();
+		}
+
+		static void TheSyncPlay()
+		{
 			Assert.True(PlayerLoop.RunUntil(() => SyncScreen() != null && SyncScreen().State == IngameAutoSync.STATE.Step1_CheckYourRhythmReady, 60));
 			IngameAutoSync sync = SyncScreen();
 			Players.Type("call IngameAutoSync OnTouchToStart Step1Touch");
@@ -177,11 +182,13 @@ namespace Game.Tests
 				Players.Type("call Popup OnClick btnOk", Players.Shows<InputPopup>);
 				Players.Type("type InputPopup input[0] Again");
 				Players.Type("call InputPopup OnClick btnOk");
-				Players.Type("call Popup OnClick btnOk", () => SyncScreen() != null && SyncScreen().State == IngameAutoSync.STATE.Step1_CheckYourRhythmReady);
+				Players.Type("call Popup OnClick btnOk", () => SyncScreen() != null);
 				Assert.Equal("Again", me.Player.nickname);
 				Assert.Equal(diamonds, me.Player.freeDiamond + me.Player.diamond);
 				Assert.Empty(me.Cards);
 				Assert.Empty(InventoryControl.CardMap);
+				TheSyncPlay();
+				Assert.True(PlayerLoop.RunUntil(Players.Shows<ChangeProfilePopup>, 30));
 			}
 			finally
 			{
