@@ -220,9 +220,7 @@ namespace UnityEngine
 						}
 						else
 						{
-							// as Unity's serializer: a class without a parameterless constructor is made without one
-							object e = et.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-								? Activator.CreateInstance(et, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(et);
+							object e = NewPlain(et);
 							if (e is Object) ((Object)e).name = f.Name + "[" + k + "]";
 							FillPlain(e, owner, 2);
 							array.SetValue(e, k);
@@ -235,6 +233,14 @@ namespace UnityEngine
 			Debug.LogError("placeholders.txt: no array " + path);
 		}
 
+		// A plain serialized object, as Unity's serializer makes it: a class without a parameterless constructor is made
+		// without one.
+		static object NewPlain(Type type)
+		{
+			return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+		}
+
 		static void FillList(Component owner, FieldInfo f, Transform t, int count, string typeName)
 		{
 			IList list = (IList)f.GetValue(owner) ?? (IList)Activator.CreateInstance(f.FieldType);
@@ -243,7 +249,7 @@ namespace UnityEngine
 			{
 				if (!typeof(Component).IsAssignableFrom(et))
 				{
-					object plain = Activator.CreateInstance(et);
+					object plain = NewPlain(et);
 					FillPlain(plain, owner, 2);
 					list.Add(plain);
 					continue;
@@ -299,8 +305,8 @@ namespace UnityEngine
 		}
 
 		// A line "<object path>/<member> = <numbers>": a field or property of a component (or the transform) on that object,
-		// or "<field>.<member>" of a plain object it holds ("<field>[<k>].<member>" of an element), of type float, int, bool, Vector2, Vector3, Rect, float[] or
-		// List<Vector2> (pairs), "none" for a reference left empty, or "activeSelf" of the object itself (0: the prefab's object
+		// or "<field>.<member>" of a plain object it holds ("<field>[<k>].<member>" of an element), of type float, int, bool,
+		// Vector2, Vector3, Rect, float[] or List<Vector2> (pairs), "none" for a reference left empty, or "activeSelf" of the object itself (0: the prefab's object
 		// starts inactive); on every object of that path (the blanks of the plain objects of an array share their field's name).
 		static void SetValue(Transform root, string path, string[] parts)
 		{
@@ -342,7 +348,12 @@ namespace UnityEngine
 					Match e = Regex.Match(member.Substring(0, dot), @"^(\w+)(?:\[(\d+)\])?$");
 					FieldInfo holder = type.GetField(e.Groups[1].Value, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 					target = holder == null ? null : holder.GetValue(owner);
-					if (e.Groups[2].Success) target = target is IList && int.Parse(e.Groups[2].Value) < ((IList)target).Count ? ((IList)target)[int.Parse(e.Groups[2].Value)] : null;
+					if (e.Groups[2].Success)
+					{
+						IList elements = target as IList;
+						int k = int.Parse(e.Groups[2].Value);
+						target = elements != null && k < elements.Count ? elements[k] : null;
+					}
 					if (target == null) continue;
 					type = target.GetType();
 					name = member.Substring(dot + 1);

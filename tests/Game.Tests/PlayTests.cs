@@ -129,7 +129,7 @@ namespace Game.Tests
 		{
 			GameServer.Server server = ServerFixture.StartServer();
 			var logged = new List<string>();
-			Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception || type == LogType.Error) logged.Add(text + "\n" + stack); };
+			Application.LogCallback log = Collect(logged);
 			try
 			{
 				ThroughTheSyncPlay("Starred");
@@ -153,6 +153,12 @@ namespace Game.Tests
 				PlayerLoop.Reset();
 				server.Stop();
 			}
+		}
+
+		// What is logged as an exception or an error, with its stack, added to `logged`.
+		static Application.LogCallback Collect(List<string> logged)
+		{
+			return (text, stack, type) => { if (type == LogType.Exception || type == LogType.Error) logged.Add(text + "\n" + stack); };
 		}
 
 		// The tutorial's face (the third) chosen, then its card pack opened card by card.
@@ -205,7 +211,7 @@ namespace Game.Tests
 			GameServer.Server server = ServerFixture.StartServer();
 			server.State.CoinAppear = 1;	// the coin note, not left to chance
 			var logged = new List<string>();
-			Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception || type == LogType.Error) logged.Add(text + "\n" + stack); };
+			Application.LogCallback log = Collect(logged);
 			try
 			{
 				Players.ToLobby(server, "Star");

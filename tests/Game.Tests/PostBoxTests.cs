@@ -149,8 +149,8 @@ namespace Game.Tests
 			}
 		}
 
-		// A player back after more than a week away: the comeback calendar at the Lobby's start, today's reward taken; not
-		// shown again on a second start that day.
+		// A player back after more than a week away: the comeback calendar at the Lobby's start, today's reward taken; a
+		// second start that day settles in the Lobby.
 		[Fact]
 		public void APlayerBackAfterAWeekAwayTakesTheComebackReward()
 		{
@@ -173,7 +173,7 @@ namespace Game.Tests
 				Assert.Equal(p.freeDiamond + p.diamond, UserControl.Diamond);
 				Assert.Equal(p.freeRhythmPoint + p.rhythmPoint, UserControl.RhythmPoint);
 
-				// a second start the same day, today's reward taken: no calendar, the Lobby settles
+				// a second start the same day, today's reward taken: the Lobby settles (an empty calendar left it stuck)
 				StartTests.Boot();
 				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
 			}
