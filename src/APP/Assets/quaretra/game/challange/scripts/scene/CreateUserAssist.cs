@@ -286,6 +286,9 @@ namespace com.quaretra.project.app.scene
                     case API_RESULT.Ok:
                         if (callback != null) callback(true);
                         break;
+                    default:
+                        OpenExceptionPopup(callback);
+                        break;
                 }
             });
         }
