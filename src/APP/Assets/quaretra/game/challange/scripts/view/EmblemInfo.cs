@@ -133,6 +133,7 @@ namespace com.quaretra.project.app.view
 
             LinkedList<EmblemInfo> emblemInfos = new LinkedList<EmblemInfo>();
 
+            if (csvBytes != null)
             using (CsvFileReader reader = new CsvFileReader(csvBytes.ToStream()))
             {
                 CsvHeader[0] = reader.ReadLine();
