@@ -195,6 +195,11 @@ namespace com.quaretra.project.app.control
                 builder.Replace("http:/", "http://");
             }
 
+            if (false == builder.ToString().Contains("https://"))
+            {
+                builder.Replace("https:/", "https://");
+            }
+
             return builder.ToString();
         }
 
