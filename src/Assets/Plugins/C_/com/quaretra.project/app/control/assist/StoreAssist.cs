@@ -892,7 +892,10 @@ namespace com.quaretra.project.app.scene {
                                                                                                                                                               });
                                                                                           } break;
                                                                                           default : {
-                                                                                              ViewControl.OpenBuyFailedByExceptPopup(null);
+                                                                                              ViewControl.OpenBuyFailedByExceptPopup(
+                                                                                                                                     delegate {
+                                                                                                                                         storePopup.Show();
+                                                                                                                                     });
                                                                                           } break;
                                                                                       }
                                                                                   });
