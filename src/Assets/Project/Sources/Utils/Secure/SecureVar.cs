@@ -65,12 +65,16 @@ namespace SVModule
             }
             return ConvertInt16( acBuff );
             case sizeof(ushort):
+                if ( typeof(T).Equals( typeof(ushort) ) )
+                    return (T)Convert.ChangeType( BitConverter.ToUInt16( acBuff, 0 ), typeof(T) );
                 return ConvertInt16( acBuff );
 
             case sizeof(uint):
             {
                 if ( typeof(T).Equals( typeof(float) ) )
                     return ConvertFloat( acBuff );
+                if ( typeof(T).Equals( typeof(uint) ) )
+                    return (T)Convert.ChangeType( BitConverter.ToUInt32( acBuff, 0 ), typeof(T) );
             }
             return ConvertInt32( acBuff );
 
