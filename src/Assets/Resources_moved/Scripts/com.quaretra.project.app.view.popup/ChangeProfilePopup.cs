@@ -143,7 +143,7 @@ namespace com.quaretra.project.app.view.popup
 			}
 
 
-			float itemRow = (param.itemCount - 1) / itemRowCount;
+			float itemRow = (0 < itemRowCount) ? (param.itemCount - 1) / itemRowCount : 0;
 			float addHeight = (itemRow * itemInterval.y);
 
 			contentsHeight  += addHeight;
