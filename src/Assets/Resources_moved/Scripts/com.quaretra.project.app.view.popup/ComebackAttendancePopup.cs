@@ -62,7 +62,7 @@ namespace com.quaretra.project.app.view.popup
 					if (func == null)
 					{
 						item.BindEvent<ComebackItemView.EVENT>(ComebackItemView.EVENT.Receipt, (int evt, object arg) => {
-							param.onClickedItemHandler(arg);
+							(this.paramBuffer as Params).onClickedItemHandler(arg);
 							this.Close();
 						});
 					}
