@@ -208,6 +208,11 @@ namespace com.quaretra.project.app.control.contents
 			protected MusicRank Raw;
 
 			public void Link(int itemIndex, MusicRank.Item item) {
+				if(itemIndex >= Raw.ranking.Length) {
+					var grown = new MusicRank.Item[itemIndex + 1];
+					Array.Copy(Raw.ranking, grown, Raw.ranking.Length);
+					Raw.ranking = grown;
+				}
 				Raw.ranking[itemIndex] = item;
 			}
 
