@@ -300,8 +300,6 @@ namespace com.quaretra.project.app.control.contents
                     /////////////////////////////////
                     if (opened)
                     {
-                        var count = 0;
-
                         for (var j = 0; j < musics.Count; j++)
                         {
                             var musicData = musics[j];
@@ -309,7 +307,7 @@ namespace com.quaretra.project.app.control.contents
                             var slot = new Slot (folderSlot.Category, TYPE.Music, new MusicData (folderSlot, musicData));
 
                             DisplayList.Add (slot);
-                            DisplayMusicMap.Add (musicData.Code, count++);
+                            DisplayMusicMap.Add (musicData.Code, DisplayList.Count - 1);
                         }
                     }
                 }
@@ -340,8 +338,6 @@ namespace com.quaretra.project.app.control.contents
                 /////////////////////////////////
                 if (opened)
                 {
-                    var count = 0;
-
                     for (var j = 0; j < musics.Count; j++)
                     {
                         var musicData = musics[j];
@@ -349,7 +345,7 @@ namespace com.quaretra.project.app.control.contents
                         var slot = new Slot (folderSlot.Category, TYPE.Music, new MusicData (folderSlot, musicData));
 
                         DisplayList.Add (slot);
-                        DisplayMusicMap.Add (musicData.Code, count++);
+                        DisplayMusicMap.Add (musicData.Code, DisplayList.Count - 1);
                     }
                 }
             }
@@ -524,14 +520,14 @@ namespace com.quaretra.project.app.control.contents
                     continue;
                 }
 
-                var foldableData = (FoldableData) slot.Data;
+                var foldableData = slot.Data as FoldableData;
 
-                if ((searchFlags & SEARCH_OPENED) == 0 && foldableData.IsOpened)
+                if ((searchFlags & SEARCH_OPENED) == 0 && foldableData != null && foldableData.IsOpened)
                 {
                     continue;
                 }
 
-                if ((searchFlags & SEARCH_CLOSED) == 0 && !foldableData.IsOpened)
+                if ((searchFlags & SEARCH_CLOSED) == 0 && foldableData != null && !foldableData.IsOpened)
                 {
                     continue;
                 }
