@@ -207,12 +207,15 @@ namespace com.quaretra.project.app.view.ingame
             SortedSyncNotes.Clear();
             for (int i = 0; i < SyncNotes.Length; ++i)
             {
-                SortedSyncNotes.Add(SyncNotes[i]);
+                if (SyncNotes[i].IsValid)
+                {
+                    SortedSyncNotes.Add(SyncNotes[i]);
+                }
             }
             SortedSyncNotes.Sort(IngameAutoSync.SyncNoteSortComparer);
             
             Distances.Clear();
-            for (int i = 0; i < SyncNotes.Length-1; ++i)
+            for (int i = 0; i < SortedSyncNotes.Count-1; ++i)
             {
                 DistanceInfo info = new DistanceInfo();
                 info.Start = SortedSyncNotes[i].DeltaSec;
@@ -228,7 +231,7 @@ namespace com.quaretra.project.app.view.ingame
                 for (int i = 0; i < Distances.Count; ++i)
                 {
                     DistanceInfo info = Distances[i];
-                    if (info.Distance > maxDistance)
+                    if (((0 == i) || (Distances.Count-1 == i)) && (info.Distance > maxDistance))
                     {
                         maxDistance = info.Distance;
                         maxIndex = i;
