@@ -353,6 +353,10 @@ namespace com.quaretra.project.app.view.sub
         HideAll();
         isPlaying = true;
         startDuration = Time.unscaledTime;
+        if (coroutine != null)
+        {
+          CoroutineTaskManager.RemoveTask(coroutine);
+        }
         coroutine = CoroutineTaskManager.AddTask(OnPlayTask());
       }
     }
