@@ -106,6 +106,7 @@ namespace com.quaretra.project.app.view.sub
         {
           rewardIcon.gameObject.SetActive(false);
           rewardValue.gameObject.SetActive(false);
+          this.itemDoneCount++;
           return;
         }
 
