@@ -151,8 +151,9 @@ namespace com.quaretra.project.app.view.popup
 		private void SetupDots(int newsCount)
 		{
 			this.dotPrefab.SetActive(true);
+			if(this.dots != null)
+				this.ClearDots();
 			this.dots = new List<Image>();
-			this.ClearDots();
 			
 			var odd = newsCount%2;
 			var half = (newsCount >> 1) + odd;
@@ -185,7 +186,7 @@ namespace com.quaretra.project.app.view.popup
 			{
 				var dot = this.dots[i];
 				if(dot != null)
-					GameObject.Destroy(dot);
+					GameObject.Destroy(dot.gameObject);
 			}
 			this.dots.Clear();
 		}
