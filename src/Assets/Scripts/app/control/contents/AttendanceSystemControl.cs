@@ -77,7 +77,7 @@ namespace com.quaretra.project.app.control.contents
 		}
 		
 		public static AttendanceItem Find (int day) {
-			if (IsOpened == false) return null;
+			if (IsOpened == false || Map == null) return null;
 			
 			AttendanceItem result = null;
 			if (Map.TryGetValue(day, out result))
