@@ -157,6 +157,17 @@ namespace com.quaretra.project.app.control.contents
 
                 DateTime newStart = new DateTime(now.Year, start.Month, start.Day, start.Hour, start.Minute, start.Second);
                 DateTime newEnd = new DateTime(now.Year, end.Month, end.Day, end.Hour, end.Minute, end.Second);
+                if (newEnd < newStart)
+                {
+                    if (now <= newEnd)
+                    {
+                        newStart = newStart.AddYears(-1);
+                    }
+                    else
+                    {
+                        newEnd = newEnd.AddYears(1);
+                    }
+                }
 
                 DisplayTerm.Set(newStart, newEnd);
             }
