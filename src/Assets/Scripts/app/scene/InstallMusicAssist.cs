@@ -64,6 +64,8 @@ namespace com.quaretra.project.app.scene {
 				ViewControl.OpenNetworkNotConnectedPopup((pop,btn) => {
 					if (btn.isOk) {
 						this.Start(callback);
+					} else {
+						this.Complete(false);
 					}
 				});
 
@@ -71,6 +73,8 @@ namespace com.quaretra.project.app.scene {
 				ViewControl.OpenDownloadByDataWarningPopup((pop,btn) => {
 					if (btn.isOk) { 
 						this.OpenInstallMusicPopup(musidData);
+					} else {
+						this.Complete(false);
 					}
 				});
 				
