@@ -36,6 +36,7 @@ namespace com.quaretra.project.app.view.scene {
                     return;
                 }
 
+                pageIndex = dataIndex;
                 if(PageJumpComplete != null) {
                     PageJumpComplete(dataIndex);
                 }
