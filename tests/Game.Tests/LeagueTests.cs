@@ -142,5 +142,19 @@ namespace Game.Tests
 				Assert.Equal(12345, me.score);
 			}, "Ranked");
 		}
+
+		// The music list's sort switch turned on: the list shows its songs in folders, a folder's header first.
+		[Fact]
+		public void TheSortSwitchTurnedOnShowsTheMusicListInFolders()
+		{
+			RunGame(server =>
+			{
+				Players.Type("call LobbyView OnReady btnReady", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic);
+				Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
+				Assert.Equal(SelectMusicControl.TYPE.Music, SelectMusicControl.DisplayList[0].Type);
+				Players.Type("call ButtonToggle OnClick true", () => !UnityEngine.Object.FindObjectsOfType<Ext.Unity3D.UI.ButtonToggle>()[0].IsMoving);
+				Assert.Equal(SelectMusicControl.TYPE.Header, SelectMusicControl.DisplayList[0].Type);
+			}, "Sorted");
+		}
 	}
 }

@@ -95,7 +95,10 @@ namespace com.quaretra.project.app.scene
                     {
                         sortType = SelectMusicControl.OPTION.None;
                     }
-                    OnSort();
+                    SoundFx.Play(AssetControl.SOUND_SELECT);
+                    UpdateSlots();
+                    UpdateMusicList(-1, false);
+                    SelectMusic(GameControl.SelectedMusicCode, true, true, false);
                 };
             }
 
