@@ -87,7 +87,7 @@ namespace com.quaretra.project.app.control.contents{
           AssetControl.AddDownloadPath( this.GetGradeImagePath( grade, TYPE.Collection ) );
         }
         AssetControl.AddDownloadPath( this.BackgroundImagePath );
-        for( int i = 0; i < this.AnimationCount; ++i ){
+        for( int i = 0; null != this.BackgroundAnimImagePath && i < this.AnimationCount; ++i ){
           AssetControl.AddDownloadPath( this.BackgroundAnimImagePath[ i ] );
         }
       }
