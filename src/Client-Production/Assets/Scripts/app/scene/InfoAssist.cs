@@ -346,6 +346,7 @@ namespace com.quaretra.project.app.scene
 					default:
 					{
 						LoadingIndicator.Complete();
+						infoPopup.Show();
 					}
 					break;
 				}
