@@ -644,7 +644,8 @@ namespace Ext.Unity3D.Cdn
 			}
 			catch (Exception e)
 			{
-				Finish(value, null, e.Message, e);
+				if (!value.IsDone)
+					Finish(value, null, e.Message, e);
 			}
 
 			if (!value.IsDone)
