@@ -183,7 +183,7 @@ namespace com.quaretra.project.app.scene
 			FastArray<ResultControl.Note> list = ResultControl.NoteList;
 			list[(int)ResultControl.NOTE_TYPE.SuperPerfect].Count = rs.SPerfectCount;
 			list[(int)ResultControl.NOTE_TYPE.Perfect].Count = rs.PerfectCount;
-			list[(int)ResultControl.NOTE_TYPE.Good].Count = rs.GoodCount;
+			list[(int)ResultControl.NOTE_TYPE.Good].Count = goodCount;
 			list[(int)ResultControl.NOTE_TYPE.Miss].Count = rs.MissCount;
 			
 			//내림차순 정렬
@@ -794,7 +794,7 @@ namespace com.quaretra.project.app.scene
 			
 			LeagueControl.WeeklyRanking myRanking = LeagueControl.MyRanking;
 			LeagueControl.WeeklyRanking nextRanking = null;
-			if(myRanking.Rank < PrevRanking.Rank) {
+			if(PrevRanking != null && myRanking.Rank < PrevRanking.Rank) {
 				nextRanking = LeagueControl.RankingList[myRanking.Rank+1];
 			}
 			
