@@ -412,7 +412,8 @@ namespace com.quaretra.project.app.scene
             TrackingControl.Retention("CardBook_Best");
 
             CardBookControl.Info info = CardBookControl.SharedInfo;
-            OpenDetailPopup(info.BestCardBook, (info.Person == null));
+            if (info.BestCardBook != null)
+                OpenDetailPopup(info.BestCardBook, (info.Person == null));
         }
 
         private void OnGroupItem(GameObject go)
