@@ -89,10 +89,13 @@ namespace com.quaretra.project.app.view.popup
 	
 			for(int i = 0; i < 3; ++i)			// fail save
 			{
-				param.itemParams.Sort((l, r)=>
+				for(int j = param.itemParams.Count - 1; j > 0; --j)
 				{
-					return UnityEngine.Random.Range(-1, 2);
-				});
+					int k = UnityEngine.Random.Range(0, j + 1);
+					var tmp = param.itemParams[j];
+					param.itemParams[j] = param.itemParams[k];
+					param.itemParams[k] = tmp;
+				}
 			}
 
 			switch(param.itemType)
