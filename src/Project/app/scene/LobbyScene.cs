@@ -226,6 +226,7 @@ namespace com.quaretra.project.app.scene
 
 										case API_RESULT.Except:
 										default:
+											SetStateAttendance();
 											break;
 									}
 								});
@@ -263,6 +264,7 @@ namespace com.quaretra.project.app.scene
 
 						case API_RESULT.Except:
 						default:
+							SetStateAttendance();
 							break;
 					}
 				});
