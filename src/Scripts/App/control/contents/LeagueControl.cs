@@ -303,6 +303,7 @@ namespace com.quaretra.project.app.control.contents
                     if (list != null && 0 < list.Count)
                     {
                         int count = list.Count;
+                        int total = 0;
                         rewads = new List<LeagueTakeHeadphone>();
                         for (int i = 0; i < count; ++i)
                         {
@@ -310,13 +311,14 @@ namespace com.quaretra.project.app.control.contents
                             if (sendercard != null)
                             {
                                 rewads.Add(new LeagueTakeHeadphone(sendercard));
+                                total += sendercard.quantity;
                             }
                         }
 
-                        UserControl.FreeHeadphone += count;
+                        UserControl.FreeHeadphone += total;
                         TrackingControl.TrackEvent("01_economy", "07_earnHeadphone", "normal", null,
-                            "quantity", count,
-                            "FREE_leagueFallAstern", count, null, 0L);
+                            "quantity", total,
+                            "FREE_leagueFallAstern", total, null, 0L);
                     }
 
                     if (callback != null) { callback.Invoke(API_RESULT.Ok, rewads); }
