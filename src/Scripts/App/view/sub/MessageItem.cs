@@ -81,6 +81,8 @@ namespace com.quaretra.project.app.view.sub
 
 		private bool isDestroy = false;
 
+		private int taskSerial = 0;
+
 		#endregion PrivateVariables
 
 		#region PublishVariables
@@ -119,10 +121,11 @@ namespace com.quaretra.project.app.view.sub
 			btnDetail.interactable = true;
 
 			var now = p.timeFunc();
+			var serial = ++taskSerial;
 			if(now < p.expiredTime)
 			{
 				CoroutineTaskManager.AddTask(RemainingTimeTask(new CancellableSignal(() => {
-					return (null == this) || isDestroy;
+					return (null == this) || isDestroy || serial != taskSerial;
 				}), p));
 			}
 			else
