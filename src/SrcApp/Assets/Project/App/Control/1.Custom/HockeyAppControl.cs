@@ -20,7 +20,7 @@ namespace com.quaretra.project.app.control
       {
         hockAppAndroid.DeveloperCommendHandler = GetDeveloperComment;
         hockAppAndroid.VerifyLogHandler = (logString, stackTrace, type) => { return Verify(logString); };
-        hockAppAndroid.VerifyExceptHandler = (e) => { return Verify(e.Source); };
+        hockAppAndroid.VerifyExceptHandler = (e) => { return Verify(e.Message); };
       }
 
       var hockAppIOS = HockeyAppIOS.Ptr;
@@ -28,7 +28,7 @@ namespace com.quaretra.project.app.control
       {
         hockAppIOS.DeveloperCommendHandler = GetDeveloperComment;
         hockAppIOS.VerifyLogHandler = (logString, stackTrace, type) => { return Verify(logString); };
-        hockAppIOS.VerifyExceptHandler = (e) => { return Verify(e.Source); };
+        hockAppIOS.VerifyExceptHandler = (e) => { return Verify(e.Message); };
       }
     }
 
