@@ -642,6 +642,7 @@ namespace com.quaretra.project.app.control {
                     }
                     catch (Exception e) {
                         Debug.LogWarning (typenameFromServer + "_DECRIPT_EXCEPT:" + e);
+                        OpenStorageFailed = true;
                     }
                     if (null != jsonText) {
                         //JSON && GetData
@@ -826,6 +827,7 @@ namespace com.quaretra.project.app.control {
             }
 
             if (!ret.Value.IsSucceed) {
+                OpenStorageFailed = true;
                 taskHandle.Complete ();
                 yield break;
             }
@@ -835,6 +837,7 @@ namespace com.quaretra.project.app.control {
             }
             catch (Exception e) {
                 Debug.LogWarning (typenameFromServer + "_LOAD_FROM_WWW_EXCEPT:" + e);
+                OpenStorageFailed = true;
                 taskHandle.Complete ();
                 yield break;
             }
