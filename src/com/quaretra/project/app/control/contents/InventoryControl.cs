@@ -484,6 +484,11 @@ namespace com.quaretra.project.app.control.contents
 			}
 			CardInventory.equip(delegate(Client.NetworkHandler handle)
 			{
+				if (!handle.isSucceed)
+				{
+					if (callback != null) callback(API_RESULT.Except);
+					return;
+				}
 				group.EquipCard(cardItem);
 				if (isEnterImmediately)
 				{
@@ -503,6 +508,11 @@ namespace com.quaretra.project.app.control.contents
 			}
 			CardInventory.multiEquip(delegate(Client.NetworkHandler handle)
 			{
+				if (!handle.isSucceed)
+				{
+					if (callback != null) callback(API_RESULT.Except);
+					return;
+				}
 				for (int i = 0; i < cardItems.Length; ++i)
 				{
 					GroupItem group = FindToGroupItem(cardItems[i].Card.GroupCode);
@@ -517,6 +527,11 @@ namespace com.quaretra.project.app.control.contents
 		{
 			CardInventory.unequip(delegate(Client.NetworkHandler handle)
 			{
+				if (!handle.isSucceed)
+				{
+					if (callback != null) callback(API_RESULT.Except);
+					return;
+				}
 				cardItem.Raw.isEquip = false;
 				GroupItem group = FindToGroupItem(cardItem.Card.GroupCode);
 				if (group != null) group.Refresh();
@@ -531,6 +546,11 @@ namespace com.quaretra.project.app.control.contents
 			int price = cardItem.SellPrice;
 			CardInventory.sell(delegate(Client.NetworkHandler handle)
 			{
+				if (!handle.isSucceed)
+				{
+					if (callback != null) callback(API_RESULT.Except);
+					return;
+				}
 				Remove(cardItem);
 				UserControl.FreeRhythmPoint += price;
 				BroadcastTunnel<string, object[]>.Notify("com.quaretra.inventory.card.sell");
@@ -569,6 +589,11 @@ namespace com.quaretra.project.app.control.contents
 			}
 			CardInventory.intensify(delegate(Client.NetworkHandler handle, CardIntensify result)
 			{
+				if (!handle.isSucceed)
+				{
+					if (callback != null) callback(API_RESULT.Except, null);
+					return;
+				}
 				for (int i = 0; i < materials.Count; ++i)
 				{
 					Remove(materials[i]);
@@ -606,6 +631,11 @@ namespace com.quaretra.project.app.control.contents
 			}
 			CardInventory.changeTheme(delegate(Client.NetworkHandler handle, Card card)
 			{
+				if (!handle.isSucceed)
+				{
+					if (callback != null) callback(API_RESULT.Except, cardItem);
+					return;
+				}
 				UserControl.ThemeChanger -= 1;
 				if (card != null)
 				{
