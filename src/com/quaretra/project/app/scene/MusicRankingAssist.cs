@@ -71,6 +71,7 @@ namespace com.quaretra.project.app.scene
 						}
 					}
 					
+					if (rankData==null) return;
 					List<WWWFile.DownloadPath> preloadPathArray = new List<WWWFile.DownloadPath>();
 					foreach (MusicRankingControl.MusicRanking ranking in rankData.List) AssetControl.AddPathSafe(preloadPathArray, ViewControl.ToProfilePath(ranking.ProfileCode));
 					
