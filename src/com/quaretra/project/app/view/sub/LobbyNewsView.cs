@@ -172,7 +172,9 @@ namespace com.quaretra.project.app.view.sub
 			this.dotPrefab.SetActive(true);
 
 			// create dots.
-			this.dots = new List<Image>();
+			if(this.dots == null) {
+				this.dots = new List<Image>();
+			}
 
 			// clear dots.
 			this.ClearDots();
@@ -208,7 +210,7 @@ namespace com.quaretra.project.app.view.sub
 			for(int index = 0; index < this.dots.Count; index++) {
 				var image = this.dots[index];
 				if(image != null) {
-					GameObject.Destroy(image);
+					GameObject.Destroy(image.gameObject);
 				}
 			}
 			this.dots.Clear();
