@@ -348,6 +348,10 @@ namespace com.quaretra.project.app.scene
                         inputPassword.text = string.Empty;
                     });
                     break;
+
+                default:
+                    pop.Show();
+                    break;
                 }
             });
         }
