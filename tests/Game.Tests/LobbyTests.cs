@@ -14,7 +14,7 @@ namespace Game.Tests
 			GameServer.Server server = ServerFixture.StartServer();
 			try
 			{
-				var me = Players.ToLobby(server, "Saved");
+				Players.ToLobby(server, "Saved");
 				Assert.Equal("Saved", UserControl.Nickname);
 				Assert.True(LoginControl.IsLogined);
 			}

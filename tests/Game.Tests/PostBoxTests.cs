@@ -75,7 +75,6 @@ namespace Game.Tests
 				Players.ToLobby(server, "Daily");
 				Assert.True(PlayerLoop.RunUntil(Players.Shows<AttendancePopup>, 30));
 				Assert.False(AttendanceSystemControl.IsTakeReward);
-				int cards = InventoryControl.CardMap.Count;
 
 				TakeAttendance();
 				int today = DateTime.UtcNow.Day;

@@ -86,7 +86,7 @@ namespace com.quaretra.project.app.view
 				return null;
 
 			// foremost only decides the drawing layer, and nothing is drawn here.
-			var go = (GameObject)UnityEngine.Object.Instantiate(prefab);
+			var go = UnityEngine.Object.Instantiate(prefab);
 			go.name = name;
 			return go.GetComponent<Popup>();
 		}

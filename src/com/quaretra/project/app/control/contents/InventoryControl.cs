@@ -241,7 +241,7 @@ namespace com.quaretra.project.app.control.contents
 		static int GetGradeThemeBonus(CardGrade grade, int themeLevel)
 		{
 			int value;
-			short index = (short)(((int)grade - (int)CardGrade.NON) * (MaxThemeLevel + 1) + themeLevel);
+			short index = (short)((grade - CardGrade.NON) * (MaxThemeLevel + 1) + themeLevel);
 			return (CardGrade.NON <= grade && gradeThemeBonusMap.TryGetValue(index, out value)) ? value : 0;
 		}
 

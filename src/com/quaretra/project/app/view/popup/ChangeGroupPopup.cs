@@ -46,7 +46,7 @@ namespace com.quaretra.project.app.view.popup
 			item.SetActive(false);
 			for (int i = 0; i < param.itemCount; ++i)
 			{
-				var go = (GameObject)Instantiate(item, item.transform.parent);
+				var go = Instantiate(item, item.transform.parent);
 				go.SetActive(true);
 				items.Add(go);
 				if (param.createItemCallback != null)

@@ -33,13 +33,13 @@ namespace com.quaretra.project.app.view.popup
 			artist.SetActive(false);
 			for (int i = 0; i < param.itemCount; ++i)
 			{
-				var go = (GameObject)Instantiate(item, item.transform.parent);
+				var go = Instantiate(item, item.transform.parent);
 				go.SetActive(true);
 				items.Add(go);
 				bool skipArtist = param.createItemCallback == null || param.createItemCallback(this, i, go);
 				if (!skipArtist)
 				{
-					var header = (GameObject)Instantiate(artist, artist.transform.parent);
+					var header = Instantiate(artist, artist.transform.parent);
 					header.SetActive(true);
 					artists.Add(header);
 					header.transform.SetSiblingIndex(go.transform.GetSiblingIndex());
