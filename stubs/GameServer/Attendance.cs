@@ -9,8 +9,8 @@ namespace GameServer
 	public static class Attendance
 	{
 		// A player back after this long gets the 7-day comeback attendance.
-		public const long ComebackAfterMs = 1000L * 60 * 60 * 24 * 7;
-		public const long ComebackLastsMs = 1000L * 60 * 60 * 24 * 7;
+		public const long ComebackAfterMs = League.WeekMs;
+		public const long ComebackLastsMs = League.WeekMs;
 
 		// The item of a reward's icon (its ExtraResourceData code, shown with that item's text): the attendance tables
 		// name an icon kind (iconType: IconType) and an icon, not an item.

@@ -24,7 +24,7 @@ namespace Game.Tests
 			Assert.True(PlayerLoop.RunUntil(() => auth != null));
 
 			bool created = false;
-			Account.createAccount(handle => created = handle.isSucceed, auth.provider, auth.userID, auth.localPassword, "Tester", 0, Channel.ANDROID);
+			Account.createAccount(handle => created = handle.isSucceed, auth.provider, auth.userID, auth.localPassword, "Tester", (short)Language.koKR, Channel.ANDROID);
 			Assert.True(PlayerLoop.RunUntil(() => created));
 
 			Player player = null;

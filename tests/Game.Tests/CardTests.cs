@@ -126,8 +126,8 @@ namespace Game.Tests
 			{
 				Players.ToLobby(server, "Collector");
 				// every card grade C, loaded at the next start
-				foreach (var card in Me(server).Cards) card.grade = 0;
-				foreach (var info in Me(server).CardBook.Values) info.grade = 0;
+				foreach (var card in Me(server).Cards) card.grade = GameServer.Provide.GRADE_LOWEST;
+				foreach (var info in Me(server).CardBook.Values) info.grade = GameServer.Provide.GRADE_LOWEST;
 				StartTests.Boot();
 				Players.Settle(SceneControl.SCENE_TYPE.Lobby, (int)LobbyScene.STATE.Wait);
 				Players.Type("call LobbyView OnCardBook btnCardBook", () => SceneControl.SceneId == SceneControl.SCENE_TYPE.CardBook);

@@ -217,8 +217,8 @@ namespace Game.Tests
 				Players.Type("type LoginPopup input[0] roamer@example.com");
 				Players.Type("type LoginPopup input[1] wrong123");
 				Players.Type("call LoginPopup OnClick btnOk", Notice);
-				Assert.False(string.IsNullOrEmpty(LocaleControl.GetString(110303001)));
-				Assert.Equal(LocaleControl.GetString(110303001), Message(Top<Popup>()));	// the password is wrong
+				Assert.False(string.IsNullOrEmpty(LocaleControl.GetString(LocaleCodes.FAILED_LOGIN_POP_MSG)));
+				Assert.Equal(LocaleControl.GetString(LocaleCodes.FAILED_LOGIN_POP_MSG), Message(Top<Popup>()));	// the password is wrong
 				Players.Type("call Popup OnClick btnOk", () => Top<LoginPopup>() != null && Top<LoginPopup>().gameObject.activeSelf);
 				Players.Type("type LoginPopup input[1] secret12");
 				Players.Type("call LoginPopup OnClick btnOk", Notice);

@@ -10,6 +10,7 @@ using com.quaretra.project.app.view;
 using com.quaretra.project.app.view.popup;
 using com.quaretra.project.app.view.scene;
 using com.quaretra.project.app.view.sub;
+using com.quaretra.project.client.model.type;
 
 namespace Game.Tests
 {
@@ -130,7 +131,7 @@ namespace Game.Tests
 				short music = GameControl.SelectedMusicCode;
 				Assert.Equal(SelectMusicControl.DisplayList[0].Music.Code, music);
 				bool done = false;
-				com.quaretra.project.client.command.Game.stageStart((handle, challenge) => done = true, music, 0);
+				com.quaretra.project.client.command.Game.stageStart((handle, challenge) => done = true, music, (short)Difficult.EASY);
 				Assert.True(PlayerLoop.RunUntil(() => done, 10));
 				done = false;
 				com.quaretra.project.client.command.Game.stageComplete((handle, list, count) => done = true, 12345, 0, 0, 10, 10, 20, 0, false);

@@ -31,7 +31,7 @@ namespace Game.Tests
 			{
 				Note note = ingame.Notes[i];
 				Assert.True(PlayerLoop.RunUntil(() => ingame.Sequencer.Sec >= note.SecCali, 10));
-				Players.Type("touch " + Lanes[note.ChannelId / 4], () => note.Judge != Note.JUDGEMENT.None);
+				Players.Type("touch " + Lanes[note.ChannelId / ingame.TouchTrackStride], () => note.Judge != Note.JUDGEMENT.None);
 				Assert.True(Note.JUDGEMENT.Perfect <= note.Judge && note.Judge <= Note.JUDGEMENT.SuperPerfect, "note " + i + ": " + note.Judge);
 			}
 		}

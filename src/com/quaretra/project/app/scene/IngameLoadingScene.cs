@@ -1413,11 +1413,11 @@ namespace com.quaretra.project.app.scene
         
         void OnLoading_10_PlayNotes_UnsafeCode_Step1(bool[] usedChannels)
         {
-            if (Datas.LoadedSequenceInfo.type == 113)
+            if (Datas.LoadedSequenceInfo.type == (int)IngameView.MODE._13K)
             {
                 usedChannels[ 0] = usedChannels[ 1] = usedChannels[ 2] = usedChannels[ 3] = usedChannels[ 4] = usedChannels[ 5] = usedChannels[ 6] = usedChannels[ 7] = usedChannels[ 8] = usedChannels[ 9] = usedChannels[10] = usedChannels[11] = usedChannels[12] = true;
             }
-            else if (Datas.LoadedSequenceInfo.type == 107)
+            else if (Datas.LoadedSequenceInfo.type == (int)IngameView.MODE._7K)
             {
                 usedChannels[ 0] = usedChannels[ 2] = usedChannels[ 4] = usedChannels[ 6] = usedChannels[ 8] = usedChannels[10] = usedChannels[12] = true;
             }
@@ -1431,7 +1431,7 @@ namespace com.quaretra.project.app.scene
         {
             WaitForEndOfFrame wfef = new WaitForEndOfFrame();
             
-            bool[] usedChannels = new bool[13];
+            bool[] usedChannels = new bool[IngameView.TRACK_MAX_NUM];
             OnLoading_10_PlayNotes_UnsafeCode_Step1(usedChannels);
 
             float noteSync = IngameView.NoteSyncSec;

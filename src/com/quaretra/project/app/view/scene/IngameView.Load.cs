@@ -31,14 +31,14 @@ namespace com.quaretra.project.app.view.scene
 
 			BoxCollider2D[] rects;
 			BoxCollider2D[] sideRects;
-			if(113 == SequenceInfo.type)
+			if((int)MODE._13K == SequenceInfo.type)
 			{
 				Mode = MODE._13K;
 				TouchTrackStride = 1;
 				rects = TouchTrackRects13Key;
 				sideRects = TouchTrackRects13KeySide;
 			}
-			else if(107 == SequenceInfo.type)
+			else if((int)MODE._7K == SequenceInfo.type)
 			{
 				Mode = MODE._7K;
 				TouchTrackStride = 2;

@@ -2727,7 +2727,7 @@ namespace com.quaretra.project.app.view.scene
 
 			SetupFatalLog();
 
-			JudgementCount = new int[8];
+			JudgementCount = new int[(int)Note.JUDGEMENT.MaxNum];
 
 			if(!this.enabled)
 			{
