@@ -35,10 +35,10 @@ namespace GameServer
 			return star;
 		}
 
-		static int RandomMusic(State state, int not)
+		static int RandomMusic(State state, int excludedCode)
 		{
-			int[] codes = state.Tables.Rows("MusicData").Select(r => (int)r["code"]).Where(c => c != not).ToArray();
-			return codes.Length == 0 ? not : codes[state.Random.Next(codes.Length)];
+			int[] codes = state.Tables.Rows("MusicData").Select(r => (int)r["code"]).Where(c => c != excludedCode).ToArray();
+			return codes.Length == 0 ? excludedCode : codes[state.Random.Next(codes.Length)];
 		}
 
 		// (uid, tok, today, difficult): -8026 when the client's day is not the server's.

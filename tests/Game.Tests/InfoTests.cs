@@ -99,7 +99,7 @@ namespace Game.Tests
 		}
 
 		// Another player, who took that nickname.
-		static void Other(string nickname)
+		static void CreateOtherAccount(string nickname)
 		{
 			com.quaretra.project.client.model.account.Authentication auth = null;
 			com.quaretra.project.client.command.Account.createAuthentication((handle, a) => auth = a);
@@ -132,7 +132,7 @@ namespace Game.Tests
 			{
 				Players.Type("call InfoBasicView OnEdit", Players.Shows<EditPopup>);
 				Players.Type("call EditPopup OnNicknameClick", Players.Shows<InputPopup>);
-				Other("Taken");
+				CreateOtherAccount("Taken");
 				Players.Type("type InputPopup input[0] Taken");
 				Players.Type("call InputPopup OnClick btnOk", Notice);
 				Assert.False(string.IsNullOrEmpty(LocaleControl.GetString(StringTable.ID.Popup_notice_content_message_duplicated_2)));

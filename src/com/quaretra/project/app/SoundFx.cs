@@ -49,13 +49,13 @@ namespace com.quaretra.project.app
 		}
 
 		/// <summary> Opens the effect apart for a caller who plays it often and closes it himself. </summary>
-		public static MiniAudioCS Optimize(string name, bool flag)
+		public static MiniAudioCS Optimize(string name, bool isStream)
 		{
 			if (folderUrl == null || string.IsNullOrEmpty(name))
 			{
 				return null;
 			}
-			return MiniAudioCS.OpenOneshot(folderUrl + name, flag);
+			return MiniAudioCS.OpenOneshot(folderUrl + name, isStream);
 		}
 	}
 }
