@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using com.quaretra.project.app.control;
 using com.quaretra.project.app.view;
@@ -38,7 +39,7 @@ public static class Program
 		// machine's server stand-in, as the hosts line points the names the client calls at it
 		WWW.HostMap[new Uri(com.quaretra.project.client.Client.endpoint).Host] = "127.0.0.1:80";
 		Assembly.Load("Game");	// Unity loads the game's scripts before the first scene
-		SceneLoader.LoadScene(scene = args.Length > 0 ? args[0] : scene, false);
+		SceneManager.LoadScene(scene = args.Length > 0 ? args[0] : scene, LoadSceneMode.Single);
 		Console.WriteLine("commands: screen | call <ComponentType> <Method> [args] | click <ComponentType> [field or path] | type <ComponentType> <field> <text> | touch <x> <y> | gui <text> | gui <label> = <text> | quit");
 		bool quit = false;
 		while (!quit && !Application.quitRequested)

@@ -32,7 +32,7 @@ namespace UnityEngine
 		static void RunFrame()
 		{
 			Time.BeginFrame();
-			SceneLoader.ProcessPending();
+			SceneManagement.SceneManager.ProcessPending();
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 			{
 				if (mb.started || !mb.awoken || !mb.isActiveAndEnabled) continue;
@@ -79,7 +79,7 @@ namespace UnityEngine
 			coroutines.Clear();
 			destroyQueue.Clear();
 			frame = 0;
-			SceneLoader.Clear();
+			SceneManagement.SceneManager.Clear();
 			Resources.Clear();
 			PlayerPrefs.Unload();
 			Input.Clear();

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using com.quaretra.project.app.control;
 using com.quaretra.project.app.view;
 using com.quaretra.project.client;
@@ -37,7 +38,7 @@ namespace Game.Tests
 		{
 			SetPaths();
 			Reset();
-			SceneLoader.LoadScene(scene, false);
+			SceneManager.LoadScene(scene, LoadSceneMode.Single);
 		}
 
 		[Fact]

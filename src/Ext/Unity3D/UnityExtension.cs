@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace Ext.Unity3D
@@ -214,7 +215,7 @@ namespace Ext.Unity3D
 
 		public static AsyncOperation LoadSceneAsync(string name, bool additive)
 		{
-			return SceneLoader.LoadSceneAsync(name, additive);
+			return SceneManager.LoadSceneAsync(name, additive ? LoadSceneMode.Additive : LoadSceneMode.Single);
 		}
 
 		public static string GetHttpStatus(WWW www)
