@@ -8,7 +8,7 @@ namespace GameServer
 {
 	public static class CardInventory
 	{
-		// CardIntensifyResult (client model.account) values.
+		// CardIntensifyResult (client model.type) values.
 		public const int FAIL = 0, SUCCESS = 1;
 
 		// CardGrade (client model.type.CardGrade): C 0, B 1, A 2, S 3, SR 4, R 5; R cards go to level 10, others to 5.
