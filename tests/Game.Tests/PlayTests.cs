@@ -96,6 +96,7 @@ namespace Game.Tests
 				Players.Settle(SceneControl.SCENE_TYPE.SelectMusic, (int)SelectMusicScene.STATE.WaitDone);
 				SelectMusicView select = (SelectMusicView)SceneControl.SceneInstance.SceneViewComponent;
 				var score = (UnityEngine.UI.Text)typeof(SelectMusicRecordView).GetField("score", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(select.MyRecordView);
+				Assert.True(PlayerLoop.RunUntil(() => score.text != "", 30), "the record shown when the server's ranking has answered");
 				Assert.Equal(stored.highscore, int.Parse(score.text.Replace(",", "")));
 			}
 			finally
