@@ -393,9 +393,9 @@ namespace com.quaretra.project.app.control
 				p.musicName = musicData.MusicName;
 				p.groupName = musicData.DisplayGroupName;
 			}
-			p.starCount = GameControl.GetMusicStarCount(musicData.Code, GameControl.SelectedDifficult);
+			p.starCount = musicData != null ? GameControl.GetMusicStarCount(musicData.Code, GameControl.SelectedDifficult) : 0;
 			p.difficult = (int)GameControl.SelectedDifficult;
-			p.isCleared = GameControl.IsCleared(musicData, GameControl.SelectedDifficult);
+			p.isCleared = musicData != null && GameControl.IsCleared(musicData, GameControl.SelectedDifficult);
 			return p;
 		}
 
